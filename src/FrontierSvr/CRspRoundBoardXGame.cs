@@ -1,0 +1,428 @@
+using System;
+using tsf4g_tdr_csharp;
+namespace FrontierSvr
+{
+	public class CRspRoundBoardXGame : tsf4g_csharp_interface, IPackable, IUnpackable
+	{
+		public static readonly uint BASEVERSION = 1;
+		public static readonly uint CURRVERSION = 1;
+		public int iResultID;
+		public short nResultStrLen;
+		public sbyte[] szResultStr;
+		public int iPlayMode;
+		public ulong ullRoundID;
+		public short nRoundBoardNum;
+		public TBoardRoundInfo[] astRoundBoardInfo;
+		public TdrError.ErrorType construct()
+		{
+			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
+			this.iResultID = 0;
+			this.nResultStrLen = 0;
+			this.iPlayMode = 0;
+			this.ullRoundID = 0uL;
+			this.nRoundBoardNum = 0;
+			for (int i = 0; i < 20; i++)
+			{
+				_errorType = this.astRoundBoardInfo[i].construct();
+				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				{
+					return _errorType;
+				}
+			}
+			return _errorType;
+		}
+		public TdrError.ErrorType pack(ref byte[] buffer, int size, ref int usedSize, uint cutVer)
+		{
+			if (buffer == null || buffer.GetLength(0) == 0 || size > buffer.GetLength(0))
+			{
+				return TdrError.ErrorType.TDR_ERR_INVALID_BUFFER_PARAMETER;
+			}
+			TdrWriteBuf destBuf = new TdrWriteBuf(ref buffer, size);
+			TdrError.ErrorType result = this.pack(ref destBuf, cutVer);
+			if (result == TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				buffer = destBuf.getBeginPtr();
+				usedSize = destBuf.getUsedSize();
+			}
+			return result;
+		}
+		public TdrError.ErrorType pack(ref TdrWriteBuf destBuf, uint cutVer)
+		{
+			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
+			if (cutVer == 0u || 1u < cutVer)
+			{
+				cutVer = 1u;
+			}
+			if (1u > cutVer)
+			{
+				return TdrError.ErrorType.TDR_ERR_CUTVER_TOO_SMALL;
+			}
+			_errorType = destBuf.writeInt32(this.iResultID);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			_errorType = destBuf.writeInt16(this.nResultStrLen);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			if (0 > (int)this.nResultStrLen)
+			{
+				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
+			}
+			if (256 < (int)this.nResultStrLen)
+			{
+				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
+			}
+			if (this.szResultStr != null && (int)this.nResultStrLen > this.szResultStr.Length)
+			{
+				return TdrError.ErrorType.TDR_ERR_VAR_ARRAY_CONFLICT;
+			}
+			if (this.nResultStrLen > 0)
+			{
+				int num = (int)this.nResultStrLen;
+				byte[] src = new byte[num];
+				Buffer.BlockCopy(this.szResultStr, 0, src, 0, num);
+				_errorType = destBuf.writeBytes(ref src, num);
+				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				{
+					return _errorType;
+				}
+			}
+			_errorType = destBuf.writeInt32(this.iPlayMode);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			_errorType = destBuf.writeUInt64(this.ullRoundID);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			_errorType = destBuf.writeInt16(this.nRoundBoardNum);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			if (0 > (int)this.nRoundBoardNum)
+			{
+				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
+			}
+			if (20 < (int)this.nRoundBoardNum)
+			{
+				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
+			}
+			if (this.astRoundBoardInfo != null && (int)this.nRoundBoardNum > this.astRoundBoardInfo.Length)
+			{
+				return TdrError.ErrorType.TDR_ERR_VAR_ARRAY_CONFLICT;
+			}
+			for (int i = 0; i < (int)this.nRoundBoardNum; i++)
+			{
+				_errorType = this.astRoundBoardInfo[i].pack(ref destBuf, cutVer);
+				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				{
+					return _errorType;
+				}
+			}
+			return _errorType;
+		}
+		public TdrError.ErrorType unpack(ref byte[] buffer, int size, ref int usedSize, uint cutVer)
+		{
+			if (buffer == null || buffer.GetLength(0) == 0 || size > buffer.GetLength(0))
+			{
+				return TdrError.ErrorType.TDR_ERR_INVALID_BUFFER_PARAMETER;
+			}
+			TdrReadBuf srcBuf = new TdrReadBuf(ref buffer, size);
+			TdrError.ErrorType result = this.unpack(ref srcBuf, cutVer);
+			usedSize = srcBuf.getUsedSize();
+			return result;
+		}
+		public TdrError.ErrorType unpack(ref TdrReadBuf srcBuf, uint cutVer)
+		{
+			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
+			if (cutVer == 0u || 1u < cutVer)
+			{
+				cutVer = 1u;
+			}
+			if (1u > cutVer)
+			{
+				return TdrError.ErrorType.TDR_ERR_CUTVER_TOO_SMALL;
+			}
+			_errorType = srcBuf.readInt32(ref this.iResultID);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			_errorType = srcBuf.readInt16(ref this.nResultStrLen);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			if (0 > (int)this.nResultStrLen)
+			{
+				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
+			}
+			if (256 < (int)this.nResultStrLen)
+			{
+				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
+			}
+			this.szResultStr = new sbyte[(int)this.nResultStrLen];
+			if (this.nResultStrLen > 0)
+			{
+				int num = (int)this.nResultStrLen;
+				byte[] dst = new byte[num];
+				_errorType = srcBuf.readBytes(ref dst, num);
+				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				{
+					return _errorType;
+				}
+				Buffer.BlockCopy(dst, 0, this.szResultStr, 0, num);
+			}
+			_errorType = srcBuf.readInt32(ref this.iPlayMode);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			_errorType = srcBuf.readUInt64(ref this.ullRoundID);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			_errorType = srcBuf.readInt16(ref this.nRoundBoardNum);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			if (0 > (int)this.nRoundBoardNum)
+			{
+				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
+			}
+			if (20 < (int)this.nRoundBoardNum)
+			{
+				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
+			}
+			this.astRoundBoardInfo = new TBoardRoundInfo[(int)this.nRoundBoardNum];
+			for (int i = 0; i < (int)this.nRoundBoardNum; i++)
+			{
+				this.astRoundBoardInfo[i] = new TBoardRoundInfo();
+			}
+			for (int j = 0; j < (int)this.nRoundBoardNum; j++)
+			{
+				_errorType = this.astRoundBoardInfo[j].unpack(ref srcBuf, cutVer);
+				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				{
+					return _errorType;
+				}
+			}
+			return _errorType;
+		}
+		public TdrError.ErrorType load(ref byte[] buffer, int size, ref int usedSize, uint cutVer)
+		{
+			if (buffer == null || buffer.GetLength(0) == 0 || size > buffer.GetLength(0))
+			{
+				return TdrError.ErrorType.TDR_ERR_INVALID_BUFFER_PARAMETER;
+			}
+			TdrReadBuf srcBuf = new TdrReadBuf(ref buffer, size);
+			TdrError.ErrorType result = this.load(ref srcBuf, cutVer);
+			usedSize = srcBuf.getUsedSize();
+			return result;
+		}
+		public TdrError.ErrorType load(ref TdrReadBuf srcBuf, uint cutVer)
+		{
+			srcBuf.disableEndian();
+			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
+			if (cutVer == 0u || 1u < cutVer)
+			{
+				cutVer = 1u;
+			}
+			if (1u > cutVer)
+			{
+				return TdrError.ErrorType.TDR_ERR_CUTVER_TOO_SMALL;
+			}
+			_errorType = srcBuf.readInt32(ref this.iResultID);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			_errorType = srcBuf.readInt16(ref this.nResultStrLen);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			if (this.szResultStr == null || this.szResultStr.Length < 256)
+			{
+				this.szResultStr = new sbyte[256];
+			}
+			for (int i = 0; i < 256; i++)
+			{
+				_errorType = srcBuf.readInt8(ref this.szResultStr[i]);
+				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				{
+					return _errorType;
+				}
+			}
+			_errorType = srcBuf.readInt32(ref this.iPlayMode);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			_errorType = srcBuf.readUInt64(ref this.ullRoundID);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			_errorType = srcBuf.readInt16(ref this.nRoundBoardNum);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			if (this.astRoundBoardInfo == null || this.astRoundBoardInfo.Length < 20)
+			{
+				this.astRoundBoardInfo = new TBoardRoundInfo[20];
+				for (int j = 0; j < 20; j++)
+				{
+					this.astRoundBoardInfo[j] = new TBoardRoundInfo();
+				}
+			}
+			for (int k = 0; k < 20; k++)
+			{
+				_errorType = this.astRoundBoardInfo[k].load(ref srcBuf, cutVer);
+				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				{
+					return _errorType;
+				}
+			}
+			return _errorType;
+		}
+		public TdrError.ErrorType visualize(ref string buffer, int indent, char separator)
+		{
+			TdrVisualBuf destBuf = new TdrVisualBuf();
+			TdrError.ErrorType result = this.visualize(ref destBuf, indent, separator);
+			buffer = destBuf.getVisualBuf();
+			return result;
+		}
+		public TdrError.ErrorType visualize(ref TdrVisualBuf destBuf, int indent, char separator)
+		{
+			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
+			_errorType = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[iResultID]", "{0:d}", new object[]
+			{
+				this.iResultID
+			});
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			_errorType = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[nResultStrLen]", "{0:d}", new object[]
+			{
+				this.nResultStrLen
+			});
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			if (0 > (int)this.nResultStrLen)
+			{
+				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
+			}
+			if (256 < (int)this.nResultStrLen)
+			{
+				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
+			}
+			_errorType = TdrBufUtil.printArray(ref destBuf, indent, separator, "[szResultStr]", (int)this.nResultStrLen);
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			for (int i = 0; i < (int)this.nResultStrLen; i++)
+			{
+				_errorType = destBuf.sprintf("0x{0:x2}", new object[]
+				{
+					this.szResultStr[i]
+				});
+				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				{
+					return _errorType;
+				}
+			}
+			_errorType = destBuf.sprintf("{0}", new object[]
+			{
+				separator
+			});
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			_errorType = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[iPlayMode]", "{0:d}", new object[]
+			{
+				this.iPlayMode
+			});
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			_errorType = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[ullRoundID]", "{0:d}", new object[]
+			{
+				this.ullRoundID
+			});
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			_errorType = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[nRoundBoardNum]", "{0:d}", new object[]
+			{
+				this.nRoundBoardNum
+			});
+			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			{
+				return _errorType;
+			}
+			if (0 > (int)this.nRoundBoardNum)
+			{
+				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
+			}
+			if (20 < (int)this.nRoundBoardNum)
+			{
+				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
+			}
+			for (int j = 0; j < (int)this.nRoundBoardNum; j++)
+			{
+				if (this.astRoundBoardInfo[j] != null)
+				{
+					_errorType = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[astRoundBoardInfo]", j, true);
+					if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+					{
+						return _errorType;
+					}
+					if (0 > indent)
+					{
+						_errorType = this.astRoundBoardInfo[j].visualize(ref destBuf, indent, separator);
+					}
+					else
+					{
+						_errorType = this.astRoundBoardInfo[j].visualize(ref destBuf, indent + 1, separator);
+					}
+					if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+					{
+						return _errorType;
+					}
+				}
+			}
+			return _errorType;
+		}
+		public TdrError.ErrorType getSizeInfo(byte[] buffer, int size, ref uint sizeInfo)
+		{
+			if (buffer.GetLength(0) == 0 || size > buffer.GetLength(0))
+			{
+				return TdrError.ErrorType.TDR_ERR_INVALID_BUFFER_PARAMETER;
+			}
+			TdrReadBuf srcBuf = new TdrReadBuf(ref buffer, size);
+			TdrError.ErrorType result = this.getSizeInfo(srcBuf, ref sizeInfo);
+			return result;
+		}
+		public TdrError.ErrorType getSizeInfo(TdrReadBuf srcBuf, ref uint sizeInfo)
+		{
+			return TdrError.ErrorType.TDR_ERR_HAVE_NOT_SET_SIZEINFO;
+		}
+	}
+}

@@ -1,0 +1,42 @@
+/*
+ * Shows the remaining round time as minutes and seconds. Start stores the round length in frames
+ * and draws it once. From game start, a core timer repeats UpdateCountDown, which subtracts the
+ * influenced frame count and divides by 20 frames per second.
+ */
+using UnityEngine;
+using Lockstep;
+using UnityEngine.UI;
+
+public class GameCountdownHandler : BehaviourHelper
+{
+    [SerializeField]
+    private Text _Text;
+    private int _CountDownTime;
+
+    private int _Minute;
+    private int _Second;
+
+    void Start()
+    {
+        _CountDownTime = GameStateCenter.Instance.iFPS * GameStateCenter.Instance.iRoundDuration;
+        UpdateCountDown();
+    }
+
+    protected override void OnGameStart()
+    {
+        CoreTimerManager ctm = ManagerContext.GetManager(Managers.CoreTimerManager) as CoreTimerManager;
+        ctm.In(0, UpdateCountDown, 0, 20);
+    }
+
+    void UpdateCountDown()
+    {
+        LockstepManager fsm = ManagerContext.GetManager(Managers.LockstepManager) as LockstepManager;
+        int remainFrameCount = _CountDownTime - fsm.InfuenceFrameCount;
+
+        // For example, 1250 frames left gives 62 s, shown as 1:2.
+        int totalSecond = remainFrameCount / 20;
+        _Minute = totalSecond / 60;
+        _Second = totalSecond - 60 * _Minute;
+        _Text.text = string.Format("{0}:{1}", _Minute, _Second);
+    }
+}

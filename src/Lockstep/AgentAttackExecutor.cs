@@ -1,0 +1,24 @@
+/*
+ * Runs an attack command: looks up the agent for the command's player and attacks in the command's
+ * direction with x and y swapped, the same swap AgentMoveExecutor uses.
+ */
+using UnityEngine;
+
+namespace Lockstep
+{
+    public class AgentAttackExecutor : CommandExecutor
+    {
+        protected override void OnExecuteCommand(FrameAction action)
+        {
+            var attackCom = action.com.attackCom;
+            var agent = AgentManager.GetAgent(action.playerId);
+            if (null != agent)
+            {
+                var from = new Vector2d();
+                from.x = attackCom.Direction.y;
+                from.y = attackCom.Direction.x;
+                agent.Attack(from);
+            }
+        }
+    }
+}

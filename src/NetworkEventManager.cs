@@ -1,0 +1,8 @@
+/*
+ * Singleton event hub for networking events, reached through NetworkEventManager.Instance.
+ */
+using Lockstep;
+
+public class NetworkEventManager : EventDispatcher<NetworkEventManager> {
+
+}
