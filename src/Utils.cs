@@ -6,13 +6,8 @@
  * to VPTimer.
  */
 using System;
-using GameCore.Param;
 using UnityEngine;
-using GameCore;
-using GameCore.Command;
 using UnityEngine.UI;
-using Proto;
-using Config;
 
 public static class Utils
 {
@@ -119,7 +114,7 @@ public static class Utils
 
     }
 
-    public static void RunNextFrame(this GameCore.Control.BaseControl control, Action action, float fDelay = 0.0f)
+    public static void RunNextFrame(this BaseControl control, Action action, float fDelay = 0.0f)
     {
         if (action == null)
         {

@@ -1,0 +1,26 @@
+// Stand-in for the Consolation in-game log console, written from the game's calls: a component that keeps
+// the latest log entries (AddLog); nothing is drawn.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Consolation
+{
+    public class Console : MonoBehaviour
+    {
+        public struct Entry
+        {
+            public string message;
+            public string stackTrace;
+            public LogType type;
+        }
+
+        public const int maxEntries = 1000;
+        public static readonly List<Entry> entries = new List<Entry>();
+
+        public static void AddLog(string message, string stackTrace, LogType type)
+        {
+            entries.Add(new Entry { message = message, stackTrace = stackTrace, type = type });
+            if (entries.Count > maxEntries) entries.RemoveAt(0);
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using Lockstep;
+using Xunit;
+
+public class EventDispatcherTests
+{
+    const int Evt = 9001;
+
+    [Fact]
+    public void ListenersRunInOrderAndASingleShotOneIsDroppedAfterItsCall()
+    {
+        var calls = new List<string>();
+        EventDelegate once = e => calls.Add("once:" + e.data);
+        EventDelegate always = e => calls.Add("always:" + e.data);
+        var hub = MVCEventDispatcher.Instance;
+        hub.AddEventListener(Evt, once, EventDispatcherAddMode.SINGLE_SHOT);
+        hub.AddEventListener(Evt, always);
+
+        Assert.True(hub.DispatchEvent(Evt, 1));
+        hub.DispatchEvent(Evt, 2);
+        hub.RemoveEventListener(Evt, always);
+
+        Assert.Equal(new[] { "once:1", "always:1", "always:2" }, calls);
+        Assert.False(hub.DispatchEvent(Evt, 3));
+    }
+
+    [Fact]
+    public void RemovingOneOfTwoEqualRegistrationsKeepsTheOther()
+    {
+        int count = 0;
+        EventDelegate d = e => count++;
+        var hub = NetworkEventManager.Instance;
+        hub.AddEventListener(Evt, d);
+        hub.AddEventListener(Evt, d);
+        hub.RemoveEventListener(Evt, d);
+        hub.DispatchEvent(Evt);
+        hub.RemoveEventListener(Evt, d);
+        hub.DispatchEvent(Evt);
+        Assert.Equal(1, count);
+    }
+}
