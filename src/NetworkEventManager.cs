@@ -4,5 +4,6 @@
 using Lockstep;
 
 public class NetworkEventManager : EventDispatcher<NetworkEventManager> {
+    public bool DispatchEvent(uint eventType, object data) { return DispatchEvent((int)eventType, data); }
 
 }

@@ -196,12 +196,13 @@ public class RelaySvr : UnityEngine.MonoBehaviour
                           + " m_uiAllLoadFrameNum:" + loadFrameData.m_uiAllLoadFrameNum);
                         break;
                     }
+                case ENetworkEvent.E_LSC_EVENT_TYPE_JOIN_FAILED:
                 case ENetworkEvent.ENetworkEvent_CannotFindGameRound:
                     {
                         Log.Debug("Relay无法找到对局");
-                        // A game round the relay cannot find is reported to listeners as a
-                        // connection failure.
-                        Lockstep.EventDispatcher<NetworkEventManager>.Instance.DispatchEvent((uint)EventId.SendConnectFail, null);
+                        // A refused join or a game round the relay cannot find is reported to
+                        // listeners as a connection failure, with the event id as its code.
+                        Lockstep.EventDispatcher<NetworkEventManager>.Instance.DispatchEvent((uint)EventId.SendConnectFail, IEvent.makeData(nEventId));
                         break;
                     }
                 case ENetworkEvent.E_LSC_EVENT_TYPE_RECV_LOG:
@@ -248,7 +249,7 @@ public class RelaySvr : UnityEngine.MonoBehaviour
     private static void Initialize()
     {
         // Registers both callbacks first, then creates frameData with a 1024-byte starting buffer.
-        Initialize(OnRecvFrameData, OnTLSClientEventCallBack);
+        Initialize(cp = OnRecvFrameData, cq = OnTLSClientEventCallBack);
 
         frameData = new FrameData();
 
@@ -281,10 +282,10 @@ public class RelaySvr : UnityEngine.MonoBehaviour
 
             stConnection.ipAddress[i].m_szIP = new byte[32];
             byte[] ip = Utils.ToBytes(ipAddress[i].strIP);
-            // The IP text is converted by Utils.ToBytes and copied up to 32 bytes, while m_shIPLen
-            // records the encoded length.
+            // The IP text is converted by Utils.ToBytes and copied up to 32 bytes, and m_shIPLen
+            // records the copied length.
             Buffer.BlockCopy(ip, 0, stConnection.ipAddress[i].m_szIP, 0, ip.Length > 32 ? 32 : ip.Length);
-            stConnection.ipAddress[i].m_shIPLen = (Int16)ip.Length;
+            stConnection.ipAddress[i].m_shIPLen = (Int16)(ip.Length > 32 ? 32 : ip.Length);
 
             stConnection.ipAddress[i].m_chPortNum = ipAddress[i].lstPorts.Count > 4 ? (byte)4 : (byte)ipAddress[i].lstPorts.Count;
 
@@ -298,7 +299,7 @@ public class RelaySvr : UnityEngine.MonoBehaviour
 
         int size = System.Runtime.InteropServices.Marshal.SizeOf(stConnection);
         IntPtr materials = Marshal.AllocHGlobal(size);
-        Marshal.StructureToPtr(stConnection, materials, true);
+        Marshal.StructureToPtr(stConnection, materials, false);
 
         // The round id comes from GameStateCenter and is passed as a signed long.
         ConnectRelaySvr(uiUin, ushToken, materials, (long)GameStateCenter.Instance.ullRoundID);
@@ -381,3 +382,5 @@ public class RelaySvr : UnityEngine.MonoBehaviour
         Marshal.FreeHGlobal(materials);
     }
 }
+
+public class FrameDataWrapper : RelaySvr { }
