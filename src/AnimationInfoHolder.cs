@@ -10,7 +10,7 @@ public class AnimationInfoHolder : MonoBehaviour, AnimInfoHolderInterface
 
     private Dictionary<string, Action> dicAnimCallbacks = new Dictionary<string, Action>();
 
-    public void PlayAnim(string eventName, Action action)
+    public void PlayAnim(string eventName, Action action = null)
     {
         ListAnimItem item = GetAnimItem(eventName);
         if (null != item)

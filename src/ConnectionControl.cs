@@ -103,7 +103,7 @@ public class ConnectionControl : BaseControl, IControl
         Log.Debug("连接丢失");
         bConnected = false;
 
-        if(GameStateCenter.Instance.enumGameState != CONST.CONNECT_TYPE.LOGIN_SUCESS)
+        if(GameStateCenter.Instance.enumGameState != GameStateCenter.GameState.enumGameState_CGINotLogin)
         {
             ConnectionModel model = GetModel<ConnectionModel>();
             if (model != null)
@@ -131,9 +131,7 @@ public class ConnectionControl : BaseControl, IControl
 
 	float getNewSecond ()
 	{
-		DateTime dt = System.DateTime.Now;
-
-		float x = (((float)dt.Hour *60) + (float)dt.Minute)*60 + (float)dt.Second;
+		float x = Time.realtimeSinceStartup;
 		Log.Debug("getNewSecond " + x);
 		return x;
 	}

@@ -95,7 +95,6 @@ public class LobbyControl : BaseControl,IControl
             {
                 onJoinGameResult(false);
             }
-            GameStateCenter.Instance.enumGameState = GameStateCenter.GameState.enumGameState_InLobby;
             if(gameCenter.enumGameState == GameStateCenter.GameState.enumGameState_FinishLogin)
             {
                 ResourcesManager.LoadScene("LobbyScene");
@@ -104,6 +103,7 @@ public class LobbyControl : BaseControl,IControl
             {
                 EventDispatcher<MVCEventDispatcher>.Instance.DispatchEvent((int)GameEventGlobal.Notify, "加入队列失败：" + strError);
             }
+            GameStateCenter.Instance.enumGameState = GameStateCenter.GameState.enumGameState_InLobby;
                 
         }
         else

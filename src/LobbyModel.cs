@@ -180,6 +180,7 @@ public class LobbyModel : BaseProtocalModel,IModel
     {
         if (msgParam != null && gameStateCenter != null)
         {
+            gameStateCenter.lstRelaySvrHost.Clear();
             int nRelayCount = msgParam.astRelayConnAddr.Length;
             for (int i = 0; i < nRelayCount; i++)
             {
@@ -230,6 +231,11 @@ public class LobbyModel : BaseProtocalModel,IModel
     public string GetNickName()
     {
         return gameStateCenter.nickName;
+    }
+
+    public int[] GetHeros()
+    {
+        return (int[])System.Enum.GetValues(typeof(CharactorType));
     }
 
     #region ENTEY OF ROUND OVER

@@ -121,7 +121,7 @@ public class LoginModel : BaseProtocalModel, IModel
 		_ClientInfo.iChannel = 0;
 		_ClientInfo.dwClientVersion = (uint)getVersion();
 		_ClientInfo.szOSVersion = Utils.ToSBytes(UnityEngine.SystemInfo.operatingSystem);
-		_ClientInfo.dwClientVersion = (UInt32)_ClientInfo.szOSVersion.Length;
+		_ClientInfo.nOSVersionLen = (Int16)_ClientInfo.szOSVersion.Length;
 
 		_ClientInfo.szTerminal = Utils.ToSBytes(string.Empty);
 		_ClientInfo.nTerminalLen = (Int16)_ClientInfo.szTerminal.Length;
@@ -347,7 +347,7 @@ public class LoginModel : BaseProtocalModel, IModel
 				_cacheName = string.Empty;
 			}
 			gameStateCenter.nickName = _cacheName;
-			if(onCGILoginReqResult != null)
+			if(onCGIChangeNameReqResult != null)
 			{
 				onCGIChangeNameReqResult(true, string.Empty);
 			}

@@ -13,6 +13,7 @@ public class SceneMonitor : MonoBehaviour
 	{
 		RegistControl("LoginScene", typeof(LoginControl));
 		RegistControl("LobbyScene", typeof(LobbyControl));
+		RegistControl("LobbyScene", typeof(DebugControl));
 
 		SceneManager.sceneLoaded += OnSceneLoaded;
 		SceneManager.sceneUnloaded += OnSceneUnloaded;

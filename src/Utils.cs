@@ -183,7 +183,7 @@ public static class Utils
         holder.AnimEnter.Stop(holder.EnterAnimName);
     }
 
-    public static void PlayUIAnim(this GameObject obj, string eventName, Action action)
+    public static void PlayUIAnim(this GameObject obj, string eventName, Action action = null)
     {
         // With no object or no AnimationInfoHolder the callback runs at once, so callers that wait
         // for the animation to finish still continue.

@@ -17,7 +17,6 @@ namespace UnityEngine
         static readonly List<Coroutine> running = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> messageCache = new Dictionary<Type, Dictionary<string, MethodInfo>>();
-        static readonly Stopwatch clock = Stopwatch.StartNew();
         static string pendingScene;
         internal static int Building;
         internal static Scene ActiveScene = new Scene("Boot");
@@ -162,7 +161,11 @@ namespace UnityEngine
             foreach (var b in behaviours.ToArray())
                 if (b.enableCalled && !b.started && !b.destroyed) { b.started = true; Call(b, "Start"); }
             foreach (var b in behaviours.ToArray())
-                if (b.enableCalled && b.started && !b.destroyed) Call(b, "Update");
+                if (b.enableCalled && b.started && !b.destroyed)
+                {
+                    if (b is MonoBehaviour) Call(b, "Update");
+                    else b.EngineUpdate();
+                }
             ResumeCoroutines(false);
             foreach (var b in behaviours.ToArray())
                 if (b.enableCalled && b.started && !b.destroyed) Call(b, "LateUpdate");
@@ -185,8 +188,6 @@ namespace UnityEngine
                 if (wait > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(wait));
             }
         }
-
-        internal static float RealTime { get { return (float)clock.Elapsed.TotalSeconds; } }
 
         /// <summary>Destroys every object and forgets all state, for a fresh start in the same process.</summary>
         public static void Reset()

@@ -219,6 +219,9 @@ namespace UnityEngine
         }
 
         public bool isActiveAndEnabled { get { return enableCalled && !destroyed; } }
+
+        /// <summary>The per-frame work of the engine's own components (those that are not scripts).</summary>
+        internal virtual void EngineUpdate() { }
     }
 
     public class MonoBehaviour : Behaviour

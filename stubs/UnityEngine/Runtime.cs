@@ -17,7 +17,7 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get { return EngineLoop.RealTime; } }
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
 
         internal static void Advance(float dt)
         {
@@ -238,6 +238,7 @@ namespace UnityEngine
 
     public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
+    [Serializable]
     public sealed class AnimationEvent
     {
         public float time;
@@ -245,23 +246,54 @@ namespace UnityEngine
         public string functionName;
     }
 
+    /// <summary>Art is absent: a clip is described by its length, wrap mode and events alone.</summary>
     public sealed class AnimationClip : Object
     {
         public float length;
         public WrapMode wrapMode;
-        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        public List<AnimationEvent> events = new List<AnimationEvent>();
         public void AddEvent(AnimationEvent evt) { events.Add(evt); }
     }
 
-    /// <summary>The legacy Animation component. Art is absent: it holds no clips, so nothing plays.</summary>
+    /// <summary>
+    /// The legacy Animation component over the clips its description lists. Nothing is drawn: a playing clip
+    /// only sends its events (SendMessage to the object) as its time passes them; a missing clip plays nothing.
+    /// </summary>
     public sealed class Animation : Behaviour
     {
-        public AnimationClip GetClip(string name) { return null; }
-        public bool Play(string animation) { return false; }
-        public void Stop(string name) { }
-        public void Stop() { }
-        public bool IsPlaying(string name) { return false; }
-        public bool isPlaying { get { return false; } }
+        public List<AnimationClip> clips = new List<AnimationClip>();
+        AnimationClip playing;
+        float startTime;
+        int fired;
+
+        public AnimationClip GetClip(string name) { return clips.Find(c => c != null && c.name == name); }
+
+        public bool Play(string animation)
+        {
+            playing = GetClip(animation);
+            startTime = Time.time;
+            fired = 0;
+            return playing != null;
+        }
+
+        public void Stop(string name) { if (playing != null && playing.name == name) playing = null; }
+        public void Stop() { playing = null; }
+        public bool IsPlaying(string name) { return playing != null && playing.name == name; }
+        public bool isPlaying { get { return playing != null; } }
+
+        internal override void EngineUpdate()
+        {
+            if (playing == null) return;
+            AnimationClip clip = playing;
+            float t = Time.time - startTime;
+            bool loop = clip.wrapMode == WrapMode.Loop && clip.length > 0f;
+            if (loop && t >= clip.length) { t -= clip.length; startTime += clip.length; fired = 0; }
+            var due = clip.events.FindAll(e => e.time <= t);
+            due.Sort((a, b) => a.time.CompareTo(b.time));
+            for (; fired < due.Count && playing == clip; fired++)
+                gameObject.SendMessage(due[fired].functionName, due[fired].stringParameter);
+            if (!loop && t >= clip.length && playing == clip && clip.wrapMode != WrapMode.Loop) playing = null;
+        }
     }
 
     public struct AnimatorStateInfo
