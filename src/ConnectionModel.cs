@@ -75,7 +75,7 @@ public class ConnectionModel : BaseProtocalModel, IModel
 
     public void OnHelloResult(TCPConnect.ProtocalResult result, string strError, CRspHelloXGame msgParam)
     {
-        if (result == TCPConnect.ProtocalResult.PROTOCAL_RESULT_OK)
+        if (result == TCPConnect.ProtocalResult.Protocal_Succeed)
         {
             Log.Debug("Hello OK");
             nCurrentHeolloFailedCount = 0;
@@ -117,7 +117,7 @@ public class ConnectionModel : BaseProtocalModel, IModel
 
     public void OnLogoutResult(TCPConnect.ProtocalResult result, string strError, CRspLogoutXGame msgParam)
     {
-        if (result == TCPConnect.ProtocalResult.PROTOCAL_RESULT_OK)
+        if (result == TCPConnect.ProtocalResult.Protocal_Succeed)
         {
             Log.Debug("Logout OK");
         }

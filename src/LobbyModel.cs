@@ -88,13 +88,13 @@ public class LobbyModel : BaseProtocalModel,IModel
         CReqRoundBoardXGame req = new CReqRoundBoardXGame();
         req.iPlayMode = (int)GameStateCenter.Instance.xGamePlayMode;
         req.ullRoundID = GameStateCenter.Instance.ullRoundID;
-        bool bResult = InnerSend<CReqRoundBoardXGame>(MessageID.MSGID_XGAME_END_ROUND, req);
+        bool bResult = InnerSend(MessageID.MSGID_XGAME_END_ROUND, req);
         return bResult;
     }
 
     public void OnJoinRoundResult(ProtocalResult result, string strError, CRspJoinRoundXGame msgParam)
 	{
-        if (result != ProtocalResult.RESULT_SUCCEESS)
+        if (result != ProtocalResult.Protocal_Succeed)
         {
             Log.Debug("[OnJoinRoundResult]" + result.ToString() + ":" + strError);
             if(onJoinRoundReqResult != null)
@@ -243,7 +243,7 @@ public class LobbyModel : BaseProtocalModel,IModel
     }
     public void OnFinishRoundResult(ProtocalResult result, string strError, CRspRoundBoardXGame msgParam)
     {
-        if (result != ProtocalResult.RESULT_SUCCEESS)
+        if (result != ProtocalResult.Protocal_Succeed)
         {
             Log.Debug("finish game failed!" + strError);
         }

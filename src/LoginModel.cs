@@ -32,7 +32,7 @@ public class LoginModel : BaseProtocalModel, IModel
 
 	public void OnLoginResult(TCPConnect.ProtocalResult result, string strError, FrontierSvr.CRspLoginXGame msgParam)
 	{
-		if(result != TCPConnect.ProtocalResult.Success)
+		if(result != TCPConnect.ProtocalResult.Protocal_Succeed)
 		{
 			Log.Debug("[OnLoginResult]Login Failed " + result.ToString() + ":" + strError);
 			if(onLoginReqResult != null)
