@@ -52,7 +52,7 @@ public class GameServerTests : StandIns
     }
 
     [Fact]
-    public void JoiningARoundIsAnsweredThenTheStartNotifyArrivesAsABroadcast()
+    public void AJoinIsAnsweredThenTheStartNotifyAndAtTheEndTheBoardArriveAsBroadcasts()
     {
         Assert.Equal("", LogIn(Connected()));
         var lobby = new LobbyModel();
@@ -70,5 +70,12 @@ public class GameServerTests : StandIns
         Assert.NotEqual(0UL, gs.ullRoundID);
         Assert.Equal(new[] { 6, 180, 20, 1002, 0 }, new[] { gs.iMaxPlayerNum, gs.iRoundDuration, gs.iFPS, gs.iCurrentHeroID, (int)gs.nSeatID });
         Assert.Equal("127.0.0.1", gs.lstRelaySvrHost.Last().ip);
+
+        bool over = false;
+        lobby.onNotifyRoundOver = () => over = true;
+        Servers.Round round = Servers.Rounds.Find(gs.ullRoundID);
+        round.Players[0].Balance = new byte[0];
+        round.Finished = true;
+        Assert.True(RunUntil(() => over));
     }
 }
