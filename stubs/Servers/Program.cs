@@ -10,10 +10,10 @@ namespace Servers
     {
         static void Main(string[] args)
         {
-            int relayPort = (int)Arg(args, "--relay-port", 18082);
+            int relayPort = RelayServer.Start((int)Arg(args, "--relay-port", 18082));
             int gamePort = GameServer.Start((int)Arg(args, "--game-port", 18081), relayPort, Arg(args, "--round-wait", 5));
             int signinPort = SignInServer.Start((int)Arg(args, "--signin-port", 18080), gamePort, (uint)Arg(args, "--min-version", 0));
-            Console.WriteLine("sign-in http://127.0.0.1:" + signinPort + ", game server 127.0.0.1:" + gamePort);
+            Console.WriteLine("sign-in http://127.0.0.1:" + signinPort + ", game server 127.0.0.1:" + gamePort + ", relay 127.0.0.1:" + relayPort);
             Thread.Sleep(Timeout.Infinite);
         }
 
