@@ -67,6 +67,7 @@ public class GameControl : GameManager
         Log.Debug("Local AgentId:" + am.LocalAgentId);
         EventDispatcher<NetworkEventManager>.Instance.AddEventListener((int)NetworkEvent.FrameData, OnFrameData);
         EventDispatcher<NetworkEventManager>.Instance.AddEventListener((int)NetworkEvent.LoadingFrameFinish, OnLoadingFrameFinish);
+        EventDispatcher<NetworkEventManager>.Instance.AddEventListener((int)NetworkEvent.ResumeFinish, OnResumeFinish);
         EventDispatcher<GameGlobalEventManager>.Instance.AddEventListener((int)GameEvent.CreateAgent, OnCreateAgent);
 
         _GameState = GameState.None;
@@ -125,7 +126,7 @@ public class GameControl : GameManager
             int randIndex = RandRange.RangedRandom(0, count);
             var node = gm.AvailableGrids[randIndex];
             pos.x = gm.GetWorldX(node.GridX);
-            pos.y = gm.GetWorldX(node.GridY);
+            pos.y = gm.GetWorldY(node.GridY);
         }
         int iSeatID = seatID;
         int iModelID = (int)HeroID;
@@ -183,6 +184,10 @@ public class GameControl : GameManager
 
     private void OnLoadingFrameFinish(IEvent evt)
     {
+        if (_hasLoadingFrameFinish)
+        {
+            return;
+        }
         _hasLoadingFrameFinish = true;
         TCMD_LOAD_FRAME stCmd = (TCMD_LOAD_FRAME)evt.data;
         InitGame(ref stCmd);

@@ -4,5 +4,5 @@
 using Lockstep;
 
 public class GameGlobalEventManager : EventDispatcher<GameGlobalEventManager> {
-
+    public enum E_EVT_TYPE { EVT_TYPE_GameOver = (int)GameGlobalEvent.GameOver }
 }

@@ -96,6 +96,7 @@ namespace Lockstep
                 {
                     localNodes[iCurrent].g = oldG;
                     localNodes[iCurrent].nParent = pre;
+                    localNodes[iCurrent].deapth = localNodes[pre].deapth + 1;
                 }
             }
             else
@@ -204,6 +205,10 @@ namespace Lockstep
                 localNodes[idx].bClose = true;
             }
 
+            if (idx != end)
+            {
+                return null;
+            }
             int deapth = localNodes[end].deapth;
             SimplePathNode[] path = new SimplePathNode[deapth];
             while (end != start && deapth >= 0)

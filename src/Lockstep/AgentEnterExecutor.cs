@@ -34,7 +34,7 @@ namespace Lockstep
                 var grid = GridManager.AvailableGrids[randomIndex];
 
                 pos.x = GridManager.GetWorldX(grid.GridX);
-                pos.y = GridManager.GetWorldX(grid.GridY);
+                pos.y = GridManager.GetWorldY(grid.GridY);
             }
 
             // 固定的SeatId

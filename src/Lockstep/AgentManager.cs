@@ -143,8 +143,8 @@ namespace Lockstep
             Character data = manager.GetCharacter(heroId, (int)Rank.Bronze);
             if (data != null)
             {
-                GameObject HeroResource = Instantiate(ResourcesManager.ResourcesLoad(data.modePrefab)) as GameObject;
-                GameObject playerObj = Instantiate(ResourcesManager.ResourcesLoad(data.playerPrefab)) as GameObject;
+                GameObject HeroResource = GameObject.Instantiate(ResourcesManager.ResourcesLoad(data.modePrefab)) as GameObject;
+                GameObject playerObj = GameObject.Instantiate(ResourcesManager.ResourcesLoad(data.playerPrefab)) as GameObject;
                 // The model becomes a child of the player object at zero offset and zero rotation,
                 // so it follows the player's transform.
                 HeroResource.transform.parent = playerObj.transform;
@@ -209,7 +209,7 @@ namespace Lockstep
                 agent.Body.Deactivate();
                 _cachedAgents.Remove(playerId);
                 _cachedAgentsList.Remove(agent);
-                Destroy(agent.gameObject);
+                GameObject.Destroy(agent.gameObject);
             }
 
         }

@@ -48,7 +48,7 @@ namespace Lockstep
 
         public void CreateMagicField(string key, LSAgent creator, Vector3d position)
         {
-            GameObject magicFieldGO = Instantiate(ResourcesManager.ResourcesLoad(key)) as GameObject;
+            GameObject magicFieldGO = GameObject.Instantiate(ResourcesManager.ResourcesLoad(key)) as GameObject;
             MagicField magicField = magicFieldGO.GetComponent<MagicField>();
             // A prefab without a MagicField component stays instantiated but is never set up or
             // simulated.

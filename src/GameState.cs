@@ -1,0 +1,9 @@
+/*
+ * The battle's own state in GameControl: waiting for the initial load, playing, or over.
+ */
+public enum GameState
+{
+    None,
+    Playing,
+    Over,
+}
