@@ -277,6 +277,7 @@ namespace UnityEngine
         }
 
         public void Stop(string name) { if (playing != null && playing.name == name) playing = null; }
+        public void RemoveClip(string clipName) { clips.RemoveAll(c => c != null && c.name == clipName); }
         public void Stop() { playing = null; }
         public bool IsPlaying(string name) { return playing != null && playing.name == name; }
         public bool isPlaying { get { return playing != null; } }
