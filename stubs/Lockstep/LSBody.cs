@@ -1,7 +1,8 @@
 // Stand-in for the Lockstep Framework core, written from the game's calls: the simulation's circular bodies.
 // A body is simulated once Initialize registers it with the PhysicsManager (until Deactivate); its Velocity is
 // the distance it moves per logic frame. The rotation is stored with x and y swapped: Forward = (rot.y, rot.x).
-// Between logic frames the body's transforms are interpolated from its last position to its current one.
+// Between logic frames the body's transforms are interpolated from its last position to its current one
+// (shown ahead by the frames PreSimulate predicted while no frame had arrived).
 using System;
 using UnityEngine;
 
@@ -67,6 +68,7 @@ namespace Lockstep
 
         private Vector2d _visualFrom;
         private Vector2d _visualTo;
+        private int _predicted;
 
         /// <summary>Places the body and starts simulating it: a dynamic body moves and is pushed, an immovable one stays.</summary>
         public void Initialize(Vector3d position, Vector2d rotation, bool isDynamic)
@@ -107,18 +109,24 @@ namespace Lockstep
             PositionChangedBuffer = PositionChanged;
             RotationChangedBuffer = RotationChanged;
             PositionChanged = RotationChanged = false;
+            if (_predicted > 0) _predicted--;
             _visualFrom = _visualTo;
-            _visualTo = _position;
+            _visualTo = _position + _velocity * _predicted;
         }
 
-        /// <summary>Shows one frame ahead at the current velocity while no frame has arrived; the logic is untouched.</summary>
+        /// <summary>Shows one more frame ahead at the current velocity while no frame has arrived; the logic is untouched.</summary>
         internal void Predict()
         {
+            _predicted++;
             _visualFrom = _visualTo;
-            _visualTo += _velocity;
+            _visualTo = _position + _velocity * _predicted;
         }
 
-        internal void ResetVisual() { _visualFrom = _visualTo = _position; }
+        internal void ResetVisual()
+        {
+            _predicted = 0;
+            _visualFrom = _visualTo = _position;
+        }
 
         internal void Visualize(float lerpTime)
         {
