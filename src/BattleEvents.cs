@@ -49,8 +49,6 @@ public static class GameGlobalEvents
     public const int AgentKilled = 12;
 }
 
-public enum MVCEvent { ShowGuide = 1001 }
-
 /// <summary>An agent's events; the other agent holders share these values or take their own.</summary>
 public static class AgentViewEvent
 {
