@@ -237,9 +237,9 @@ namespace Lockstep
     {
         /// <summary>
         /// The simulated bodies of the layer that overlap the area (a circle), except the one with the given ID,
-        /// in partition order; only the first one when firstOnly is set.
+        /// in partition order; only the one nearest the area's centre when nearestOnly is set.
         /// </summary>
-        public static FastList<LSBody> ScanAllTargets(int excludeId, LSBody area, bool firstOnly, LSLayer layer, bool activeOnly)
+        public static FastList<LSBody> ScanAllTargets(int excludeId, LSBody area, bool nearestOnly, LSLayer layer, bool activeOnly)
         {
             var found = new FastList<LSBody>();
             var partition = ManagerContext.GetManager(Managers.Partition) as Partition;
@@ -258,9 +258,16 @@ namespace Lockstep
                         pair.Initialize(area, body);
                         if (!pair.CheckCollision()) continue;
                         found.Add(body);
-                        if (firstOnly) return found;
                     }
                 }
+            if (nearestOnly && found.Count > 1)
+            {
+                LSBody nearest = found[0];
+                for (int i = 1; i < found.Count; i++)
+                    if ((found[i]._position - area._position).FastMagnitude() < (nearest._position - area._position).FastMagnitude()) nearest = found[i];
+                found.Clear();
+                found.Add(nearest);
+            }
             return found;
         }
     }
