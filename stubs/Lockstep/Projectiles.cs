@@ -1,7 +1,7 @@
 // Stand-in for the Lockstep Framework core, written from the game's calls: projectiles and effects.
 // ProjectileManager.Create(key, ...) instantiates the prefab Resources/Projectiles/<key>, whose LSProjectile holds
 // the projectile's speed (fixed, per frame), radius (fixed) and lifetime (frames). Each logic frame a projectile
-// moves, and the first hero body it overlaps (other than its source's) is handed to OnHit and ends it.
+// moves, and the nearest hero body it overlaps (other than its source's) is handed to OnHit and ends it.
 // An LSEffect removes its object defaultDuration seconds after Initialize.
 using System;
 using FastCollections;
