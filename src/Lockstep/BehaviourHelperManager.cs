@@ -63,7 +63,9 @@ namespace Lockstep
         {
             for (int i = 0; i < Helpers.Count; i++)
             {
-                Helpers[i].Simulate();
+                ILockstepEventsHandler helper = Helpers[i];
+                helper.Simulate();
+                if (i < Helpers.Count && Helpers[i] != helper) i--;
             }
 
         }

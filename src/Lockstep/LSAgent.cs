@@ -58,6 +58,7 @@ namespace Lockstep
         {
             if(Buffs.ContainsKey(id))
             {
+                buff = Buffs[id];
                 if(buff.IsRefresh)
                 {
                     buff.Refresh();

@@ -17,13 +17,16 @@ namespace Lockstep
         AttackStun = 1004,
         IncreaseExp = 1005,
         VampiricAura = 1006,
-        ReduceLoseOfExpWhenDead = 1008,
-        IncreaseAttack = 1009,
-        IncreaseSpeedWhenKill = 1011,
-        /// <summary>
-        /// Members are not declared in numeric order, and 1007 has no member.
-        /// </summary>
+        ReduceLoseOfExpWhenDead = 1007,
+        IncreaseAttack = 1008,
+        IncreaseSpeedWhenKill = 1009,
         AttackCrit = 1010,
+        ThreeAttacks = 2001,
+        RefreshCDWhenKill = 2002,
+        ThreeFruitAttack = 2003,
+        DetonateBuff = 2004,
+        CounterAttack = 2005,
+        BlinkAttack = 2006,
 
     }
 
@@ -53,8 +56,7 @@ namespace Lockstep
                     return "击倒加速";
                 case PassiveAbilitiesID.AttackCrit:
                     return "普攻暴击";
-                // Any cast integer that matches no member, for example (PassiveAbilitiesID)1007,
-                // gets this default label.
+                // Any other id, the hero skills' included, gets this default label.
                 default:
                     return "神秘技能";
             }

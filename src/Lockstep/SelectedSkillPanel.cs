@@ -126,11 +126,11 @@ namespace Lockstep
 
 		void AdjustPosition()
 		{
-			// With an even count the row starts at count / 2 * -42 + 21 and steps 55 per icon; for
-			// 2 icons that gives x = -21 and x = 34, and for 0 icons nothing is placed.
+			// With an even count the row starts at count / 2 * -55 + 27.5 and steps 55 per icon; for
+			// 2 icons that gives x = -27.5 and x = 27.5, and for 0 icons nothing is placed.
 			if(_selectedSkills.Count % 2 == 0)
 			{
-				Vector2 anchoredPosition = new Vector2((_selectedSkills.Count / 2 * -42 + 21), 0);
+				Vector2 anchoredPosition = new Vector2((_selectedSkills.Count / 2 * -55 + 27.5f), 0);
 				
 				for(int i = 0; i < _selectedSkills.Count; i++)
 				{
