@@ -71,7 +71,7 @@ namespace Lockstep
             // Items are read from the cell's immovable list and looked up in SimObjects by their
             // stored ID. Null slots and non-item layers are skipped.
             int numberMovables = node.ContainedImmovableObjects.Count;
-            for (int i = 0; i < numberMovables; i++)
+            for (int i = numberMovables - 1; i >= 0; i--)
             {
                 int otherPhysicsObjectID = node.ContainedImmovableObjects[i];
                 LSBody other = PhysicsManager.SimObjects[otherPhysicsObjectID];
