@@ -1,6 +1,6 @@
 /*
  * Loads the game's scenes and resources by path: scenes through the SceneManager, prefabs and data
- * from Resources.
+ * from Resources, and the heroes' data (which it makes CharacterManager.Instance).
  */
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -15,5 +15,11 @@ public static class ResourcesManager
     public static Object ResourcesLoad(string path)
     {
         return Resources.Load(path);
+    }
+
+    public static Lockstep.CharacterManager GetCharacterManager()
+    {
+        Lockstep.CharacterManager.Instance = ResourcesLoad("Asset/CharacterDatas") as Lockstep.CharacterManager;
+        return Lockstep.CharacterManager.Instance;
     }
 }

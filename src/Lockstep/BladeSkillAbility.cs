@@ -67,8 +67,9 @@ public class BladeSkillAbility : SkillAbility
     protected override void OnContinuousCasting()
     {
         base.OnContinuousCasting();
-        _sourcePosition.Lerp(_targetPosition, FixedMath.Div(_effectDuration - _duration, _effectDuration));
-        _agent.Body.Position = _sourcePosition;
+        Vector2d position = _sourcePosition;
+        position.Lerp(_targetPosition, FixedMath.Div(_effectDuration - _duration + 1, _effectDuration));
+        _agent.Body.Position = position;
     }
 
     [SerializeField]
@@ -88,6 +89,12 @@ public class BladeSkillAbility : SkillAbility
             _damageEffect.Apply();
         }
         this._agent.IsDamageImmunity = false;
+    }
+
+    protected override void OnInterrupted()
+    {
+        base.OnInterrupted();
+        _agent.IsDamageImmunity = false;
     }
 
     void OnObtainSkill(int id)

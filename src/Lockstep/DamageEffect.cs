@@ -180,10 +180,11 @@ namespace Lockstep
         protected void CauseDamage(LSAgent target)
         {
             
-            // The crit roll may scale _damage in place, and OnHit takes it by reference, so the
-            // amount that is shown and reported is whatever remains after both steps.
-            bool isCrit = ApplyDamageCrit(ref _damage);
-            target.OnHit(ref _damage, _agent);
+            // Each target gets its own copy of the damage: the crit roll may scale it and OnHit
+            // takes it by reference, so the amount shown and reported is what remains after both.
+            long damage = _damage;
+            bool isCrit = ApplyDamageCrit(ref damage);
+            target.OnHit(ref damage, _agent);
 
             if (null != _castingAbility)
             {
@@ -197,9 +198,9 @@ namespace Lockstep
                 target.BeKilled(_agent); 
             }
 
-            if (_damage > 0)
+            if (damage > 0)
             {
-                _agent.HitTarget(target, ref _damage, _damageType);
+                _agent.HitTarget(target, ref damage, _damageType);
 
                 AgentManager am = ManagerContext.GetManager(Managers.AgentManager) as AgentManager;
                 #region ATTACH DAMAGE UI
@@ -207,7 +208,7 @@ namespace Lockstep
                 if (_agent.GlobalID == am.LocalAgentId || target.GlobalID == am.LocalAgentId)
                 {
                     DamageTextManager dtm = ManagerContext.GetManager(Managers.DamageTextManager) as DamageTextManager;
-                    dtm.PlayDamage(FixedMath.RoundToInt(_damage), target, isCrit);
+                    dtm.PlayDamage(FixedMath.RoundToInt(damage), target, isCrit);
                 }
 
                 #endregion

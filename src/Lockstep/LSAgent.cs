@@ -58,6 +58,7 @@ namespace Lockstep
         {
             if(Buffs.ContainsKey(id))
             {
+                buff = Buffs[id];
                 if(buff.IsRefresh)
                 {
                     buff.Refresh();
@@ -225,7 +226,7 @@ namespace Lockstep
                     return false;
                 }
 
-                if (_skillAbility.IsCoolDown)
+                if (_skillAbility.IsCoolDown || _skillAbility.IsCasting)
                 {
                     return false;
                 }
@@ -314,7 +315,7 @@ namespace Lockstep
 
             if( _attackAbility.Execute())
             {
-                if(_CanRotateWhenAttack && direction.x != 0 && direction.y != 0)
+                if(_CanRotateWhenAttack && (direction.x != 0 || direction.y != 0))
                 {
                     Body._rotation = direction;
                     Body.RotationChanged = true;

@@ -146,6 +146,11 @@ namespace Lockstep
             base.OnContinuousCasting();
             Blink();
         }
+        protected override void OnInterrupted()
+        {
+            base.OnInterrupted();
+            _agent.IsDamageImmunity = false;
+        }
 
         void OnObtainSkill(int id)
         {

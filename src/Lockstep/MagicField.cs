@@ -5,7 +5,6 @@
  * removes the field from the manager's list before the subclass's OnDeactive hook runs.
  */
 using UnityEngine;
-using DataAccessor;
 
 namespace Lockstep
 {

@@ -4,8 +4,6 @@
  * a MagicField component is the field set up and added to the list. Fields remove themselves
  * through EndMagicField when their lifetime ends.
  */
-using DataAccessor;
-using RVO;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -33,7 +31,7 @@ namespace Lockstep
 
         public void Simulate()
         {
-            for (int i = 0; i < _cachedMgicFields.Count; i++)
+            for (int i = _cachedMgicFields.Count - 1; i >= 0; i--)
             {
                 _cachedMgicFields[i].Simulate();
             }

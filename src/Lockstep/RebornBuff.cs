@@ -22,7 +22,7 @@ namespace Lockstep
                 var grid = gridManager.AvailableGrids[randomIndex];
                 
                 newPos.x = gridManager.GetWorldX(grid.GridX);
-                newPos.y = gridManager.GetWorldX(grid.GridY);
+                newPos.y = gridManager.GetWorldY(grid.GridY);
             }
       
             Target.Reborn(newPos, Vector2d.up);

@@ -48,7 +48,7 @@ namespace Lockstep
         {
             base.ResetAllState();
             _animator.SetBool(_BlinkParam, false);
-            _animator.SetBool(_BlinkParam, false);
+            _animator.SetBool(_BlinkAttackParam, false);
             _animator.SetBool(_CounterAttackParam, false);
         }
 

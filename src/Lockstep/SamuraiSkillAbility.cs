@@ -73,7 +73,7 @@ namespace Lockstep
                 }
                 else
                 {
-                    attacker.AddBuff(0, duration, buf);
+                    attacker.AddBuff(0, duration, new BeHitBuff());
                     NextState(ActiveAbility.AbilityState.Post);
                 }
                 
