@@ -226,7 +226,7 @@ namespace Lockstep
                     return false;
                 }
 
-                if (_skillAbility.IsCoolDown)
+                if (_skillAbility.IsCoolDown || _skillAbility.IsCasting)
                 {
                     return false;
                 }
@@ -315,7 +315,7 @@ namespace Lockstep
 
             if( _attackAbility.Execute())
             {
-                if(_CanRotateWhenAttack && direction.x != 0 && direction.y != 0)
+                if(_CanRotateWhenAttack && (direction.x != 0 || direction.y != 0))
                 {
                     Body._rotation = direction;
                     Body.RotationChanged = true;
