@@ -35,7 +35,7 @@ public class ResultModel : IModel
 	public ResultData GetSelfGameResult()
 	{
 		ResultData dataResult = null;
-		if (lstResultData != null && lstResultData.Count > iMyIndex)
+		if (lstResultData != null && iMyIndex >= 0 && lstResultData.Count > iMyIndex)
 		{
 			dataResult = lstResultData[iMyIndex];
 		}
@@ -47,6 +47,7 @@ public class ResultModel : IModel
 		if (lstHeroAgent != null)
 		{
 			lstResultData.Clear();
+			iMyIndex = -1;
 			int iCount = lstHeroAgent.Count;
 			for (int i = 0; i < iCount; ++i)
 			{

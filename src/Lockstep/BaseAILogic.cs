@@ -272,19 +272,19 @@ namespace Lockstep
                 }
                 else
                 {
-                    if (!leftEnd && !rightEnd)
+                    if (!leftEnd || !rightEnd)
                     {
                         GetMinDisImmovableTarget(left, up, ref vSelfPos, ref sqrDistanceToMin, ref bodyToMin);
                     }
-                    if (!downEnd && !rightEnd)
+                    if (!downEnd || !rightEnd)
                     {
                         GetMinDisImmovableTarget(right, up, ref vSelfPos, ref sqrDistanceToMin, ref bodyToMin);
                     }
-                    if (!downEnd && !upEnd)
+                    if (!downEnd || !upEnd)
                     {
                         GetMinDisImmovableTarget(right, down, ref vSelfPos, ref sqrDistanceToMin, ref bodyToMin);
                     }
-                    if (!leftEnd && !upEnd)
+                    if (!leftEnd || !upEnd)
                     {
                         GetMinDisImmovableTarget(left, down, ref vSelfPos, ref sqrDistanceToMin, ref bodyToMin);
                     }
@@ -427,7 +427,7 @@ namespace Lockstep
                     bWalkable = gridManager.CheckValid(iGridX,iGridY) && !gridManager.Grids[iGridX, iGridY].Unwalkable;
                     radio -= 1024;
                 }
-                _path = gridManager.GetPath(gridManager.GetGridX(vSelfPos.x), gridManager.GetGridY(vSelfPos.y),gridManager.GetGridX(targetPos.x), gridManager.GetGridX(targetPos.y));
+                _path = gridManager.GetPath(gridManager.GetGridX(vSelfPos.x), gridManager.GetGridY(vSelfPos.y),gridManager.GetGridX(targetPos.x), gridManager.GetGridY(targetPos.y));
                 pathProgress = 0;
             }
         }
@@ -651,7 +651,7 @@ namespace Lockstep
             int iSelfGridX = gridManager.GetGridX(vSelfPos.x);
             int iSelfGridY = gridManager.GetGridY(vSelfPos.y);
             int iTargetGridX = gridManager.GetGridX(_runaway_target.Position.x);
-            int iTargetGridY = gridManager.GetGridX(_runaway_target.Position.y);
+            int iTargetGridY = gridManager.GetGridY(_runaway_target.Position.y);
             int i = gridManager.GetGridX(vSelfPos.x - runawayPathSearchRadio);
             int j = gridManager.GetGridX(vSelfPos.x + runawayPathSearchRadio);
             int k = gridManager.GetGridY(vSelfPos.y - runawayPathSearchRadio);
@@ -736,7 +736,7 @@ namespace Lockstep
             {
                 LSAgent agent = agentManager.Agents[a];
 
-                if (agent == _agent)
+                if (agent.IsDead || agent == _agent)
                 {
                     continue;
                 }

@@ -51,7 +51,7 @@ namespace Lockstep
         /// <summary>
         /// Removes the GameEnd listener added in OnGameStart.
         /// </summary>
-        protected virtual void OnDeactivate()
+        protected override void OnDeactivate()
         {
             EventDispatcher<GameGlobalEventManager>.Instance.RemoveEventListener((int) GameGlobalEvent.GameEnd,
                 OnGameOver);
@@ -103,8 +103,9 @@ namespace Lockstep
             _rankList.Sort(RankRule);
 
             var i = 0;
-            // Only the first _rankItems.Length agents get a row and an nRank; i keeps its value
-            // for the hiding loop below.
+            for (i = 0; i < _rankList.Count; i++) _rankList[i].nRank = i + 1;
+            // Only the first _rankItems.Length agents get a row; i keeps its value for the hiding
+            // loop below.
             for (i = 0; i < _rankList.Count && i < _rankItems.Length; i++)
             {
                 _rankList[i].nRank = i + 1;
