@@ -1,5 +1,5 @@
 // Stand-in for the Consolation in-game log console, written from the game's calls: a component that keeps
-// the latest log entries (AddLog); nothing is drawn.
+// the latest log entries (AddLog) and shows each on standard output, where this run has no screen.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,6 +20,7 @@ namespace Consolation
         public static void AddLog(string message, string stackTrace, LogType type)
         {
             entries.Add(new Entry { message = message, stackTrace = stackTrace, type = type });
+            System.Console.WriteLine(message.TrimEnd('\0', '\n'));
             if (entries.Count > maxEntries) entries.RemoveAt(0);
         }
     }

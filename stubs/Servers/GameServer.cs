@@ -23,7 +23,7 @@ namespace Servers
         /// <summary>Seats of a round: play mode 1 is three against three.</summary>
         public const int MaxPlayers = 6;
         /// <summary>Seconds a round lasts (GameControl's example: 180 s, 3600 frames at 20 FPS).</summary>
-        public const int RoundSeconds = 180;
+        public static int RoundSeconds = 180;
         const ushort Login = 33901, Logout = 33902, Hello = 33907;
         const double BoardWaitSeconds = 5;
 

@@ -10,6 +10,7 @@ namespace Servers
     {
         static void Main(string[] args)
         {
+            GameServer.RoundSeconds = (int)Arg(args, "--round-seconds", 180);
             int relayPort = RelayServer.Start((int)Arg(args, "--relay-port", 18082));
             int gamePort = GameServer.Start((int)Arg(args, "--game-port", 18081), relayPort, Arg(args, "--round-wait", 5));
             int signinPort = SignInServer.Start((int)Arg(args, "--signin-port", 18080), gamePort, (uint)Arg(args, "--min-version", 0));
