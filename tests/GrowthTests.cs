@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lockstep;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 public class GrowthTests
@@ -49,5 +52,89 @@ public class GrowthTests
         manager.Simulate();
         Assert.Equal(1, leaving.Simulated);
         Assert.Equal(2, next.Simulated);
+    }
+}
+
+/// <summary>Growth in a battle run from the start: items, exp and levels, the passive offers and their effects.</summary>
+public class GrowthBattleTests : StandIns
+{
+    static Vector2d At(Component c) { return c.GetComponent<UnityLSBody>().InternalBody.Position; }
+
+    static T[] Active<T>(string node) where T : Component { return GameObject.Find(node).GetComponentsInChildren<T>(); }
+
+    static GameObject LifeBar(LSAgent hero, string part)
+    {
+        return Active<AgentLifeBar>("Canvas/Hud_Players").Select(b => b.transform).First(b => b.Find("Name").GetComponent<Text>().text == hero.AgentName).Find(part).gameObject;
+    }
+
+    /// <summary>Drags the joystick toward where() each frame until done(), then lets it go.</summary>
+    static bool Walk(LSAgent hero, Func<Vector2d> where, Func<bool> done, double seconds = 8)
+    {
+        var stick = GameObject.Find("Canvas/JoyStick").GetComponent<JoyStick>();
+        PointerEventData at = null;
+        bool ok = RunUntil(() =>
+        {
+            Vector2d d = where() - hero.Body.Position;
+            bool first = at == null;
+            at = new PointerEventData(null) { position = (Vector2)stick.transform.position + new Vector2(d.x, d.y).normalized * 100 };
+            if (first) stick.OnPointerDown(at);
+            stick.OnDrag(at);
+            return done();
+        }, seconds);
+        stick.OnPointerUp(at);
+        return ok;
+    }
+
+    [Fact]
+    public void TheFirstExpWaveIsOnTheMapAndTheHerosMagnetPullsAnItemIn()
+    {
+        var hero = (HeroAgent)StartBattle(1001);
+        ExpItem[] items = Active<ExpItem>("ItemNode");
+        Assert.Equal(new[] { 40, 5 }, new[] { "XP_01(Clone)", "XP_03(Clone)" }.Select(n => items.Count(i => i.name == n)));
+        ExpItem nearest = items.OrderBy(i => (At(i) - hero.Body.Position).FastMagnitude()).First();
+        Assert.True(Walk(hero, () => At(nearest), () => hero.TotalExp > 0));
+        Assert.False(nearest.gameObject.activeSelf);
+        Assert.Equal(nearest.name == "XP_01(Clone)" ? 5 : 20, hero.TotalExp);
+        Assert.Equal(hero.TotalExp / 100f, LifeBar(hero, "Exp").GetComponent<Image>().fillAmount);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void MapItemsFillTheirPlacesSpeedUpAndHealTheHeroTheyFlyToAndComeBack()
+    {
+        var hero = (HeroAgent)StartBattle(1001);
+        long half = hero.HP.Value / 2;
+        hero.HP.TakeDamage(half);
+        Func<AdsorbableItemBase[]> items = () => Active<AdsorbableItemBase>("ItemNodeBase");
+        Assert.True(RunUntil(() => items().Length == 4));
+        var places = new[] { new Vector2d(2048, 0), new Vector2d(-2048, 0), new Vector2d(0, 2048), new Vector2d(0, -2048) };
+        Assert.Equal(places.OrderBy(p => p.x).ThenBy(p => p.y), items().Select(At).OrderBy(p => p.x).ThenBy(p => p.y));
+
+        var speed = items().OfType<SpeedUpItem>().OrderBy(i => (At(i) - hero.Body.Position).FastMagnitude()).First();
+        Vector2d speedPlace = At(speed);
+        Assert.True(Walk(hero, () => speedPlace, () => hero.IsHaveBuff((int)BuffType.SpeedUp), 12));
+        Assert.Equal(hero.Velocity._base * 3 / 2, hero.Velocity.Value);
+        var heal = items().OfType<HPItem>().OrderBy(i => (At(i) - hero.Body.Position).FastMagnitude()).First();
+        Assert.True(Walk(hero, () => At(heal), () => hero.HP.CurrentHealth > half));
+        Assert.Equal(half + hero.HP.Value * 307 / 1024, hero.HP.CurrentHealth);
+        Assert.True(RunUntil(() => items().Select(At).Contains(speedPlace), 4));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void ThePanelOffersThreeGeneralPassivesAndTheChoiceComesBackAsSelectSkill()
+    {
+        var hero = (HeroAgent)StartBattle(1001);
+        string[] offered = Enumerable.Range(1, 3).Select(i => GameObject.Find("Canvas/SelectSkillPanel/Skill" + i).GetComponent<Image>().sprite.name).ToArray();
+        Assert.Equal(3, offered.Distinct().Count());
+        Assert.All(offered, o => Assert.True(Enum.IsDefined(typeof(PassiveAbilitiesID), o.Substring(5)) && (int)Enum.Parse(typeof(PassiveAbilitiesID), o.Substring(5)) < 2000));
+        Click("Canvas/SelectSkillPanel/Skill2");
+        int chosen = (int)Enum.Parse(typeof(PassiveAbilitiesID), offered[1].Substring(5));
+        Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[0] != 0));
+        Assert.Equal(chosen, hero.ObtainedPassiveSkills[0]);
+        Assert.Equal(1, hero.FindPassiveAbility(chosen).Level);
+        Assert.Null(GameObject.Find("Canvas/SelectSkillPanel"));
+        Assert.Equal(offered[1] + "_Small", GameObject.Find("Canvas/SelectedSkillPanel/SelectedSkill(Clone)").GetComponent<Image>().sprite.name);
+        Assert.Empty(EngineLoop.Exceptions);
     }
 }

@@ -70,7 +70,7 @@ namespace Lockstep
                 GameObject _obj = GameObject.Instantiate<GameObject>(objReal[OBJIndex_Heal], itemNodeBase.transform);
                 _obj.SetActive(false);
                 healObjPool[n] = _obj;
-                HPItem hpItem = _obj.GetComponentInChildren<HPItem>();
+                HPItem hpItem = _obj.GetComponentInChildren<HPItem>(true);
                 if (hpItem != null)
                 {
                     // Copies n so each closure keeps its own pool index instead of sharing the
@@ -86,7 +86,7 @@ namespace Lockstep
                 GameObject _obj = GameObject.Instantiate<GameObject>(objReal[OBJIndex_SpeedUp], itemNodeBase.transform);
                 _obj.SetActive(false);
                 speedUpObjPool[n] = _obj;
-                SpeedUpItem speedUpItem = _obj.GetComponentInChildren<SpeedUpItem>();
+                SpeedUpItem speedUpItem = _obj.GetComponentInChildren<SpeedUpItem>(true);
                 if (speedUpItem != null)
                 {
                     int index = n;
