@@ -158,19 +158,4 @@ public class RelayTests : StandIns
         var head = new BinaryReader(s).ReadBytes(5);
         return head.Concat(new BinaryReader(s).ReadBytes(head[1] << 24 | head[2] << 16 | head[3] << 8 | head[4])).ToArray();
     }
-
-    /// <summary>A frame's records as "seat:payload", read as CommandManager reads them.</summary>
-    static List<string> Records(byte[] frame)
-    {
-        var list = new List<string>();
-        var buf = new TdrReadBuf(ref frame, frame.Length);
-        int seat = 0, len = 0;
-        while (buf.getLeftSize() > 0 && buf.readVarInt32(ref seat) == 0 && buf.readVarInt32(ref len) == 0)
-        {
-            var payload = new byte[len];
-            buf.readBytes(ref payload, len);
-            list.Add(seat + ":" + BitConverter.ToString(payload));
-        }
-        return list;
-    }
 }
