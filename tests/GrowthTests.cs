@@ -122,7 +122,7 @@ public class GrowthBattleTests : StandIns
     }
 
     [Fact]
-    public void ThePanelOffersThreeGeneralPassivesAndTheChoiceComesBackAsSelectSkill()
+    public void ThePanelOffersThreeGeneralPassivesAndTheChoiceTravelsAsSelectSkillToEveryClient()
     {
         var hero = (HeroAgent)StartBattle(1001);
         string[] offered = Enumerable.Range(1, 3).Select(i => GameObject.Find("Canvas/SelectSkillPanel/Skill" + i).GetComponent<Image>().sprite.name).ToArray();
@@ -135,6 +135,35 @@ public class GrowthBattleTests : StandIns
         Assert.Equal(1, hero.FindPassiveAbility(chosen).Level);
         Assert.Null(GameObject.Find("Canvas/SelectSkillPanel"));
         Assert.Equal(offered[1] + "_Small", GameObject.Find("Canvas/SelectedSkillPanel/SelectedSkill(Clone)").GetComponent<Image>().sprite.name);
+
+        Restart(); // the same player's next run catches up from the round's frames, as every client does
+        Assert.True(RunUntil(() => LocalAgent() != null && ((HeroAgent)LocalAgent()).ObtainedPassiveSkills[0] == chosen, 8));
+        Assert.Equal(1, ((HeroAgent)LocalAgent()).FindPassiveAbility(chosen).Level);
+        Assert.Null(GameObject.Find("Canvas/SelectSkillPanel"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void ExpRaisesTheLevelAndEachEvenLevelLearnsTheHerosOwnSkillShownOnItsButton()
+    {
+        var hero = (HeroAgent)StartBattle(1001);
+        hero.AddExp(99);
+        Assert.Equal(1, hero.Level);
+        hero.AddExp(1); // as the items and kills give it
+        Assert.Equal(new object[] { 2, 0, 225280L, 225280L }, new object[] { hero.Level, hero.ExpOfLevel, hero.HP.Value, hero.HP.CurrentHealth });
+        Assert.Equal("2", LifeBar(hero, "Level").GetComponent<Text>().text);
+        Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[1] == (int)PassiveAbilitiesID.ThreeAttacks));
+        Assert.Equal("Icon_ThreeAttacks", GameObject.Find("Canvas/BtnAttack/Image1001").GetComponent<Image>().sprite.name);
+        Assert.True(GameObject.Find("Canvas/BtnAttackShengji").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Base Layer.BtnShengji"));
+        Assert.True(RunUntil(() => GameObject.Find("Canvas/BtnAttackShengji") == null, 1));
+
+        hero.AddExp(120 + 140 + 10);
+        Assert.Equal(new[] { 4, 10 }, new[] { hero.Level, hero.ExpOfLevel });
+        Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[3] == (int)PassiveAbilitiesID.RefreshCDWhenKill));
+        Assert.Equal("Icon_RefreshCDWhenKill", GameObject.Find("Canvas/BtnSkill/Image1001").GetComponent<Image>().sprite.name);
+        Assert.NotNull(GameObject.Find("Canvas/BtnSkillShengji"));
+        hero.AddExp(1000);
+        Assert.Equal(new[] { 5, 5 }, new[] { hero.MaxLevel, hero.Level });
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
