@@ -166,4 +166,51 @@ public class GrowthBattleTests : StandIns
         Assert.Equal(new[] { 5, 5 }, new[] { hero.MaxLevel, hero.Level });
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void OffersWaitTheirTurnAndASkillIsTakenOnlyAtAFreeReachedLevelOfItsKind()
+    {
+        var hero = (HeroAgent)StartBattle(1001);
+        hero.ObtainPassiveSkill(2001, 1); // a hero skill at an odd level
+        hero.ObtainPassiveSkill(1001, 2); // a level not reached
+        hero.ObtainPassiveSkill(1011, 1); // no such skill
+        hero.AddExp(220);
+        Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[1] != 0));
+        SelectSkillHandler[] offer = Active<SelectSkillHandler>("Canvas/SelectSkillPanel");
+        Assert.All(offer, h => Assert.Equal(1, h.Level)); // level 3's offer waits behind level 1's
+        hero.ObtainPassiveSkill(1001, 1);
+        Assert.All(offer, h => Assert.Equal(3, h.Level));
+        hero.ObtainPassiveSkill(1003, 1); // level 1 is taken
+        hero.ObtainPassiveSkill(1003, 2); // a general skill at an even level
+        hero.ObtainPassiveSkill(1001, 3); // the same skill again goes up a level
+        Assert.Equal(new[] { 1001, 2001, 1001, 0, 0 }, hero.ObtainedPassiveSkills);
+        Assert.Equal(2, hero.FindPassiveAbility(1001).Level);
+        Assert.Null(hero.FindPassiveAbility(1003));
+        Assert.Equal(245760L + 40960L, hero.HP.Value);
+        Assert.Equal("2", GameObject.Find("Canvas/SelectedSkillPanel/SelectedSkill(Clone)/Level").GetComponent<Text>().text);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void EachGeneralPassiveChangesWhatItNames()
+    {
+        var hero = (HeroAgent)StartBattle(1001);
+        long hp = hero.HP.Value, speed = hero.Velocity.Value, damage = hero.Damage.Value;
+        Action<int> take = id => { hero.ObtainedPassiveSkills[0] = 0; hero.ObtainPassiveSkill(id, 1); }; // level 1's slot freed for each
+        take(1001);
+        take(1003);
+        take(1008);
+        take(1010);
+        take(1004);
+        Assert.Equal(new[] { hp + 20480, speed + 10, damage + 4096, 10, 10 },
+            new[] { hero.HP.Value, hero.Velocity.Value, hero.Damage.Value, hero.CritProp.Value, ((StunAbility)hero.FindPassiveAbility(1004)).Probability });
+        take(1005);
+        hero.AddExp(50);
+        Assert.Equal(55, hero.TotalExp);
+        take(1002);
+        hero.HP.TakeDamage(20480);
+        Assert.True(RunUntil(() => hero.HP.CurrentHealth > hero.HP.Value - 20480));
+        Assert.Equal(hero.HP.Value - 20480 + 4096, hero.HP.CurrentHealth);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
