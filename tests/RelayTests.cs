@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using Lockstep;
 using Servers;
@@ -131,32 +130,6 @@ public class RelayTests : StandIns
         Join(5001, 11, round);
         Assert.True(RunUntil(() => heard.Contains("relogin")));
         Assert.DoesNotContain("break", heard);
-    }
-
-    /// <summary>A second client, on the relay's wire (stubs/native/relaylib.c): HELLO, then its LOAD message.</summary>
-    static Stream Join(uint uin, short token, Round round)
-    {
-        Stream s = new TcpClient("127.0.0.1", RelayPort).GetStream();
-        s.ReadTimeout = 5000;
-        byte[] hello = Message(1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
-        BitConverter.GetBytes(uin).Reverse().ToArray().CopyTo(hello, 5);
-        hello[9] = (byte)(token >> 8);
-        hello[10] = (byte)token;
-        BitConverter.GetBytes(round.Id).Reverse().ToArray().CopyTo(hello, 11);
-        s.Write(hello, 0, hello.Length);
-        Assert.Equal(1, Read(s)[0]);
-        return s;
-    }
-
-    static byte[] Message(byte type, params byte[] body)
-    {
-        return new[] { type, (byte)0, (byte)0, (byte)0, (byte)body.Length }.Concat(body).ToArray();
-    }
-
-    static byte[] Read(Stream s)
-    {
-        var head = new BinaryReader(s).ReadBytes(5);
-        return head.Concat(new BinaryReader(s).ReadBytes(head[1] << 24 | head[2] << 16 | head[3] << 8 | head[4])).ToArray();
     }
 
     /// <summary>A frame's records as "seat:payload", read as CommandManager reads them.</summary>
