@@ -11,16 +11,19 @@ public class HeroTests : StandIns
     HeroAgent hero, foe;
     Stream foeRelay;
 
-    /// <summary>The local hero, at the centre, and a foe that a second player of the round brings in on a raw
-    /// relay connection (seat 1) and that stands the given distance ahead of the hero.</summary>
-    void Duel(int heroId, int foeHeroId, long ahead = 1229)
+    /// <summary>The local hero, at the centre, alone in its round (no seat left for AI players), and a foe that a
+    /// second player brings in on a raw relay connection (seat 1), a hero of the same kind that stands the given
+    /// distance ahead.</summary>
+    void Duel(int heroId, long ahead = 1229)
     {
-        hero = StartBattle(heroId) as HeroAgent;
+        GameServer.MaxPlayers = 1;
+        try { hero = StartBattle(heroId) as HeroAgent; }
+        finally { GameServer.MaxPlayers = 6; }
         Round round = Rounds.Find(GameStateCenter.Instance.ullRoundID);
-        var player = new RoundPlayer { Uin = 7001, Seat = 1, Token = 7, HeroId = foeHeroId };
+        var player = new RoundPlayer { Uin = 7001, Seat = 1, Token = 7 };
         lock (round.Players) round.Players.Add(player);
         foeRelay = Join(player.Uin, player.Token, round);
-        Order(CommandID.UserEnter, foeHeroId, 1, 7001, 0);
+        Order(CommandID.UserEnter, heroId, 1, 7001, 0);
         var agents = ManagerContext.GetManager(Managers.AgentManager) as AgentManager;
         Assert.True(RunUntil(() => (foe = agents.GetAgent(1) as HeroAgent) != null));
         hero.Body.Position = Vector2d.zero;
@@ -50,7 +53,7 @@ public class HeroTests : StandIns
     [InlineData(1003)]
     public void TheChosenHerosBasicAttackHitsTheFoeInFront(int heroId)
     {
-        Duel(heroId, heroId);
+        Duel(heroId);
         Assert.Equal(heroId, hero.AgentID);
         Press("/Canvas/BtnAttack");
         Assert.True(RunUntil(() => foe.IsAttacked));
@@ -69,7 +72,7 @@ public class HeroTests : StandIns
     [Fact]
     public void BladesJumpLandsAheadAndSlamsTheFoeThere()
     {
-        Duel(1001, 1001, 3072);
+        Duel(1001, 3072);
         Press("/Canvas/BtnSkill");
         Assert.True(RunUntil(() => hero.IsDamageImmunity));
         Assert.True(RunUntil(() => Hp(foe) < 200));
@@ -81,7 +84,7 @@ public class HeroTests : StandIns
     [Fact]
     public void RosasSlowFieldSlowsTheFoeUntilItEnds()
     {
-        Duel(1002, 1002, 3072);
+        Duel(1002, 3072);
         Press("/Canvas/BtnSkill");
         Assert.True(RunUntil(() => foe.Velocity.Value == 51));
         Assert.True(foe.IsHaveBuff(BuffType.RosaSlowDown));
@@ -94,7 +97,7 @@ public class HeroTests : StandIns
     [InlineData(true)]
     public void SamuraisParryTakesNoDamageAndHisCounterHitsBack(bool counter)
     {
-        Duel(1003, 1003);
+        Duel(1003);
         if (counter)
         {
             hero.AddExp(100);
@@ -121,7 +124,7 @@ public class HeroTests : StandIns
     [Fact]
     public void DamageNumbersAndLifeBarsFollowTheHeroes()
     {
-        Duel(1001, 1001);
+        Duel(1001);
         Transform hud = GameObject.Find("/Canvas/Hud_Players").transform;
         Vector2 barAt = (Bar(foe).transform as RectTransform).anchoredPosition;
         Press("/Canvas/BtnAttack");
@@ -140,7 +143,7 @@ public class HeroTests : StandIns
     [Fact]
     public void AHeroAtZeroHpDiesDropsExpAndIsRebornAtAFreeCell()
     {
-        Duel(1001, 1001);
+        Duel(1001);
         hero.AddExp(100);
         Order(CommandID.SelectSkill, 1009, 1);
         Assert.True(RunUntil(() => foe.ObtainedPassiveSkills[0] == 1009));
@@ -166,7 +169,7 @@ public class HeroTests : StandIns
     [Fact]
     public void DamageCritsAndReachesOnlyLivingHeroesInItsSectorAndRange()
     {
-        Duel(1001, 1001);
+        Duel(1001);
         DamageEffect blade = hero.AttackAbility.Damage;
         long damage = 40 * FixedMath.One;
         System.Func<long, int> hitAt = ahead =>
@@ -192,7 +195,7 @@ public class HeroTests : StandIns
     [Fact]
     public void AStunStopsTheHeroEndsTheHitAndARepeatRestartsIt()
     {
-        Duel(1003, 1003);
+        Duel(1003);
         Order(CommandID.Attack, 0, 0);
         Assert.True(RunUntil(() => hero.IsAttacked));
         hero.AddBuff(BuffType.Stunned, 10, new StunedBuff());

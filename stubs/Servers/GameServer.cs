@@ -20,8 +20,8 @@ namespace Servers
 {
     public static class GameServer
     {
-        /// <summary>Seats of a round: play mode 1 is three against three.</summary>
-        public const int MaxPlayers = 6;
+        /// <summary>Seats of a round: play mode 1 is three against three (a test may seat fewer).</summary>
+        public static int MaxPlayers = 6;
         /// <summary>Seconds a round lasts (GameControl's example: 180 s, 3600 frames at 20 FPS).</summary>
         public static int RoundSeconds = 180;
         const ushort Login = 33901, Logout = 33902, Hello = 33907;
