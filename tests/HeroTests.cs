@@ -28,7 +28,7 @@ public class HeroTests : StandIns
         Assert.True(RunUntil(() => (foe = agents.GetAgent(1) as HeroAgent) != null));
         hero.Body.Position = Vector2d.zero;
         foe.Body.Position = hero.Body.Forward * ahead;
-        RunUntil(() => false, 0.2);
+        Frames(2);
     }
 
     /// <summary>A command from the foe's player, framed as RelaySvr.SendFrameMsg frames it.</summary>
@@ -48,16 +48,22 @@ public class HeroTests : StandIns
     }
 
     [Theory]
-    [InlineData(1001)]
-    [InlineData(1002)]
-    [InlineData(1003)]
-    public void TheChosenHerosBasicAttackHitsTheFoeInFront(int heroId)
+    [InlineData(1001, 1229, 0)]
+    [InlineData(1002, 1229, 0)]
+    [InlineData(1003, 1229, 0)]
+    [InlineData(1003, 3072, 360)]
+    public void TheChosenHerosBasicAttackHitsTheFoeInReach(int heroId, long ahead, int exp)
     {
-        Duel(heroId);
+        Duel(heroId, ahead);
         Assert.Equal(heroId, hero.AgentID);
+        if (exp > 0)
+        {
+            hero.AddExp(exp);
+            Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[3] != 0));
+        }
         Press("/Canvas/BtnAttack");
         Assert.True(RunUntil(() => foe.IsAttacked));
-        Assert.Equal(160, FixedMath.RoundToInt(foe.HP.CurrentHealth));
+        Assert.Equal(200 - FixedMath.RoundToInt(hero.Damage.Value), Hp(foe));
         Assert.True(RunUntil(() => !foe.IsAttacked));
         Assert.Empty(EngineLoop.Exceptions);
     }
@@ -65,6 +71,14 @@ public class HeroTests : StandIns
     static AgentLifeBar Bar(LSAgent agent)
     {
         return GameObject.Find("/Canvas/Hud_Players").GetComponentsInChildren<AgentLifeBar>(true).Single(b => b._agent == agent);
+    }
+
+    /// <summary>Runs until the battle has simulated n more logic frames.</summary>
+    static void Frames(int n)
+    {
+        var lockstep = ManagerContext.GetManager(Managers.LockstepManager) as LockstepManager;
+        int end = lockstep.FrameCount + n;
+        Assert.True(RunUntil(() => lockstep.FrameCount >= end));
     }
 
     static int Hp(LSAgent agent) { return FixedMath.RoundToInt(agent.HP.CurrentHealth); }
@@ -175,7 +189,7 @@ public class HeroTests : StandIns
         System.Func<long, int> hitAt = ahead =>
         {
             foe.Body.Position = hero.Body.Forward * ahead;
-            RunUntil(() => false, 0.15);
+            Frames(2);
             int before = Hp(foe);
             blade.Setup(hero, damage, hero.Body.Position, hero.Body.Forward);
             blade.Apply();
@@ -201,9 +215,9 @@ public class HeroTests : StandIns
         hero.AddBuff(BuffType.Stunned, 10, new StunedBuff());
         Assert.True(hero.IsStuned && !hero.IsAttacked && !hero.IsAbleToMove);
         Assert.NotNull(hero.transform.Find("StunedPoint/buff_yunxuan(Clone)"));
-        RunUntil(() => false, 0.3);
+        Frames(6);
         hero.AddBuff(BuffType.Stunned, 10, new StunedBuff());
-        RunUntil(() => false, 0.3);
+        Frames(6);
         Assert.True(hero.IsStuned);
         Assert.True(RunUntil(() => !hero.IsStuned));
         Assert.True(hero.IsAbleToMove);
