@@ -36,8 +36,9 @@ namespace Servers
         static Round waiting;
         static DateTime waitingSince;
         static ulong lastRoundId;
-        static int relayPort;
-        static double roundWait;
+        public static int RelayPort;
+        /// <summary>Seconds a round waits for more players before it starts.</summary>
+        public static double RoundWait;
 
         class Connection
         {
@@ -48,8 +49,8 @@ namespace Servers
         /// <summary>Starts listening; answers the port it listens on.</summary>
         public static int Start(int port, int relayServerPort, double roundWaitSeconds)
         {
-            relayPort = relayServerPort;
-            roundWait = roundWaitSeconds;
+            RelayPort = relayServerPort;
+            RoundWait = roundWaitSeconds;
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             new Thread(() => { while (true) { TcpClient c = listener.AcceptTcpClient(); new Thread(() => Serve(c)) { IsBackground = true }.Start(); } }) { IsBackground = true }.Start();
@@ -74,6 +75,12 @@ namespace Servers
             if (reporter == null) return null;
             var balance = ProtoBuf.Serializer.Deserialize<Lockstep.ReqBalance>(new MemoryStream(reporter.Balance));
             return balance.reqInfo.Find(b => b.nUIN == player.Uin);
+        }
+
+        /// <summary>Drops the player's connection, as a broken link would.</summary>
+        public static void Drop(uint uin)
+        {
+            lock (gate) { Connection c; if (online.TryGetValue(uin, out c)) c.Stream.Close(); }
         }
 
         static void Serve(TcpClient client)
@@ -198,7 +205,7 @@ namespace Servers
         /// <summary>Every 0.1 s: starts the waiting round once its wait is over and sends the boards of finished rounds.</summary>
         static void Tick()
         {
-            if (waiting != null && waiting.Players.Count > 0 && (DateTime.UtcNow - waitingSince).TotalSeconds >= roundWait) StartRound();
+            if (waiting != null && waiting.Players.Count > 0 && (DateTime.UtcNow - waitingSince).TotalSeconds >= RoundWait) StartRound();
             foreach (Round r in started.Where(r => r.Finished && !boarded.Contains(r.Id)).ToList())
             {
                 if (!finishedAt.ContainsKey(r.Id)) finishedAt[r.Id] = DateTime.UtcNow;
@@ -232,7 +239,7 @@ namespace Servers
             {
                 iPlayMode = 1, ullRoundID = r.Id, nSeatID = player.Seat, nRelayToken = player.Token,
                 chRelayConnAddrNum = 1,
-                astRelayConnAddr = new[] { new TGameRelayConnAddr { nProtocolType = 1, nIPLen = (short)ip.Length, szIP = (sbyte[])(object)ip, chPortNum = 1, Port = new[] { (ushort)relayPort } } },
+                astRelayConnAddr = new[] { new TGameRelayConnAddr { nProtocolType = 1, nIPLen = (short)ip.Length, szIP = (sbyte[])(object)ip, chPortNum = 1, Port = new[] { (ushort)RelayPort } } },
                 bCfgAttrNum = (byte)cfg.Length, CfgAttr = cfg,
                 nEnterRoundNum = (short)r.Players.Count,
                 astEnterRoundInfo = r.Players.Select(p => new TEnterRoundInfo { iPlayerID = (int)p.Uin, bIntAttrNum = 1, IntAttr = new[] { p.HeroId } }).ToArray(),

@@ -16,13 +16,14 @@ namespace Servers
     {
         const string Cgi = "/cgi-bin/CommonMobileCGI/";
         static int gamePort;
-        static uint minVersion;
+        /// <summary>The lowest clientversion signed in; older clients are told to update.</summary>
+        public static uint MinVersion;
 
         /// <summary>Starts listening; answers the port it listens on.</summary>
         public static int Start(int port, int gameServerPort, uint minClientVersion)
         {
             gamePort = gameServerPort;
-            minVersion = minClientVersion;
+            MinVersion = minClientVersion;
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             new Thread(() => { while (true) { TcpClient c = listener.AcceptTcpClient(); ThreadPool.QueueUserWorkItem(_ => Serve(c)); } }) { IsBackground = true }.Start();
@@ -62,7 +63,7 @@ namespace Servers
             switch (uri.AbsolutePath)
             {
                 case Cgi + "TaptapLogin":
-                    if (version < minVersion)
+                    if (version < MinVersion)
                     {
                         return JsonSerializer.Serialize(new { result = 16, resultstr = "old version", versionurl = "http://127.0.0.1/download", versiontip = "A new version is available" });
                     }
