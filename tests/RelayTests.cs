@@ -134,7 +134,7 @@ public class RelayTests : StandIns
     }
 
     /// <summary>A second client, on the relay's wire (stubs/native/relaylib.c): HELLO, then its LOAD message.</summary>
-    static Stream Join(uint uin, short token, Round round)
+    internal static Stream Join(uint uin, short token, Round round)
     {
         Stream s = new TcpClient("127.0.0.1", RelayPort).GetStream();
         s.ReadTimeout = 5000;

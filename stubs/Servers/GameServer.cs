@@ -180,9 +180,10 @@ namespace Servers
 
         static void Join(Connection conn, int heroId)
         {
-            Round rejoin = conn.Player != null && heroId == -1 ? Rounds.Unfinished(conn.Player.Uin) : null;
+            Round rejoin = conn.Player != null ? Rounds.Unfinished(conn.Player.Uin) : null;
             EnCodeResult result = conn.Player == null ? EnCodeResult.EN_CODE_CLIENT_NOT_FOUND_PLAYER
-                : heroId == -1 && rejoin == null ? EnCodeResult.EN_CODE_CLIENT_NOT_FOUND_ROUND : EnCodeResult.EN_CODE_RESULT_OK;
+                : heroId == -1 && rejoin == null ? EnCodeResult.EN_CODE_CLIENT_NOT_FOUND_ROUND
+                : heroId != -1 && rejoin != null ? EnCodeResult.EN_CODE_SVR_ROUND_OBJ_REPEAT : EnCodeResult.EN_CODE_RESULT_OK;
             Send(conn, MessageID.MSGID_XGAME_REQ_JOIN_ROUND, SvrMsgType.eumSvrMsgTypeResponse, new CRspJoinRoundXGame { iResultID = (int)result });
             if (result != EnCodeResult.EN_CODE_RESULT_OK) return;
             if (rejoin != null)
