@@ -39,3 +39,19 @@ public class EventDispatcherTests
         Assert.Equal(1, count);
     }
 }
+
+public class MvcLinkTests : StandIns
+{
+    [Fact]
+    public void AControlsSinksPointAtItsViewAndItsModelsAtTheControlUntilTheViewGoes()
+    {
+        StartToLobby();
+        LobbyControl lobby = ControlContainer.Instance.QueryControl<LobbyControl>();
+        Assert.IsType<LobbyView>(lobby.onJoinGameResult.Target);
+        Assert.Same(lobby, ModelContainer.Instance.GetModel<LobbyModel>().onJoinRoundReqResult.Target);
+
+        ResourcesManager.LoadScene("LoginScene");
+        Assert.True(RunUntil(() => lobby.onJoinGameResult == null));
+        Assert.Same(lobby, ModelContainer.Instance.GetModel<LobbyModel>().onJoinRoundReqResult.Target);
+    }
+}
