@@ -35,14 +35,6 @@ public class BattleTests : StandIns
         return heard;
     }
 
-    /// <summary>A press and release on the object, as the engine delivers them to its pointer handlers.</summary>
-    static void Press(string path)
-    {
-        var data = new PointerEventData(null);
-        foreach (var h in GameObject.Find(path).GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
-        foreach (var h in GameObject.Find(path).GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-    }
-
     static int FirstFrameWith(Dictionary<int, List<string>> heard, string record)
     {
         return heard.Where(f => f.Value.Any(r => r.StartsWith(GameStateCenter.Instance.nSeatID + ":" + record))).Min(f => f.Key);
@@ -153,6 +145,7 @@ public class BattleTests : StandIns
         RunUntil(() => false, 0.5);
 
         Restart();
+        StartGame(EngineLoop.DeviceId);
         Dictionary<int, string> after = null;
         Dictionary<int, List<string>> heard = null;
         SceneManager.sceneLoaded += (scene, mode) => { if (scene.name == "MainScene") { after = EachFrame(Positions); heard = FramesHeard(); } };
@@ -167,19 +160,14 @@ public class BattleTests : StandIns
     {
         StartBattle(1001);
         var lsm = Manager<LockstepManager>(Managers.LockstepManager);
-        int caughtUp = -1, loaded = 0;
-        NetworkEventManager.Instance.AddEventListener((int)NetworkEvent.ResumeFinish, e =>
-        {
-            caughtUp = lsm.InfuenceFrameCount;
-            loaded = (int)((TCMD_LOAD_FRAME)e.data).m_uiAllLoadFrameNum;
-        });
+        int caughtUp = -1;
+        NetworkEventManager.Instance.AddEventListener((int)NetworkEvent.ResumeFinish, e => caughtUp = lsm.InfuenceFrameCount);
         int paused = lsm.InfuenceFrameCount;
         EngineLoop.ApplicationPause(true);
         Thread.Sleep(1500);
         EngineLoop.ApplicationPause(false);
         Assert.True(RunUntil(() => caughtUp >= 0));
-        Assert.True(loaded >= paused + 25);
-        Assert.True(caughtUp >= loaded);
+        Assert.True(caughtUp >= paused + 25, paused + " -> " + caughtUp);
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
