@@ -67,6 +67,15 @@ public class GrowthBattleTests : StandIns
         return Active<AgentLifeBar>("Canvas/Hud_Players").Select(b => b.transform).First(b => b.Find("Name").GetComponent<Text>().text == hero.AgentName).Find(part).gameObject;
     }
 
+    /// <summary>A battle whose hero stands at the centre, between the map items' places, with the exp in its reach taken.</summary>
+    static HeroAgent AtCentre()
+    {
+        var hero = (HeroAgent)StartBattle(1001);
+        hero.Body.Position = Vector2d.zero;
+        Frames(12);
+        return hero;
+    }
+
     /// <summary>Drags the joystick toward where() each frame until done(), then lets it go.</summary>
     static bool Walk(LSAgent hero, Func<Vector2d> where, Func<bool> done, double seconds = 8)
     {
@@ -102,7 +111,7 @@ public class GrowthBattleTests : StandIns
     [Fact]
     public void MapItemsFillTheirPlacesSpeedUpAndHealTheHeroTheyFlyToAndComeBack()
     {
-        var hero = (HeroAgent)StartBattle(1001);
+        var hero = AtCentre();
         long half = hero.HP.Value / 2;
         hero.HP.TakeDamage(half);
         Func<AdsorbableItemBase[]> items = () => Active<AdsorbableItemBase>("ItemNodeBase");
@@ -112,7 +121,7 @@ public class GrowthBattleTests : StandIns
 
         var speed = items().OfType<SpeedUpItem>().OrderBy(i => (At(i) - hero.Body.Position).FastMagnitude()).First();
         Vector2d speedPlace = At(speed);
-        Assert.True(Walk(hero, () => speedPlace, () => hero.IsHaveBuff((int)BuffType.SpeedUp), 12));
+        Assert.True(Walk(hero, () => speedPlace, () => hero.IsHaveBuff((int)BuffType.SpeedUp)));
         Assert.Equal(hero.Velocity._base * 3 / 2, hero.Velocity.Value);
         var heal = items().OfType<HPItem>().OrderBy(i => (At(i) - hero.Body.Position).FastMagnitude()).First();
         Assert.True(Walk(hero, () => At(heal), () => hero.HP.CurrentHealth > half));
@@ -137,6 +146,7 @@ public class GrowthBattleTests : StandIns
         Assert.Equal(offered[1] + "_Small", GameObject.Find("Canvas/SelectedSkillPanel/SelectedSkill(Clone)").GetComponent<Image>().sprite.name);
 
         Restart(); // the same player's next run catches up from the round's frames, as every client does
+        StartGame(EngineLoop.DeviceId);
         Assert.True(RunUntil(() => LocalAgent() != null && ((HeroAgent)LocalAgent()).ObtainedPassiveSkills[0] == chosen, 8));
         Assert.Equal(1, ((HeroAgent)LocalAgent()).FindPassiveAbility(chosen).Level);
         Assert.Null(GameObject.Find("Canvas/SelectSkillPanel"));
@@ -146,8 +156,8 @@ public class GrowthBattleTests : StandIns
     [Fact]
     public void ExpRaisesTheLevelAndEachEvenLevelLearnsTheHerosOwnSkillShownOnItsButton()
     {
-        var hero = (HeroAgent)StartBattle(1001);
-        hero.AddExp(99);
+        var hero = AtCentre();
+        hero.AddExp(99 - hero.TotalExp);
         Assert.Equal(1, hero.Level);
         hero.AddExp(1); // as the items and kills give it
         Assert.Equal(new object[] { 2, 0, 225280L, 225280L }, new object[] { hero.Level, hero.ExpOfLevel, hero.HP.Value, hero.HP.CurrentHealth });
@@ -170,7 +180,7 @@ public class GrowthBattleTests : StandIns
     [Fact]
     public void OffersWaitTheirTurnAndASkillIsTakenOnlyAtAFreeReachedLevelOfItsKind()
     {
-        var hero = (HeroAgent)StartBattle(1001);
+        var hero = AtCentre();
         hero.ObtainPassiveSkill(2001, 1); // a hero skill at an odd level
         hero.ObtainPassiveSkill(1001, 2); // a level not reached
         hero.ObtainPassiveSkill(1011, 1); // no such skill
@@ -194,7 +204,7 @@ public class GrowthBattleTests : StandIns
     [Fact]
     public void EachGeneralPassiveChangesWhatItNames()
     {
-        var hero = (HeroAgent)StartBattle(1001);
+        var hero = AtCentre();
         long hp = hero.HP.Value, speed = hero.Velocity.Value, damage = hero.Damage.Value;
         Action<int> take = id => { hero.ObtainedPassiveSkills[0] = 0; hero.ObtainPassiveSkill(id, 1); }; // level 1's slot freed for each
         take(1001);
@@ -205,12 +215,45 @@ public class GrowthBattleTests : StandIns
         Assert.Equal(new[] { hp + 20480, speed + 10, damage + 4096, 10, 10 },
             new[] { hero.HP.Value, hero.Velocity.Value, hero.Damage.Value, hero.CritProp.Value, ((StunAbility)hero.FindPassiveAbility(1004)).Probability });
         take(1005);
+        int had = hero.TotalExp;
         hero.AddExp(50);
-        Assert.Equal(55, hero.TotalExp);
+        Assert.Equal(had + 55, hero.TotalExp);
         take(1002);
         hero.HP.TakeDamage(20480);
         Assert.True(RunUntil(() => hero.HP.CurrentHealth > hero.HP.Value - 20480));
         Assert.Equal(hero.HP.Value - 20480 + 4096, hero.HP.CurrentHealth);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void DyingLosesExpAndLevelsAndDropsItemsTheKillerPicksUp()
+    {
+        Duel(1001);
+        Frames(12); // what lay in reach of the two at the centre is pulled in
+        hero.AddExp(360 - hero.TotalExp);
+        int foeHad = foe.TotalExp;
+        hero.ObtainPassiveSkill(1007, 1);
+        Order(CommandID.SelectSkill, 1006, 1);
+        Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[3] == 2002 && foe.ObtainedPassiveSkills[0] == 1006));
+        foe.HP.TakeDamage(51200);
+        hero.HP.HealthAmount = FixedMath.One;
+        Order(CommandID.Attack, -1024, 0);
+        Assert.True(RunUntil(() => hero.IsDead));
+        // 30% of 360 lost, less 30% of that (1007): 76; the killer gets 20% of it, and heals 15% of its 40 damage (1006)
+        Assert.Equal(new object[] { 284, foeHad + 15, 156L << 10 }, new object[] { hero.TotalExp, foe.TotalExp, foe.HP.CurrentHealth });
+        ExpItem[] drops = Active<ExpItem>("ItemNode").Where(i => i.name == "XP_03(Clone)" && (At(i) - hero.Body.Position).FastMagnitude() < 1280L * 1280).ToArray();
+        Assert.Equal(4, drops.Length); // 120% of 76 in 20s
+        Assert.True(RunUntil(() => !foe.AttackAbility.IsCasting));
+        Order(CommandID.Move, -1024, 0);
+        Assert.True(RunUntil(() => drops.All(i => !i.gameObject.activeSelf), 2));
+        Assert.True(foe.TotalExp >= foeHad + 15 + 4 * 20);
+        Order(CommandID.Move, 0, 0);
+
+        Assert.True(RunUntil(() => !hero.IsDead));
+        Assert.Equal(new[] { 3, 64 }, new[] { hero.Level, hero.ExpOfLevel });
+        Assert.Equal(new[] { 1007, 2001, 0, 0, 0 }, hero.ObtainedPassiveSkills);
+        Assert.NotNull(GameObject.Find("Canvas/BtnSkillJiangji"));
+        Assert.True(RunUntil(() => GameObject.Find("Canvas/BtnSkill/Image1001").GetComponent<Image>().sprite.name == "IC_Skills_Blade_Jump", 1));
         Assert.Empty(EngineLoop.Exceptions);
     }
 }
