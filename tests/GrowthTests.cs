@@ -70,7 +70,7 @@ public class GrowthBattleTests : StandIns
     /// <summary>A battle whose hero stands at the centre, between the map items' places, with the exp in its reach taken.</summary>
     static HeroAgent AtCentre()
     {
-        var hero = StartAlone(1001);
+        var hero = (HeroAgent)StartBattle(1001);
         hero.Body.Position = Vector2d.zero;
         Frames(12);
         return hero;
@@ -97,7 +97,7 @@ public class GrowthBattleTests : StandIns
     [Fact]
     public void TheFirstExpWaveIsOnTheMapAndTheHerosMagnetPullsAnItemIn()
     {
-        var hero = StartAlone(1001);
+        var hero = (HeroAgent)StartBattle(1001);
         ExpItem[] items = Active<ExpItem>("ItemNode");
         Assert.Equal(new[] { 40, 5 }, new[] { "XP_01(Clone)", "XP_03(Clone)" }.Select(n => items.Count(i => i.name == n)));
         ExpItem nearest = items.OrderBy(i => (At(i) - hero.Body.Position).FastMagnitude()).First();
@@ -133,7 +133,7 @@ public class GrowthBattleTests : StandIns
     [Fact]
     public void ThePanelOffersThreeGeneralPassivesAndTheChoiceTravelsAsSelectSkillToEveryClient()
     {
-        var hero = StartAlone(1001);
+        var hero = (HeroAgent)StartBattle(1001);
         string[] offered = Enumerable.Range(1, 3).Select(i => GameObject.Find("Canvas/SelectSkillPanel/Skill" + i).GetComponent<Image>().sprite.name).ToArray();
         Assert.Equal(3, offered.Distinct().Count());
         Assert.All(offered, o => Assert.True(Enum.IsDefined(typeof(PassiveAbilitiesID), o.Substring(5)) && (int)Enum.Parse(typeof(PassiveAbilitiesID), o.Substring(5)) < 2000));
