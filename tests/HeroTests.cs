@@ -1,8 +1,6 @@
-using System.IO;
 using System.Linq;
 using Lockstep;
 using Servers;
-using tsf4g_tdr_csharp;
 using UnityEngine;
 using Xunit;
 
