@@ -35,14 +35,6 @@ public class BattleTests : StandIns
         return heard;
     }
 
-    /// <summary>A press and release on the object, as the engine delivers them to its pointer handlers.</summary>
-    static void Press(string path)
-    {
-        var data = new PointerEventData(null);
-        foreach (var h in GameObject.Find(path).GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
-        foreach (var h in GameObject.Find(path).GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-    }
-
     static int FirstFrameWith(Dictionary<int, List<string>> heard, string record)
     {
         return heard.Where(f => f.Value.Any(r => r.StartsWith(GameStateCenter.Instance.nSeatID + ":" + record))).Min(f => f.Key);

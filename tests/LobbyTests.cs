@@ -177,7 +177,7 @@ public class LobbyTests : StandIns
     {
         ToBattle();
         GameStateCenter gs = GameStateCenter.Instance;
-        using (RelayTests.Join(gs.uiMyUIN, gs.nRelayToken, Rounds.Find(gs.ullRoundID)))
+        using (Join(gs.uiMyUIN, gs.nRelayToken, Rounds.Find(gs.ullRoundID)))
             Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "LoginScene"));
     }
 
