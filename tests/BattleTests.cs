@@ -170,4 +170,21 @@ public class BattleTests : StandIns
         Assert.True(caughtUp >= paused + 25, paused + " -> " + caughtUp);
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void TheTopBarCountsTheLocalHerosKillsAndDeathsAndShowsTheRelaysRtt()
+    {
+        Duel(1001);
+        foe.HP.HealthAmount = FixedMath.One;
+        Press("Canvas/BtnAttack");
+        Assert.True(RunUntil(() => GameObject.Find("Canvas/Topbar/TxtKill").GetComponent<Text>().text == "1"));
+        Assert.True(RunUntil(() => !foe.IsDead));
+        foe.Body.Position = hero.Body.Position + hero.Body.Forward * 1229L;
+        hero.HP.HealthAmount = FixedMath.One;
+        Order(CommandID.Attack, -1024, 0);
+        Assert.True(RunUntil(() => GameObject.Find("Canvas/Topbar/TxtDeath").GetComponent<Text>().text == "1"));
+        Assert.Equal(FrameDataWrapper.GetRTT() + "ms", GameObject.Find("Canvas/Topbar/TxtWifi").GetComponent<Text>().text);
+        Assert.NotNull(GameObject.Find("Canvas/Topbar/Wifi_green"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }

@@ -1,52 +1,11 @@
-using System.IO;
 using System.Linq;
 using Lockstep;
 using Servers;
-using tsf4g_tdr_csharp;
 using UnityEngine;
 using Xunit;
 
 public class HeroTests : StandIns
 {
-    HeroAgent hero, foe;
-    Stream foeRelay;
-
-    /// <summary>The local hero, at the centre, alone in its round (no seat left for AI players), and a foe that a
-    /// second player brings in on a raw relay connection (seat 1), a hero of the same kind that stands the given
-    /// distance ahead.</summary>
-    void Duel(int heroId, long ahead = 1229)
-    {
-        GameServer.MaxPlayers = 1;
-        try { hero = StartBattle(heroId) as HeroAgent; }
-        finally { GameServer.MaxPlayers = 6; }
-        Round round = Rounds.Find(GameStateCenter.Instance.ullRoundID);
-        var player = new RoundPlayer { Uin = 7001, Seat = 1, Token = 7 };
-        lock (round.Players) round.Players.Add(player);
-        foeRelay = Join(player.Uin, player.Token, round);
-        Order(CommandID.UserEnter, heroId, 1, 7001, 0);
-        var agents = ManagerContext.GetManager(Managers.AgentManager) as AgentManager;
-        Assert.True(RunUntil(() => (foe = agents.GetAgent(1) as HeroAgent) != null));
-        hero.Body.Position = Vector2d.zero;
-        foe.Body.Position = hero.Body.Forward * ahead;
-        Frames(2);
-    }
-
-    /// <summary>A command from the foe's player, framed as RelaySvr.SendFrameMsg frames it.</summary>
-    void Order(CommandID id, params int[] fields)
-    {
-        byte[] payload = new byte[64], body = new byte[80];
-        var w = new TdrWriteBuf(ref payload, payload.Length);
-        foreach (int f in new[] { (int)id }.Concat(fields)) w.writeVarInt32(f);
-        var b = new TdrWriteBuf(ref body, body.Length);
-        b.writeInt8((sbyte)id);
-        b.writeInt8((sbyte)id);
-        b.writeVarInt32(1);
-        b.writeVarInt32(w.getUsedSize());
-        b.writeBytes(ref payload, w.getUsedSize());
-        byte[] msg = Message(2, body.Take(b.getUsedSize()).ToArray());
-        foeRelay.Write(msg, 0, msg.Length);
-    }
-
     [Theory]
     [InlineData(1001, 1229, 0)]
     [InlineData(1002, 1229, 0)]
@@ -71,14 +30,6 @@ public class HeroTests : StandIns
     static AgentLifeBar Bar(LSAgent agent)
     {
         return GameObject.Find("/Canvas/Hud_Players").GetComponentsInChildren<AgentLifeBar>(true).Single(b => b._agent == agent);
-    }
-
-    /// <summary>Runs until the battle has simulated n more logic frames.</summary>
-    static void Frames(int n)
-    {
-        var lockstep = ManagerContext.GetManager(Managers.LockstepManager) as LockstepManager;
-        int end = lockstep.FrameCount + n;
-        Assert.True(RunUntil(() => lockstep.FrameCount >= end));
     }
 
     static int Hp(LSAgent agent) { return FixedMath.RoundToInt(agent.HP.CurrentHealth); }
