@@ -1,8 +1,9 @@
 // Stand-in for the game server: TCP on 127.0.0.1. After the gateway's text block it reads packets
 // (CCSHead, then MsgHead + length + body, XTEA-CTR-encrypted with the player's key when the body flag
 // says so) and answers login, hello, logout and join round. It starts a round when its seats are full or
-// the wait is over, sends each player the start notify (seat, relay token, the relay stand-in's address,
-// round settings, the players and their heroes) and, once the relay has finished the round, the board.
+// the wait is over, with AI players in the empty seats, sends each player the start notify (seat, relay token,
+// the relay stand-in's address, round settings, the players and their heroes) and, once the relay has finished
+// the round, the board.
 // Replies and notifies are plain (body flag 0); a reply carries its request's message id.
 using System;
 using System.Collections.Generic;
@@ -26,6 +27,8 @@ namespace Servers
         public static int RoundSeconds = 180;
         const ushort Login = 33901, Logout = 33902, Hello = 33907;
         const double BoardWaitSeconds = 5;
+        /// <summary>Empty seats go to AI players, whose uins the game keeps for AI: [20000, 30000).</summary>
+        const uint AIMinUin = 20000;
 
         static readonly object gate = new object();
         static readonly Dictionary<uint, Connection> online = new Dictionary<uint, Connection>();
@@ -212,6 +215,8 @@ namespace Servers
         {
             Round r = waiting;
             waiting = null;
+            while (r.Players.Count < r.MaxPlayers)
+                r.Players.Add(new RoundPlayer { Uin = (uint)(AIMinUin + r.Players.Count), HeroId = 1001 + random.Next(3), IsAI = true });
             for (int i = 0; i < r.Players.Count; i++) r.Players[i].Seat = (short)i;
             r.Seed = random.Next();
             Rounds.Add(r);

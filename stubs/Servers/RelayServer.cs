@@ -1,13 +1,17 @@
 // Stand-in for the relay server (lockstep frames), TCP on 127.0.0.1. It admits the uin and token the game-server
 // stand-in issued for a round (Rounds), runs the round's frame clock from its first admission and sends every
-// client the same frames; the wire is the one stubs/native/relaylib.c describes.
+// client the same frames, the first with the UserEnter of the round's AI players; the wire is the one
+// stubs/native/relaylib.c describes.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using Lockstep;
+using tsf4g_tdr_csharp;
 
 namespace Servers
 {
@@ -94,6 +98,7 @@ namespace Servers
                 {
                     relays[round.Id] = relay = new Relay { Round = round };
                     if (round.Seed == 0) round.Seed = new Random().Next(1, int.MaxValue);
+                    foreach (RoundPlayer ai in round.Players.FindAll(p => p.IsAI)) EnterAI(relay, ai);
                     Spawn(() => Clock(relay));
                 }
             }
@@ -109,6 +114,21 @@ namespace Servers
                 SendLoad(relay, peer);
             }
             return relay;
+        }
+
+        /// <summary>An AI player's UserEnter, in the first frame, as a client sends its own (CommandManager.OnJoinGame).</summary>
+        static void EnterAI(Relay relay, RoundPlayer ai)
+        {
+            byte[] nick = Encoding.UTF8.GetBytes("AI " + ai.Seat), payload = new byte[64], record = new byte[80];
+            var w = new TdrWriteBuf(ref payload, payload.Length);
+            foreach (int v in new[] { (int)CommandID.UserEnter, ai.HeroId, (int)ai.Uin, (int)ai.Uin, nick.Length }) w.writeVarInt32(v);
+            w.writeBytes(ref nick, nick.Length);
+            int len = w.getUsedSize();
+            w = new TdrWriteBuf(ref record, record.Length);
+            w.writeVarInt32(ai.Seat);
+            w.writeVarInt32(len);
+            w.writeBytes(ref payload, len);
+            relay.Pending.Write(record, 0, w.getUsedSize());
         }
 
         /// <summary>The seed and the frames so far; the live frames follow.</summary>
