@@ -27,7 +27,8 @@ namespace Servers
         public static int RoundSeconds = 180;
         const ushort Login = 33901, Logout = 33902, Hello = 33907;
         const double BoardWaitSeconds = 5;
-        /// <summary>Empty seats go to AI players, whose uins the game keeps for AI: [20000, 30000).</summary>
+        /// <summary>Whether a round's empty seats go to AI players, whose uins the game keeps for AI: [20000, 30000).</summary>
+        public static bool AIPlayers = true;
         const uint AIMinUin = 20000;
 
         static readonly object gate = new object();
@@ -215,7 +216,7 @@ namespace Servers
         {
             Round r = waiting;
             waiting = null;
-            while (r.Players.Count < r.MaxPlayers)
+            while (AIPlayers && r.Players.Count < r.MaxPlayers)
                 r.Players.Add(new RoundPlayer { Uin = (uint)(AIMinUin + r.Players.Count), HeroId = 1001 + random.Next(3), IsAI = true });
             for (int i = 0; i < r.Players.Count; i++) r.Players[i].Seat = (short)i;
             r.Seed = random.Next();

@@ -98,7 +98,8 @@ namespace Servers
                 {
                     relays[round.Id] = relay = new Relay { Round = round };
                     if (round.Seed == 0) round.Seed = new Random().Next(1, int.MaxValue);
-                    foreach (RoundPlayer ai in round.Players.FindAll(p => p.IsAI)) EnterAI(relay, ai);
+                    foreach (RoundPlayer ai in round.Players.FindAll(p => p.IsAI))
+                        relay.Pending.Write(UserEnter(ai.Seat, ai.HeroId, ai.Uin, "AI " + ai.Seat));
                     Spawn(() => Clock(relay));
                 }
             }
@@ -116,19 +117,19 @@ namespace Servers
             return relay;
         }
 
-        /// <summary>An AI player's UserEnter, in the first frame, as a client sends its own (CommandManager.OnJoinGame).</summary>
-        static void EnterAI(Relay relay, RoundPlayer ai)
+        /// <summary>A frame's record of a player's UserEnter: seat, length, then the command as CommandManager.OnJoinGame writes it.</summary>
+        public static byte[] UserEnter(short seat, int heroId, uint uin, string nick)
         {
-            byte[] nick = Encoding.UTF8.GetBytes("AI " + ai.Seat), payload = new byte[64], record = new byte[80];
+            byte[] name = Encoding.UTF8.GetBytes(nick), payload = new byte[64], record = new byte[80];
             var w = new TdrWriteBuf(ref payload, payload.Length);
-            foreach (int v in new[] { (int)CommandID.UserEnter, ai.HeroId, (int)ai.Uin, (int)ai.Uin, nick.Length }) w.writeVarInt32(v);
-            w.writeBytes(ref nick, nick.Length);
+            foreach (int v in new[] { (int)CommandID.UserEnter, heroId, (int)uin, (int)uin, name.Length }) w.writeVarInt32(v);
+            w.writeBytes(ref name, name.Length);
             int len = w.getUsedSize();
             w = new TdrWriteBuf(ref record, record.Length);
-            w.writeVarInt32(ai.Seat);
+            w.writeVarInt32(seat);
             w.writeVarInt32(len);
             w.writeBytes(ref payload, len);
-            relay.Pending.Write(record, 0, w.getUsedSize());
+            return new ArraySegment<byte>(record, 0, w.getUsedSize()).ToArray();
         }
 
         /// <summary>The seed and the frames so far; the live frames follow.</summary>
