@@ -64,13 +64,12 @@ public class BattleTests : StandIns
     public void DraggingTheJoystickMovesTheHeroAndReleasingStopsItOnTheFramesTheRelayDelivered()
     {
         LSAgent hero = StartBattle(1001);
+        hero.Body.Position = new Vector2d(); // the open middle of the map
         var heard = FramesHeard();
         var velocity = EachFrame(() => hero.Body.Velocity);
         var position = EachFrame(() => hero.Body.Position);
-        long x = hero.Body.Position.x;
-        int side = x >= 6 * 1024 || (x < 0 && x > -6 * 1024) ? 1 : -1; // away from the nearest pillar
         var stick = GameObject.Find("Canvas/JoyStick").GetComponent<JoyStick>();
-        var at = new PointerEventData(null) { position = (Vector2)stick.transform.position + new Vector2(100 * side, 0) };
+        var at = new PointerEventData(null) { position = (Vector2)stick.transform.position + new Vector2(100, 0) };
         stick.OnPointerDown(at);
         stick.OnDrag(at);
         Assert.True(RunUntil(() => velocity.Values.Any(v => v.x != 0)));
@@ -80,7 +79,7 @@ public class BattleTests : StandIns
 
         int go = FirstFrameWith(heard, "04-"), stop = FirstFrameWith(heard, "04-00-00");
         Assert.Equal(new Vector2d(), velocity[go - 1]);
-        Assert.Equal(new Vector2d(side * hero.Velocity.Value, 0), velocity[go]);
+        Assert.Equal(new Vector2d(hero.Velocity.Value, 0), velocity[go]);
         Assert.Equal(velocity[go], velocity[stop - 1]);
         Assert.Equal(new Vector2d(), velocity[stop]);
         Assert.Equal(position[go - 1] + velocity[go] * (stop - go), position[stop + 3]);
