@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Lockstep;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 public class GrowthTests
@@ -49,5 +52,166 @@ public class GrowthTests
         manager.Simulate();
         Assert.Equal(1, leaving.Simulated);
         Assert.Equal(2, next.Simulated);
+    }
+}
+
+/// <summary>Growth in a battle run from the start: items, exp and levels, the passive offers and their effects.</summary>
+public class GrowthBattleTests : StandIns
+{
+    static Vector2d At(Component c) { return c.GetComponent<UnityLSBody>().InternalBody.Position; }
+
+    static T[] Active<T>(string node) where T : Component { return GameObject.Find(node).GetComponentsInChildren<T>(); }
+
+    static GameObject LifeBar(LSAgent hero, string part)
+    {
+        return Active<AgentLifeBar>("Canvas/Hud_Players").Select(b => b.transform).First(b => b.Find("Name").GetComponent<Text>().text == hero.AgentName).Find(part).gameObject;
+    }
+
+    /// <summary>Drags the joystick toward where() each frame until done(), then lets it go.</summary>
+    static bool Walk(LSAgent hero, Func<Vector2d> where, Func<bool> done, double seconds = 8)
+    {
+        var stick = GameObject.Find("Canvas/JoyStick").GetComponent<JoyStick>();
+        PointerEventData at = null;
+        bool ok = RunUntil(() =>
+        {
+            Vector2d d = where() - hero.Body.Position;
+            bool first = at == null;
+            at = new PointerEventData(null) { position = (Vector2)stick.transform.position + new Vector2(d.x, d.y).normalized * 100 };
+            if (first) stick.OnPointerDown(at);
+            stick.OnDrag(at);
+            return done();
+        }, seconds);
+        stick.OnPointerUp(at);
+        return ok;
+    }
+
+    [Fact]
+    public void TheFirstExpWaveIsOnTheMapAndTheHerosMagnetPullsAnItemIn()
+    {
+        var hero = (HeroAgent)StartBattle(1001);
+        ExpItem[] items = Active<ExpItem>("ItemNode");
+        Assert.Equal(new[] { 40, 5 }, new[] { "XP_01(Clone)", "XP_03(Clone)" }.Select(n => items.Count(i => i.name == n)));
+        ExpItem nearest = items.OrderBy(i => (At(i) - hero.Body.Position).FastMagnitude()).First();
+        Assert.True(Walk(hero, () => At(nearest), () => hero.TotalExp > 0));
+        Assert.False(nearest.gameObject.activeSelf);
+        Assert.Equal(nearest.name == "XP_01(Clone)" ? 5 : 20, hero.TotalExp);
+        Assert.Equal(hero.TotalExp / 100f, LifeBar(hero, "Exp").GetComponent<Image>().fillAmount);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void MapItemsFillTheirPlacesSpeedUpAndHealTheHeroTheyFlyToAndComeBack()
+    {
+        var hero = (HeroAgent)StartBattle(1001);
+        long half = hero.HP.Value / 2;
+        hero.HP.TakeDamage(half);
+        Func<AdsorbableItemBase[]> items = () => Active<AdsorbableItemBase>("ItemNodeBase");
+        Assert.True(RunUntil(() => items().Length == 4));
+        var places = new[] { new Vector2d(2048, 0), new Vector2d(-2048, 0), new Vector2d(0, 2048), new Vector2d(0, -2048) };
+        Assert.Equal(places.OrderBy(p => p.x).ThenBy(p => p.y), items().Select(At).OrderBy(p => p.x).ThenBy(p => p.y));
+
+        var speed = items().OfType<SpeedUpItem>().OrderBy(i => (At(i) - hero.Body.Position).FastMagnitude()).First();
+        Vector2d speedPlace = At(speed);
+        Assert.True(Walk(hero, () => speedPlace, () => hero.IsHaveBuff((int)BuffType.SpeedUp), 12));
+        Assert.Equal(hero.Velocity._base * 3 / 2, hero.Velocity.Value);
+        var heal = items().OfType<HPItem>().OrderBy(i => (At(i) - hero.Body.Position).FastMagnitude()).First();
+        Assert.True(Walk(hero, () => At(heal), () => hero.HP.CurrentHealth > half));
+        Assert.Equal(half + hero.HP.Value * 307 / 1024, hero.HP.CurrentHealth);
+        Assert.True(RunUntil(() => items().Select(At).Contains(speedPlace), 4));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void ThePanelOffersThreeGeneralPassivesAndTheChoiceTravelsAsSelectSkillToEveryClient()
+    {
+        var hero = (HeroAgent)StartBattle(1001);
+        string[] offered = Enumerable.Range(1, 3).Select(i => GameObject.Find("Canvas/SelectSkillPanel/Skill" + i).GetComponent<Image>().sprite.name).ToArray();
+        Assert.Equal(3, offered.Distinct().Count());
+        Assert.All(offered, o => Assert.True(Enum.IsDefined(typeof(PassiveAbilitiesID), o.Substring(5)) && (int)Enum.Parse(typeof(PassiveAbilitiesID), o.Substring(5)) < 2000));
+        Click("Canvas/SelectSkillPanel/Skill2");
+        int chosen = (int)Enum.Parse(typeof(PassiveAbilitiesID), offered[1].Substring(5));
+        Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[0] != 0));
+        Assert.Equal(chosen, hero.ObtainedPassiveSkills[0]);
+        Assert.Equal(1, hero.FindPassiveAbility(chosen).Level);
+        Assert.Null(GameObject.Find("Canvas/SelectSkillPanel"));
+        Assert.Equal(offered[1] + "_Small", GameObject.Find("Canvas/SelectedSkillPanel/SelectedSkill(Clone)").GetComponent<Image>().sprite.name);
+
+        Restart(); // the same player's next run catches up from the round's frames, as every client does
+        StartGame(EngineLoop.DeviceId);
+        Assert.True(RunUntil(() => LocalAgent() != null && ((HeroAgent)LocalAgent()).ObtainedPassiveSkills[0] == chosen, 8));
+        Assert.Equal(1, ((HeroAgent)LocalAgent()).FindPassiveAbility(chosen).Level);
+        Assert.Null(GameObject.Find("Canvas/SelectSkillPanel"));
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void ExpRaisesTheLevelAndEachEvenLevelLearnsTheHerosOwnSkillShownOnItsButton()
+    {
+        var hero = (HeroAgent)StartBattle(1001);
+        hero.AddExp(99);
+        Assert.Equal(1, hero.Level);
+        hero.AddExp(1); // as the items and kills give it
+        Assert.Equal(new object[] { 2, 0, 225280L, 225280L }, new object[] { hero.Level, hero.ExpOfLevel, hero.HP.Value, hero.HP.CurrentHealth });
+        Assert.Equal("2", LifeBar(hero, "Level").GetComponent<Text>().text);
+        Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[1] == (int)PassiveAbilitiesID.ThreeAttacks));
+        Assert.Equal("Icon_ThreeAttacks", GameObject.Find("Canvas/BtnAttack/Image1001").GetComponent<Image>().sprite.name);
+        Assert.True(GameObject.Find("Canvas/BtnAttackShengji").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Base Layer.BtnShengji"));
+        Assert.True(RunUntil(() => GameObject.Find("Canvas/BtnAttackShengji") == null, 1));
+
+        hero.AddExp(120 + 140 + 10);
+        Assert.Equal(new[] { 4, 10 }, new[] { hero.Level, hero.ExpOfLevel });
+        Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[3] == (int)PassiveAbilitiesID.RefreshCDWhenKill));
+        Assert.Equal("Icon_RefreshCDWhenKill", GameObject.Find("Canvas/BtnSkill/Image1001").GetComponent<Image>().sprite.name);
+        Assert.NotNull(GameObject.Find("Canvas/BtnSkillShengji"));
+        hero.AddExp(1000);
+        Assert.Equal(new[] { 5, 5 }, new[] { hero.MaxLevel, hero.Level });
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void OffersWaitTheirTurnAndASkillIsTakenOnlyAtAFreeReachedLevelOfItsKind()
+    {
+        var hero = (HeroAgent)StartBattle(1001);
+        hero.ObtainPassiveSkill(2001, 1); // a hero skill at an odd level
+        hero.ObtainPassiveSkill(1001, 2); // a level not reached
+        hero.ObtainPassiveSkill(1011, 1); // no such skill
+        hero.AddExp(220);
+        Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[1] != 0));
+        SelectSkillHandler[] offer = Active<SelectSkillHandler>("Canvas/SelectSkillPanel");
+        Assert.All(offer, h => Assert.Equal(1, h.Level)); // level 3's offer waits behind level 1's
+        hero.ObtainPassiveSkill(1001, 1);
+        Assert.All(offer, h => Assert.Equal(3, h.Level));
+        hero.ObtainPassiveSkill(1003, 1); // level 1 is taken
+        hero.ObtainPassiveSkill(1003, 2); // a general skill at an even level
+        hero.ObtainPassiveSkill(1001, 3); // the same skill again goes up a level
+        Assert.Equal(new[] { 1001, 2001, 1001, 0, 0 }, hero.ObtainedPassiveSkills);
+        Assert.Equal(2, hero.FindPassiveAbility(1001).Level);
+        Assert.Null(hero.FindPassiveAbility(1003));
+        Assert.Equal(245760L + 40960L, hero.HP.Value);
+        Assert.Equal("2", GameObject.Find("Canvas/SelectedSkillPanel/SelectedSkill(Clone)/Level").GetComponent<Text>().text);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void EachGeneralPassiveChangesWhatItNames()
+    {
+        var hero = (HeroAgent)StartBattle(1001);
+        long hp = hero.HP.Value, speed = hero.Velocity.Value, damage = hero.Damage.Value;
+        Action<int> take = id => { hero.ObtainedPassiveSkills[0] = 0; hero.ObtainPassiveSkill(id, 1); }; // level 1's slot freed for each
+        take(1001);
+        take(1003);
+        take(1008);
+        take(1010);
+        take(1004);
+        Assert.Equal(new[] { hp + 20480, speed + 10, damage + 4096, 10, 10 },
+            new[] { hero.HP.Value, hero.Velocity.Value, hero.Damage.Value, hero.CritProp.Value, ((StunAbility)hero.FindPassiveAbility(1004)).Probability });
+        take(1005);
+        hero.AddExp(50);
+        Assert.Equal(55, hero.TotalExp);
+        take(1002);
+        hero.HP.TakeDamage(20480);
+        Assert.True(RunUntil(() => hero.HP.CurrentHealth > hero.HP.Value - 20480));
+        Assert.Equal(hero.HP.Value - 20480 + 4096, hero.HP.CurrentHealth);
+        Assert.Empty(EngineLoop.Exceptions);
     }
 }
