@@ -64,7 +64,7 @@ public class BattleTests : StandIns
     public void DraggingTheJoystickMovesTheHeroAndReleasingStopsItOnTheFramesTheRelayDelivered()
     {
         LSAgent hero = StartBattle(1001);
-        hero.Body.Position = new Vector2d(); // the open middle of the map
+        hero.Body.Position = new Vector2d(0, -4 * FixedMath.One); // open ground, clear of the pillars and item places
         var heard = FramesHeard();
         var velocity = EachFrame(() => hero.Body.Velocity);
         var position = EachFrame(() => hero.Body.Position);
