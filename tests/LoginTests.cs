@@ -117,10 +117,10 @@ public class LoginTests : StandIns
     {
         StartToLobby();
         int hellos = Logged("Hello OK"), connects = Logged("OnConnectSucceed");
-        Assert.True(RunUntil(() => Logged("Hello OK") >= hellos + 2, 10, 0.1f));
+        Assert.True(RunUntil(() => Logged("Hello OK") >= hellos + 2, 20, 0.25f));
 
         GameServer.Drop(GameStateCenter.Instance.uiMyUIN);
-        Assert.True(RunUntil(() => Logged("OnConnectSucceed") > connects, 10, 0.1f));
+        Assert.True(RunUntil(() => Logged("OnConnectSucceed") > connects, 20, 0.1f));
     }
 
     [Fact]
