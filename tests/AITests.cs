@@ -110,6 +110,7 @@ public class AITests : StandIns
 
         Restart();
         Dictionary<string, Vector2d> second = RecordAIMoves();
+        StartGame(EngineLoop.DeviceId);
         Assert.True(RunUntil(() => first.Keys.All(second.ContainsKey), 8));
         Assert.True(first.Values.Distinct().Count() > 20);
         Assert.All(first, m => Assert.Equal(m.Value, second[m.Key]));
