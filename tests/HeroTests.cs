@@ -1,60 +1,28 @@
-using System.IO;
 using System.Linq;
 using Lockstep;
 using Servers;
-using tsf4g_tdr_csharp;
 using UnityEngine;
 using Xunit;
 
 public class HeroTests : StandIns
 {
-    HeroAgent hero, foe;
-    Stream foeRelay;
-
-    /// <summary>The local hero, at the centre, and a foe that a second player of the round brings in on a raw
-    /// relay connection (seat 1) and that stands the given distance ahead of the hero.</summary>
-    void Duel(int heroId, int foeHeroId, long ahead = 1229)
-    {
-        hero = StartBattle(heroId) as HeroAgent;
-        Round round = Rounds.Find(GameStateCenter.Instance.ullRoundID);
-        var player = new RoundPlayer { Uin = 7001, Seat = 1, Token = 7, HeroId = foeHeroId };
-        lock (round.Players) round.Players.Add(player);
-        foeRelay = Join(player.Uin, player.Token, round);
-        Order(CommandID.UserEnter, foeHeroId, 1, 7001, 0);
-        var agents = ManagerContext.GetManager(Managers.AgentManager) as AgentManager;
-        Assert.True(RunUntil(() => (foe = agents.GetAgent(1) as HeroAgent) != null));
-        hero.Body.Position = Vector2d.zero;
-        foe.Body.Position = hero.Body.Forward * ahead;
-        RunUntil(() => false, 0.2);
-    }
-
-    /// <summary>A command from the foe's player, framed as RelaySvr.SendFrameMsg frames it.</summary>
-    void Order(CommandID id, params int[] fields)
-    {
-        byte[] payload = new byte[64], body = new byte[80];
-        var w = new TdrWriteBuf(ref payload, payload.Length);
-        foreach (int f in new[] { (int)id }.Concat(fields)) w.writeVarInt32(f);
-        var b = new TdrWriteBuf(ref body, body.Length);
-        b.writeInt8((sbyte)id);
-        b.writeInt8((sbyte)id);
-        b.writeVarInt32(1);
-        b.writeVarInt32(w.getUsedSize());
-        b.writeBytes(ref payload, w.getUsedSize());
-        byte[] msg = Message(2, body.Take(b.getUsedSize()).ToArray());
-        foeRelay.Write(msg, 0, msg.Length);
-    }
-
     [Theory]
-    [InlineData(1001)]
-    [InlineData(1002)]
-    [InlineData(1003)]
-    public void TheChosenHerosBasicAttackHitsTheFoeInFront(int heroId)
+    [InlineData(1001, 1229, 0)]
+    [InlineData(1002, 1229, 0)]
+    [InlineData(1003, 1229, 0)]
+    [InlineData(1003, 3072, 360)]
+    public void TheChosenHerosBasicAttackHitsTheFoeInReach(int heroId, long ahead, int exp)
     {
-        Duel(heroId, heroId);
+        Duel(heroId, ahead);
         Assert.Equal(heroId, hero.AgentID);
+        if (exp > 0)
+        {
+            hero.AddExp(exp);
+            Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[3] != 0));
+        }
         Press("/Canvas/BtnAttack");
         Assert.True(RunUntil(() => foe.IsAttacked));
-        Assert.Equal(160, FixedMath.RoundToInt(foe.HP.CurrentHealth));
+        Assert.Equal(200 - FixedMath.RoundToInt(hero.Damage.Value), Hp(foe));
         Assert.True(RunUntil(() => !foe.IsAttacked));
         Assert.Empty(EngineLoop.Exceptions);
     }
@@ -69,7 +37,7 @@ public class HeroTests : StandIns
     [Fact]
     public void BladesJumpLandsAheadAndSlamsTheFoeThere()
     {
-        Duel(1001, 1001, 3072);
+        Duel(1001, 3072);
         Press("/Canvas/BtnSkill");
         Assert.True(RunUntil(() => hero.IsDamageImmunity));
         Assert.True(RunUntil(() => Hp(foe) < 200));
@@ -81,7 +49,7 @@ public class HeroTests : StandIns
     [Fact]
     public void RosasSlowFieldSlowsTheFoeUntilItEnds()
     {
-        Duel(1002, 1002, 3072);
+        Duel(1002, 3072);
         Press("/Canvas/BtnSkill");
         Assert.True(RunUntil(() => foe.Velocity.Value == 51));
         Assert.True(foe.IsHaveBuff(BuffType.RosaSlowDown));
@@ -94,7 +62,7 @@ public class HeroTests : StandIns
     [InlineData(true)]
     public void SamuraisParryTakesNoDamageAndHisCounterHitsBack(bool counter)
     {
-        Duel(1003, 1003);
+        Duel(1003);
         if (counter)
         {
             hero.AddExp(100);
@@ -121,7 +89,7 @@ public class HeroTests : StandIns
     [Fact]
     public void DamageNumbersAndLifeBarsFollowTheHeroes()
     {
-        Duel(1001, 1001);
+        Duel(1001);
         Transform hud = GameObject.Find("/Canvas/Hud_Players").transform;
         Vector2 barAt = (Bar(foe).transform as RectTransform).anchoredPosition;
         Press("/Canvas/BtnAttack");
@@ -140,7 +108,7 @@ public class HeroTests : StandIns
     [Fact]
     public void AHeroAtZeroHpDiesDropsExpAndIsRebornAtAFreeCell()
     {
-        Duel(1001, 1001);
+        Duel(1001);
         hero.AddExp(100);
         Order(CommandID.SelectSkill, 1009, 1);
         Assert.True(RunUntil(() => foe.ObtainedPassiveSkills[0] == 1009));
@@ -166,13 +134,13 @@ public class HeroTests : StandIns
     [Fact]
     public void DamageCritsAndReachesOnlyLivingHeroesInItsSectorAndRange()
     {
-        Duel(1001, 1001);
+        Duel(1001);
         DamageEffect blade = hero.AttackAbility.Damage;
         long damage = 40 * FixedMath.One;
         System.Func<long, int> hitAt = ahead =>
         {
             foe.Body.Position = hero.Body.Forward * ahead;
-            RunUntil(() => false, 0.15);
+            Frames(2);
             int before = Hp(foe);
             blade.Setup(hero, damage, hero.Body.Position, hero.Body.Forward);
             blade.Apply();
@@ -192,15 +160,15 @@ public class HeroTests : StandIns
     [Fact]
     public void AStunStopsTheHeroEndsTheHitAndARepeatRestartsIt()
     {
-        Duel(1003, 1003);
+        Duel(1003);
         Order(CommandID.Attack, 0, 0);
         Assert.True(RunUntil(() => hero.IsAttacked));
         hero.AddBuff(BuffType.Stunned, 10, new StunedBuff());
         Assert.True(hero.IsStuned && !hero.IsAttacked && !hero.IsAbleToMove);
         Assert.NotNull(hero.transform.Find("StunedPoint/buff_yunxuan(Clone)"));
-        RunUntil(() => false, 0.3);
+        Frames(6);
         hero.AddBuff(BuffType.Stunned, 10, new StunedBuff());
-        RunUntil(() => false, 0.3);
+        Frames(6);
         Assert.True(hero.IsStuned);
         Assert.True(RunUntil(() => !hero.IsStuned));
         Assert.True(hero.IsAbleToMove);
