@@ -109,8 +109,8 @@ public class AITests : StandIns
         RunUntil(() => false, 2);
 
         Restart();
-        StartGame(EngineLoop.DeviceId);
         Dictionary<string, Vector2d> second = RecordAIMoves();
+        StartGame(EngineLoop.DeviceId);
         Assert.True(RunUntil(() => first.Keys.All(second.ContainsKey), 8));
         Assert.True(first.Values.Distinct().Count() > 20);
         Assert.All(first, m => Assert.Equal(m.Value, second[m.Key]));
