@@ -155,12 +155,14 @@ public class LobbyTests : StandIns
         ToLobbyWithHeroes();
         int connects = Logged("ConnectSvr");
         EngineLoop.ApplicationPause(true);
-        RunUntil(() => false, 0.3, 0.5f);
+        float start = Time.time;
+        Assert.True(RunUntil(() => Time.time > start + 30, 20, 0.5f));
         EngineLoop.ApplicationPause(false);
         Assert.Equal(connects, Logged("ConnectSvr"));
 
         EngineLoop.ApplicationPause(true);
-        Assert.False(RunUntil(() => false, 1, 1f));
+        start = Time.time;
+        Assert.True(RunUntil(() => Time.time > start + 61, 20, 1f));
         EngineLoop.ApplicationPause(false);
         Assert.Equal(connects + 1, Logged("ConnectSvr"));
     }
