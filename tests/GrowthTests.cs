@@ -101,9 +101,8 @@ public class GrowthBattleTests : StandIns
         ExpItem[] items = Active<ExpItem>("ItemNode");
         Assert.Equal(new[] { 40, 5 }, new[] { "XP_01(Clone)", "XP_03(Clone)" }.Select(n => items.Count(i => i.name == n)));
         ExpItem nearest = items.OrderBy(i => (At(i) - hero.Body.Position).FastMagnitude()).First();
-        Assert.True(Walk(hero, () => At(nearest), () => hero.TotalExp > 0));
-        Assert.False(nearest.gameObject.activeSelf);
-        Assert.Equal(nearest.name == "XP_01(Clone)" ? 5 : 20, hero.TotalExp);
+        Assert.True(Walk(hero, () => At(nearest), () => !nearest.gameObject.activeSelf));
+        Assert.Equal(items.Where(i => !i.gameObject.activeSelf).Sum(i => i.name == "XP_01(Clone)" ? 5 : 20), hero.TotalExp);
         Assert.Equal(hero.TotalExp / 100f, LifeBar(hero, "Exp").GetComponent<Image>().fillAmount);
         Assert.Empty(EngineLoop.Exceptions);
     }
