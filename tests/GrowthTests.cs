@@ -255,4 +255,51 @@ public class GrowthBattleTests : StandIns
         Assert.True(RunUntil(() => GameObject.Find("Canvas/BtnSkill/Image1001").GetComponent<Image>().sprite.name == "IC_Skills_Blade_Jump", 1));
         Assert.Empty(EngineLoop.Exceptions);
     }
+
+    [Fact]
+    public void BladesOwnPassivesChainThreeHitsEndingInACritAndRefreshTheJumpOnAKill()
+    {
+        Duel(1001);
+        hero.AddExp(100);
+        Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[1] == 2001));
+        var cooldowns = new List<int>();
+        for (int i = 0; i < 3; i++)
+        {
+            Press("Canvas/BtnAttack");
+            Assert.True(RunUntil(() => hero.AttackAbility.IsCasting));
+            Assert.True(RunUntil(() => !hero.AttackAbility.IsCasting));
+            cooldowns.Add(hero.AttackAbility.CurrentCoolDown);
+        }
+        Assert.Equal(new[] { 0, 0 }, cooldowns.Take(2));
+        Assert.Equal(200 - 44 - 44 - 88, FixedMath.RoundToInt(foe.HP.CurrentHealth));
+
+        hero.AddExp(260);
+        Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[3] == 2002));
+        foe.Body.Position = hero.Body.Forward * 3072L; // where the jump lands
+        Press("Canvas/BtnSkill");
+        Assert.True(RunUntil(() => foe.IsDead));
+        Assert.Equal(0, hero.SkillAbility.CurrentCoolDown);
+        Assert.Empty(EngineLoop.Exceptions);
+    }
+
+    [Fact]
+    public void RosasOwnPassivesFireThreeLighterBallsAndDetonateOnASlowedFoe()
+    {
+        Duel(1002, 3072);
+        hero.AddExp(100);
+        Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[1] == 2003));
+        Press("Canvas/BtnAttack");
+        Assert.True(RunUntil(() => foe.HP.CurrentHealth < foe.HP.Value));
+        Assert.Equal(foe.HP.Value - FixedMath.Mul(hero.Damage.Value, 614), foe.HP.CurrentHealth); // the middle ball of three, x0.6
+
+        hero.AddExp(260);
+        Assert.True(RunUntil(() => hero.ObtainedPassiveSkills[3] == 2004));
+        Press("Canvas/BtnSkill");
+        Assert.True(RunUntil(() => foe.IsHaveBuff(BuffType.RosaSlowDown) && !hero.SkillAbility.IsCasting));
+        long before = foe.HP.CurrentHealth;
+        Press("Canvas/BtnAttack");
+        Assert.True(RunUntil(() => foe.HP.CurrentHealth < before));
+        Assert.Equal(before - FixedMath.Mul(hero.Damage.Value, 1536), foe.HP.CurrentHealth); // x1.5 in the blast
+        Assert.Empty(EngineLoop.Exceptions);
+    }
 }
