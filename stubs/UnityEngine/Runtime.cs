@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
         public static int frameCount { get; private set; }
@@ -22,13 +21,12 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
         }
 
-        internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = 0f; frameCount = 0; timeScale = 1f; }
+        internal static void Reset() { time = deltaTime = unscaledTime = 0f; frameCount = 0; timeScale = 1f; }
     }
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
@@ -36,17 +34,12 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Out.WriteLine(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.Out.WriteLine("[Warning] " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("[Error] " + message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { EngineLoop.LogException(exception); }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -54,11 +47,8 @@ namespace UnityEngine
         public static bool runInBackground;
         /// <summary>The bundle version of the built game (its player setting).</summary>
         public static string version { get { return "1.0.0"; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isPlaying { get { return true; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-        public static string dataPath { get { return EngineLoop.DataPath; } }
-        public static string streamingAssetsPath { get { return Path.Combine(EngineLoop.DataPath, "StreamingAssets"); } }
 
         public static string persistentDataPath
         {
@@ -79,7 +69,6 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-        public static string deviceModel { get { return "stand-in"; } }
 
         public static string deviceUniqueIdentifier
         {
@@ -149,16 +138,7 @@ namespace UnityEngine
         public static readonly List<Touch> touches = new List<Touch>();
         public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int index) { return touches[index]; }
-        public static Vector3 mousePosition;
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static float GetAxis(string axisName) { return 0f; }
     }
-
-    public enum KeyCode { None = 0, Escape = 27, Space = 32 }
 
     public static class Screen
     {
@@ -214,26 +194,16 @@ namespace UnityEngine
     {
         public Material material = new Material();
         public Material[] materials = new Material[0];
-        public Material sharedMaterial;
         public int sortingOrder;
-        public int sortingLayerID;
         public bool enabled = true;
     }
 
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
 
     public class Canvas : Behaviour
     {
         public bool overrideSorting;
         public int sortingOrder;
-    }
-
-    public class CanvasGroup : Behaviour
-    {
-        public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
@@ -316,7 +286,6 @@ namespace UnityEngine
     {
         readonly Dictionary<int, float> floats = new Dictionary<int, float>();
         readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
-        readonly Dictionary<int, int> ints = new Dictionary<int, int>();
         int state;
         public float speed = 1f;
         public bool applyRootMotion;
@@ -333,21 +302,11 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) { bools[StringToHash(name)] = value; }
         public void SetBool(int id, bool value) { bools[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        public bool GetBool(int id) { bool v; bools.TryGetValue(id, out v); return v; }
         public void SetFloat(string name, float value) { floats[StringToHash(name)] = value; }
         public void SetFloat(int id, float value) { floats[id] = value; }
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-        public float GetFloat(int id) { float v; floats.TryGetValue(id, out v); return v; }
-        public void SetInteger(string name, int value) { ints[StringToHash(name)] = value; }
-        public void SetInteger(int id, int value) { ints[id] = value; }
-        public void SetTrigger(string name) { bools[StringToHash(name)] = true; }
-        public void SetTrigger(int id) { bools[id] = true; }
-        public void ResetTrigger(string name) { bools[StringToHash(name)] = false; }
         public void Play(string stateName) { state = StringToHash(stateName.Contains(".") ? stateName : "Base Layer." + stateName); }
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
         public void Play(int stateNameHash) { state = stateNameHash; }
-        public void CrossFade(string stateName, float duration) { Play(stateName); }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { hash = state, normalized = 1f }; }
         public bool IsInTransition(int layerIndex) { return false; }
     }
@@ -355,8 +314,6 @@ namespace UnityEngine
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     public class AudioSource : Behaviour

@@ -44,9 +44,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         internal readonly List<PersistentCall> persistentCalls = new List<PersistentCall>();
-        public int GetPersistentEventCount() { return persistentCalls.Count; }
-        public string GetPersistentMethodName(int index) { return persistentCalls[index].methodName; }
-        public Object GetPersistentTarget(int index) { return persistentCalls[index].target; }
         protected void InvokePersistent(object[] args) { foreach (var pc in persistentCalls.ToArray()) pc.Invoke(args); }
     }
 
@@ -108,19 +105,14 @@ namespace UnityEngine.EventSystems
         public Vector2 delta;
         public InputButton button;
         public Camera pressEventCamera;
-        public Camera enterEventCamera;
-        public GameObject pointerPress;
     }
 
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 }
 
 namespace UnityEngine.UI
@@ -157,12 +149,6 @@ namespace UnityEngine.UI
         public Type type;
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public void SetNativeSize() { }
-    }
-
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
     }
 
     public class Selectable : UIBehaviour
@@ -212,11 +198,8 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = "";
-        public int characterLimit;
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
 
         public string text
@@ -265,7 +248,6 @@ namespace UnityEngine.UI
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; }
         public void AddOptions(List<string> labels) { foreach (var l in labels) m_Options.Add(new OptionData(l)); }
         public void AddOptions(List<OptionData> data) { m_Options.AddRange(data); }
-        public void RefreshShownValue() { }
     }
 
     public class ScrollRect : UIBehaviour
@@ -298,14 +280,11 @@ namespace UnityEngine.UI
         public int constraintCount = 2;
     }
 
-    public class HorizontalLayoutGroup : LayoutGroup { public float spacing; }
-    public class VerticalLayoutGroup : LayoutGroup { public float spacing; }
 
     public class GraphicRaycaster : UIBehaviour
     {
         public enum BlockingObjects { None, TwoD, ThreeD, All }
         public BlockingObjects blockingObjects;
-        public bool ignoreReversedGraphics = true;
     }
 
     public struct UIVertex
