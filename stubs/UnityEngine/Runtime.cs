@@ -34,7 +34,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Out.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Out.WriteLine("[Warning] " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("[Error] " + message); }
         public static void LogException(Exception exception) { EngineLoop.LogException(exception); }
     }
@@ -44,7 +43,6 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate = -1;
-        public static bool runInBackground;
         /// <summary>The bundle version of the built game (its player setting).</summary>
         public static string version { get { return "1.0.0"; } }
         public static bool isPlaying { get { return true; } }
@@ -128,7 +126,6 @@ namespace UnityEngine
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
@@ -151,10 +148,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public int cullingMask = -1;
-        public float depth;
 
         /// <summary>The enabled camera tagged MainCamera.</summary>
         public static Camera main
@@ -272,7 +265,6 @@ namespace UnityEngine
         internal int hash;
         internal float normalized;
         public int fullPathHash { get { return hash; } }
-        public int shortNameHash { get { return hash; } }
         public float normalizedTime { get { return normalized; } }
         public float length { get { return 0f; } }
         public bool IsName(string name) { return Animator.StringToHash(name) == hash; }
@@ -288,7 +280,6 @@ namespace UnityEngine
         readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
         int state;
         public float speed = 1f;
-        public bool applyRootMotion;
 
         public static int StringToHash(string name)
         {
@@ -320,8 +311,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
-        public bool mute;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null && clip.length > 0f; }
         public void Pause() { isPlaying = false; }
@@ -338,7 +327,6 @@ namespace UnityEngine
             int key = Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2);
             if (ignore) ignored.Add(key); else ignored.Remove(key);
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored.Contains(Math.Min(layer1, layer2) * 32 + Math.Max(layer1, layer2)); }
     }
 
     public static class RectTransformUtility
