@@ -55,10 +55,7 @@ public class LobbyTests : StandIns
     [Fact]
     public void ARelayThatCannotBeReachedShowsTheFailureTipAndANewJoinIsRefusedWhileThatRoundRuns()
     {
-        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        probe.Start();
-        GameServer.RelayPort = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        GameServer.RelayPort = ClosedPort();
         try
         {
             ToLobbyWithHeroes();

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Servers;
 using UnityEngine;
 using UnityEngine.UI;
@@ -74,10 +72,7 @@ public class LoginTests : StandIns
     [Fact]
     public void AfterTwoFailedSignInsTheEnterButtonSignsInByHand()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
+        int port = ClosedPort();
         string setting = Path.Combine(EngineLoop.DataPath, "Resources", "Settings", "CGIBaseURL.txt");
         string url = File.ReadAllText(setting);
         File.WriteAllText(setting, "http://127.0.0.1:" + port);

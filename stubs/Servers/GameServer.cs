@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -55,11 +54,8 @@ namespace Servers
         {
             RelayPort = relayServerPort;
             RoundWait = roundWaitSeconds;
-            var listener = new TcpListener(IPAddress.Loopback, port);
-            listener.Start();
-            new Thread(() => { while (true) { TcpClient c = listener.AcceptTcpClient(); new Thread(() => Serve(c)) { IsBackground = true }.Start(); } }) { IsBackground = true }.Start();
-            new Thread(() => { while (true) { Thread.Sleep(100); try { lock (gate) Tick(); } catch (Exception e) { Console.WriteLine("[game server] " + e); } } }) { IsBackground = true }.Start();
-            return ((IPEndPoint)listener.LocalEndpoint).Port;
+            Tcp.Spawn(() => { while (true) { Thread.Sleep(100); try { lock (gate) Tick(); } catch (Exception e) { Console.WriteLine("[game server] " + e); } } });
+            return Tcp.Listen(port, Serve);
         }
 
         /// <summary>The results recorded for this uin in the finished rounds, from the balance its client sent.</summary>
@@ -100,11 +96,11 @@ namespace Servers
                     gateway += (char)c;
                 }
                 byte[] head = new byte[2];
-                while (ReadFully(conn.Stream, head))
+                while (Tcp.ReadFully(conn.Stream, head))
                 {
                     byte[] packet = new byte[Math.Max(head[0] << 8 | head[1], 2)];
                     head.CopyTo(packet, 0);
-                    if (!ReadFully(conn.Stream, packet, 2)) break;
+                    if (!Tcp.ReadFully(conn.Stream, packet, 2)) break;
                     lock (gate) Handle(conn, packet);
                 }
             }
@@ -118,17 +114,6 @@ namespace Servers
                 if (waiting != null && conn.Player != null) waiting.Players.RemoveAll(p => p.Uin == conn.Player.Uin);
             }
             client.Close();
-        }
-
-        static bool ReadFully(Stream stream, byte[] buffer, int offset = 0)
-        {
-            while (offset < buffer.Length)
-            {
-                int n = stream.Read(buffer, offset, buffer.Length - offset);
-                if (n <= 0) return false;
-                offset += n;
-            }
-            return true;
         }
 
         static void Handle(Connection conn, byte[] packet)

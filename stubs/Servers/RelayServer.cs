@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -40,13 +39,8 @@ namespace Servers
         /// <summary>Listens on 127.0.0.1:port (0 picks a free port) and returns the port.</summary>
         public static int Start(int port)
         {
-            var listener = new TcpListener(IPAddress.Loopback, port);
-            listener.Start();
-            Spawn(() => { while (true) { TcpClient c = listener.AcceptTcpClient(); Spawn(() => Serve(c)); } });
-            return ((IPEndPoint)listener.LocalEndpoint).Port;
+            return Tcp.Listen(port, Serve);
         }
-
-        static void Spawn(ThreadStart run) { new Thread(run) { IsBackground = true }.Start(); }
 
         static void Serve(TcpClient client)
         {
@@ -56,10 +50,10 @@ namespace Servers
             {
                 Stream s = client.GetStream();
                 byte[] head = new byte[5], body;
-                while (ReadFull(s, head))
+                while (Tcp.ReadFully(s, head))
                 {
                     body = new byte[BE(head, 1, 4)];
-                    if (!ReadFull(s, body)) break;
+                    if (!Tcp.ReadFully(s, body)) break;
                     if (head[0] == Hello && relay == null)
                     {
                         if ((relay = Admit(peer, body)) == null) break;
@@ -100,7 +94,7 @@ namespace Servers
                     if (round.Seed == 0) round.Seed = new Random().Next(1, int.MaxValue);
                     foreach (RoundPlayer ai in round.Players.FindAll(p => p.IsAI))
                         relay.Pending.Write(UserEnter(ai.Seat, ai.HeroId, ai.Uin, "AI " + ai.Seat));
-                    Spawn(() => Clock(relay));
+                    Tcp.Spawn(() => Clock(relay));
                 }
             }
             lock (relay)
@@ -166,13 +160,6 @@ namespace Servers
                 lock (peer) peer.Client.GetStream().Write(Join(new[] { type }, BigEndian(body.Length), body), 0, body.Length + 5);
             }
             catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidOperationException) { }
-        }
-
-        static bool ReadFull(Stream s, byte[] buf)
-        {
-            for (int got = 0, r; got < buf.Length; got += r)
-                if ((r = s.Read(buf, got, buf.Length - got)) <= 0) return false;
-            return true;
         }
 
         static ulong BE(byte[] b, int at, int n)

@@ -3,11 +3,9 @@
 // results recorded for the rounds the game-server stand-in started.
 using System;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
-using System.Threading;
 using System.Web;
 
 namespace Servers
@@ -24,10 +22,7 @@ namespace Servers
         {
             gamePort = gameServerPort;
             MinVersion = minClientVersion;
-            var listener = new TcpListener(IPAddress.Loopback, port);
-            listener.Start();
-            new Thread(() => { while (true) { TcpClient c = listener.AcceptTcpClient(); ThreadPool.QueueUserWorkItem(_ => Serve(c)); } }) { IsBackground = true }.Start();
-            return ((IPEndPoint)listener.LocalEndpoint).Port;
+            return Tcp.Listen(port, Serve);
         }
 
         static void Serve(TcpClient client)
