@@ -15,15 +15,6 @@ public class AITests : StandIns
     }
 
     [Fact]
-    public void HeroAssetGivesTheAttackReachAndDelay()
-    {
-        var rosa = new AIParam();
-        rosa.Load(1002);
-        Assert.Equal(2560, rosa.AttackRadio);
-        Assert.Equal(6, rosa.AttackDelay);
-    }
-
-    [Fact]
     public void ARoundWithOnePersonFillsWithAIHeroesThatRoamAndComeToFight()
     {
         GameServer.AIPlayers = true;

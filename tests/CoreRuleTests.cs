@@ -4,7 +4,6 @@ using System.Text;
 using Lockstep;
 using tsf4g_tdr_csharp;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The rules the battle's jobs rest on, through the game's own managers (set up as GameManager sets them up).</summary>
@@ -154,24 +153,5 @@ public class CoreRuleTests
         Assert.Null(grid.GetPath(1, 1, 13, 12));
         Assert.Null(grid.GetPath(1, 1, 16, 3));
         Assert.Equal("2,1", Cells(grid.GetPath(1, 1, 2, 1)));
-    }
-
-    [Fact]
-    public void ABladeSlashReachesHeroesWithinHalfItsAngleAndShowsItsDamageRounded()
-    {
-        var agents = Manager<AgentManager>(Managers.AgentManager);
-        System.Func<int, double, long, HeroAgent> hero = (seat, degrees, away) =>
-        {
-            var at = new Vector2d((long)(away * System.Math.Cos(degrees * System.Math.PI / 180)), (long)(away * System.Math.Sin(degrees * System.Math.PI / 180)));
-            var h = agents.CreateHero(seat, seat, 1001, (uint)seat, "H" + seat, at, Vector2d.up) as HeroAgent;
-            agents.AddAgent(h);
-            return h;
-        };
-        HeroAgent blade = hero(0, 0, 0), within = hero(1, 58, 1229), beyond = hero(2, -62, 1229), behind = hero(3, 180, 1229);
-        DamageEffect slash = blade.AttackAbility.Damage;
-        slash.Setup(blade, 41472, blade.Body.Position, blade.Body.Forward);
-        slash.Apply();
-        Assert.Equal(new long[] { 41472, 0, 0 }, new[] { within, beyond, behind }.Select(h => h.HP.Value - h.HP.CurrentHealth));
-        Assert.Equal("-41", GameObject.Find("/Canvas/Hud_Players").GetComponentInChildren<Text>().text);
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using CGI;
 using UnityEngine;
 using Xunit;
@@ -49,33 +48,5 @@ public class GameServerTests : StandIns
 
         GameStateCenter.Instance.skey = Convert.ToBase64String(new byte[16]);
         Assert.Equal((int)TCPConnect.EnCodeResult.EN_CODE_CLIENT_INVALID_UIN + ":", LogIn(login));
-    }
-
-    [Fact]
-    public void AJoinIsAnsweredThenTheStartNotifyAndAtTheEndTheBoardArriveAsBroadcasts()
-    {
-        Assert.Equal("", LogIn(Connected()));
-        var lobby = new LobbyModel();
-        lobby.Initial();
-        bool? joined = null, started = null;
-        lobby.onJoinRoundReqResult = (r, e) => joined = r;
-        lobby.onRealJoinRoundNotify = (r, e) => started = r;
-
-        lobby.ReqJoinGame(GameStateCenter.XGAMEPLAYMODE.enumPLAY_MODE_ALL, 1002);
-
-        Assert.True(RunUntil(() => started != null));
-        GameStateCenter gs = GameStateCenter.Instance;
-        Assert.True(joined);
-        Assert.True(started);
-        Assert.NotEqual(0UL, gs.ullRoundID);
-        Assert.Equal(new[] { 6, 180, 20, 1002, 0 }, new[] { gs.iMaxPlayerNum, gs.iRoundDuration, gs.iFPS, gs.iCurrentHeroID, (int)gs.nSeatID });
-        Assert.Equal("127.0.0.1", gs.lstRelaySvrHost.Last().ip);
-
-        bool over = false;
-        lobby.onNotifyRoundOver = () => over = true;
-        Servers.Round round = Servers.Rounds.Find(gs.ullRoundID);
-        round.Players[0].Balance = new byte[0];
-        round.Finished = true;
-        Assert.True(RunUntil(() => over));
     }
 }

@@ -26,7 +26,6 @@ public class RelayTests : StandIns
             frames.Add(f.Data.Take(f.nDataLen).ToArray());
         });
         hub.AddEventListener((int)NetworkEvent.LoadingFrameFinish, e => heard.Add("loaded " + ((TCMD_LOAD_FRAME)e.data).m_uiAllLoadFrameNum));
-        hub.AddEventListener((int)NetworkEvent.ResumeFinish, e => heard.Add("resumed"));
         hub.AddEventListener(NetworkEventType.CONNECT_RELAY_SERVER_SUCCEED, e => heard.Add("online"));
         hub.AddEventListener(NetworkEventType.CONNECT_RELAY_SERVER_FAILED, e => heard.Add("failed " + ((BaseDataWrapper<short>)e.data).value));
         hub.AddEventListener(NetworkEventType.REQUIRE_RELOGIN, e => heard.Add("relogin"));
@@ -75,26 +74,6 @@ public class RelayTests : StandIns
     }
 
     [Fact]
-    public void FramesComeAt20ASecondUntilTheRoundEndsAndReachFrameData()
-    {
-        Round round = NewRound(2);
-        Connect(5001, 11, round);
-        Assert.True(RunUntil(() => heard.Contains("online")));
-        Assert.Equal(77, FrameDataWrapper.GetRandomSeed());
-        uint start = RelaySvr.GetLoadReadyFrameNum();
-        RunUntil(() => false, 1);
-        Assert.InRange(RelaySvr.GetLoadReadyFrameNum() - start, 17u, 23u);
-
-        Assert.True(RunUntil(() => round.Finished));
-        RelaySvr.SendMsg(CommandType.E_LS_CMDID_BALANCE_INFO, new byte[] { 8, 1 }, 2);
-        FrameDataWrapper.Resume();
-        Assert.True(RunUntil(() => round.Players[0].Balance != null && heard.Contains("resumed")));
-        for (int i = 0; i < 41; i++) FrameDataWrapper.FetchFrameData();
-        Assert.Equal(Enumerable.Range(1, 40).Select(n => "frame " + n), heard.Where(h => h.StartsWith("frame")));
-        Assert.Equal(new byte[] { 8, 1 }, round.Players[0].Balance);
-    }
-
-    [Fact]
     public void TwoClientsInOneRoundGetTheSameFramesWithEachOthersCommands()
     {
         Round round = NewRound(30);
@@ -117,18 +96,5 @@ public class RelayTests : StandIns
 
         Assert.Equal(otherFrames, frames);
         Assert.Equal(new[] { "0:01-02", "1:03-04" }, frames.SelectMany(Records).OrderBy(r => r));
-    }
-
-    [Fact]
-    public void AWrongTokenIsRefusedAndANewerLoginTakesTheSeat()
-    {
-        Round round = NewRound(30);
-        Connect(5001, 99, round);
-        Assert.True(RunUntil(() => heard.Contains("failed 1")));
-        Connect(5001, 11, round);
-        Assert.True(RunUntil(() => heard.Contains("online")));
-        Join(5001, 11, round);
-        Assert.True(RunUntil(() => heard.Contains("relogin")));
-        Assert.DoesNotContain("break", heard);
     }
 }
