@@ -352,7 +352,7 @@ namespace Lockstep
                     iPathSearchGridX = gridManager.GetGridX(vecPathSearchGrid.x);
                     iPathSearchGridY = gridManager.GetGridY(vecPathSearchGrid.y);
                 }
-                if (nTryTimes == 3)
+                if (!gridManager.CheckValid(iPathSearchGridX, iPathSearchGridY))
                 {
                     Log.Error("[garnonia]AI,all directions are invalid,where am i??");
                 }

@@ -7,8 +7,8 @@ namespace Lockstep
     {
         Exp1Item = 0,
         Exp2Item = 1,
-        ExpItem = Exp1Item,
         HPItem,
         SpeedUpItem,
+        ExpItem = Exp1Item,
     }
 }
