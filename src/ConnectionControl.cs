@@ -131,7 +131,9 @@ public class ConnectionControl : BaseControl, IControl
 
 	float getNewSecond ()
 	{
-		float x = Time.realtimeSinceStartup;
+		DateTime dt = System.DateTime.Now;
+
+		float x = (((float)dt.Hour *60) + (float)dt.Minute)*60 + (float)dt.Second;
 		Log.Debug("getNewSecond " + x);
 		return x;
 	}

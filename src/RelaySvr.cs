@@ -282,10 +282,10 @@ public class RelaySvr : UnityEngine.MonoBehaviour
 
             stConnection.ipAddress[i].m_szIP = new byte[32];
             byte[] ip = Utils.ToBytes(ipAddress[i].strIP);
-            // The IP text is converted by Utils.ToBytes and copied up to 32 bytes, and m_shIPLen
-            // records the copied length.
+            // The IP text is converted by Utils.ToBytes and copied up to 32 bytes, while m_shIPLen
+            // records the encoded length.
             Buffer.BlockCopy(ip, 0, stConnection.ipAddress[i].m_szIP, 0, ip.Length > 32 ? 32 : ip.Length);
-            stConnection.ipAddress[i].m_shIPLen = (Int16)(ip.Length > 32 ? 32 : ip.Length);
+            stConnection.ipAddress[i].m_shIPLen = (Int16)ip.Length;
 
             stConnection.ipAddress[i].m_chPortNum = ipAddress[i].lstPorts.Count > 4 ? (byte)4 : (byte)ipAddress[i].lstPorts.Count;
 

@@ -94,7 +94,7 @@ public class TcpWrapper
 
 	public static void OnSvrConnect4GS(bool ret)
 	{
-		if (ret) _OnServerConnectedCallback4GS.Invoke();
+		_OnServerConnectedCallback4GS.Invoke();
 	}
 
 	public static void OnSvrDisconnect4GS()

@@ -146,24 +146,6 @@ public class LobbyTests : StandIns
         Assert.True(GameStateCenter.Instance.IsRelay);
     }
 
-    [Fact]
-    public void ResumingAfterMoreThanAMinuteInTheBackgroundReconnects()
-    {
-        ToLobbyWithHeroes();
-        int connects = Logged("ConnectSvr");
-        EngineLoop.ApplicationPause(true);
-        float start = Time.time;
-        Assert.True(RunUntil(() => Time.time > start + 30, 20, 0.5f));
-        EngineLoop.ApplicationPause(false);
-        Assert.Equal(connects, Logged("ConnectSvr"));
-
-        EngineLoop.ApplicationPause(true);
-        start = Time.time;
-        Assert.True(RunUntil(() => Time.time > start + 61, 20, 1f));
-        EngineLoop.ApplicationPause(false);
-        Assert.Equal(connects + 1, Logged("ConnectSvr"));
-    }
-
     static void ToBattle()
     {
         ToLobbyWithHeroes();

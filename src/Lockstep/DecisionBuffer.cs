@@ -110,9 +110,9 @@ public class DecisionBuffer
         }
         else
         {
-            disl = r.dis;
+            disr = r.dis;
             start = r.angle;
-            disr = l.dis;
+            disl = l.dis;
             end = l.angle;
         }
 
@@ -124,7 +124,7 @@ public class DecisionBuffer
         for (long i = (start) / step; step * i <= end; i++)
         {
             var pos =(int)FixedMath.Normalized(i, Accuracity);
-            long dis = FixedMath.Lerp(disl, disr, FixedMath.Div(FixedMath.Sub(step*i, start), length));
+            long dis = FixedMath.Lerp(disl, disr, FixedMath.Div(FixedMath.Sub( FixedMath.Add(start,step*i),start), length));
             BlockAt(pos, dis);
         }
     }
