@@ -56,9 +56,7 @@ namespace Lockstep
 
     public static class BuffType
     {
-        public const int BeHit = 0;
         public const int Stunned = 1;
-        public const int Reborn = 2;
         /// <summary>Inside Rosa's slow field (Rosa's detonation looks for it).</summary>
         public const int RosaSlowDown = 3;
         public const int SpeedUp = 4;

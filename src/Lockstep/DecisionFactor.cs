@@ -7,8 +7,7 @@ namespace Lockstep
 {
     public enum FadeType
     {
-        FadeType_None = 0,
-        FadeType_Line,
+        FadeType_Line = 1,
         FadeType_Cos,
     }
 

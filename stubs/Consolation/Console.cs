@@ -10,8 +10,6 @@ namespace Consolation
         public struct Entry
         {
             public string message;
-            public string stackTrace;
-            public LogType type;
         }
 
         public const int maxEntries = 1000;
@@ -19,7 +17,7 @@ namespace Consolation
 
         public static void AddLog(string message, string stackTrace, LogType type)
         {
-            entries.Add(new Entry { message = message, stackTrace = stackTrace, type = type });
+            entries.Add(new Entry { message = message });
             System.Console.WriteLine(message.TrimEnd('\0', '\n'));
             if (entries.Count > maxEntries) entries.RemoveAt(0);
         }

@@ -11,12 +11,11 @@ namespace DG.Tweening
 
     public enum PathType { Linear, CatmullRom }
 
-    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
+    public enum PathMode { Full3D = 1 }
 
     public static class DOTween
     {
-        public static bool initialized { get; private set; }
-        public static void Init() { initialized = true; }
+        public static void Init() { }
 
         public static Sequence Sequence() { return TweenRunner.Add(new Sequence()); }
     }

@@ -10,7 +10,7 @@ namespace Lockstep
 {
     public enum ColliderType { Circle }
 
-    public enum LSLayer { Default, Hero, Item }
+    public enum LSLayer { Hero = 1, Item }
 
     public delegate void CollisionFunction(LSBody other);
 

@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         static readonly Dictionary<Type, List<FieldInfo>> fieldCache = new Dictionary<Type, List<FieldInfo>>();
 
-        internal static Transform TransformOf(Object o) { return (o as GameObject)?.transform ?? (o as Component)?.transform; }
 
         internal static List<FieldInfo> SerializedFields(Type type)
         {

@@ -44,24 +44,13 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false); }
         public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, false); }
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) { return Cloner.Instantiate(original, parent, worldPositionStays); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object clone = Cloner.Instantiate(original, null, false);
-            Transform t = Cloner.TransformOf(clone);
-            if (t != null) { t.position = position; t.rotation = rotation; }
-            return clone;
-        }
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Instantiate(original, parent, worldPositionStays); }
 
     }
 
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
     }
 
     /// <summary>A plain file under Resources (.txt or .bytes).</summary>
@@ -76,7 +65,7 @@ namespace UnityEngine
     // Art is absent: these carry a name and nothing is drawn.
     public class Texture : Object { }
     public class Sprite : Object { }
-    public class AudioClip : Object { public float length { get { return 0f; } } }
+    public class AudioClip : Object { }
 
     public class Shader : Object
     {
@@ -89,22 +78,19 @@ namespace UnityEngine
         public Shader shader;
         public Vector2 mainTextureOffset;
         public Vector2 mainTextureScale = Vector2.one;
-        public Color color = Color.white;
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)] public abstract class PropertyAttribute : Attribute { public int order { get; set; } }
+    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)] public abstract class PropertyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName, int order) { } }
 }

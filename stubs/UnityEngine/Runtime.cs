@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
 
         internal static void Advance(float dt)
         {
@@ -29,7 +28,7 @@ namespace UnityEngine
         internal static void Reset() { time = deltaTime = unscaledTime = 0f; frameCount = 0; timeScale = 1f; }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Log = 3 }
 
     public static class Debug
     {
@@ -45,7 +44,6 @@ namespace UnityEngine
         public static int targetFrameRate = -1;
         /// <summary>The bundle version of the built game (its player setting).</summary>
         public static string version { get { return "1.0.0"; } }
-        public static bool isPlaying { get { return true; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         public static string persistentDataPath
@@ -91,7 +89,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             task = Fetch(url);
         }
 
@@ -108,11 +105,9 @@ namespace UnityEngine
             catch (Exception ex) { failure = ex.Message; body = new byte[0]; }
         }
 
-        public string url { get; private set; }
         public bool isDone { get { return task.IsCompleted; } }
         public override bool keepWaiting { get { return !isDone; } }
         public string error { get { return isDone ? failure : null; } }
-        public byte[] bytes { get { return isDone ? body : null; } }
         public string text { get { return isDone && body != null ? System.Text.Encoding.UTF8.GetString(body) : ""; } }
         public void Dispose() { }
 
@@ -120,12 +115,11 @@ namespace UnityEngine
         public static string UnEscapeURL(string s) { return System.Net.WebUtility.UrlDecode(s); }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Stationary = 2 }
 
     public struct Touch
     {
         public int fingerId;
-        public Vector2 position;
         public TouchPhase phase;
     }
 
@@ -188,7 +182,6 @@ namespace UnityEngine
         public Material material = new Material();
         public Material[] materials = new Material[0];
         public int sortingOrder;
-        public bool enabled = true;
     }
 
     public class MeshRenderer : Renderer { }
@@ -199,7 +192,7 @@ namespace UnityEngine
         public int sortingOrder;
     }
 
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Loop = 2 }
 
     [Serializable]
     public sealed class AnimationEvent
@@ -241,9 +234,7 @@ namespace UnityEngine
 
         public void Stop(string name) { if (playing != null && playing.name == name) playing = null; }
         public void RemoveClip(string clipName) { clips.RemoveAll(c => c != null && c.name == clipName); }
-        public void Stop() { playing = null; }
         public bool IsPlaying(string name) { return playing != null && playing.name == name; }
-        public bool isPlaying { get { return playing != null; } }
 
         internal override void EngineUpdate()
         {
@@ -263,21 +254,16 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal int hash;
-        internal float normalized;
         public int fullPathHash { get { return hash; } }
-        public float normalizedTime { get { return normalized; } }
-        public float length { get { return 0f; } }
         public bool IsName(string name) { return Animator.StringToHash(name) == hash; }
     }
 
     /// <summary>
-    /// An Animator with no controller asset: it keeps its parameters and the state last played by name
+    /// An Animator with no controller asset: it keeps the state last played by name; its parameters drive nothing
     /// (clips have no length, so a played state ends at once and nothing is in transition).
     /// </summary>
     public class Animator : Behaviour
     {
-        readonly Dictionary<int, float> floats = new Dictionary<int, float>();
-        readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
         int state;
         public float speed = 1f;
 
@@ -291,14 +277,11 @@ namespace UnityEngine
             }
         }
 
-        public void SetBool(string name, bool value) { bools[StringToHash(name)] = value; }
-        public void SetBool(int id, bool value) { bools[id] = value; }
-        public void SetFloat(string name, float value) { floats[StringToHash(name)] = value; }
-        public void SetFloat(int id, float value) { floats[id] = value; }
+        public void SetBool(string name, bool value) { }
+        public void SetBool(int id, bool value) { }
+        public void SetFloat(int id, float value) { }
         public void Play(string stateName) { state = StringToHash(stateName.Contains(".") ? stateName : "Base Layer." + stateName); }
-        public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
-        public void Play(int stateNameHash) { state = stateNameHash; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { hash = state, normalized = 1f }; }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { hash = state }; }
         public bool IsInTransition(int layerIndex) { return false; }
     }
 
@@ -311,11 +294,10 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = clip != null && clip.length > 0f; }
-        public void Pause() { isPlaying = false; }
-        public void UnPause() { Play(); }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Pause() { }
+        public void UnPause() { }
+        public void Stop() { }
     }
 
     /// <summary>2D physics is not rebuilt: the game's lockstep core does its own collisions.</summary>

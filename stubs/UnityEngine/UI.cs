@@ -7,7 +7,6 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
@@ -50,15 +49,7 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        readonly List<UnityAction> listeners = new List<UnityAction>();
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
-        public void Invoke()
-        {
-            InvokePersistent(new object[0]);
-            foreach (var l in listeners.ToArray()) l();
-        }
+        public void Invoke() { InvokePersistent(new object[0]); }
     }
 
     [Serializable]
@@ -66,8 +57,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0)
         {
             InvokePersistent(new object[] { arg0 });
@@ -85,24 +74,18 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current;
     }
 
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public int pointerId;
         public Vector2 position;
-        public Vector2 delta;
-        public InputButton button;
         public Camera pressEventCamera;
     }
 
@@ -126,7 +109,6 @@ namespace UnityEngine.UI
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public virtual Material material { get { return m_Material; } set { m_Material = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
     }
 
     public class MaskableGraphic : Graphic { }
@@ -139,10 +121,8 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         [SerializeField] Sprite m_Sprite;
         [SerializeField] float m_FillAmount = 1f;
-        public Type type;
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
@@ -241,7 +221,6 @@ namespace UnityEngine.UI
 
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; }
         public void AddOptions(List<string> labels) { foreach (var l in labels) m_Options.Add(new OptionData(l)); }
-        public void AddOptions(List<OptionData> data) { m_Options.AddRange(data); }
     }
 
     public class ScrollRect : UIBehaviour
@@ -260,12 +239,12 @@ namespace UnityEngine.UI
 
     public class RectOffset
     {
-        public int left, right, top, bottom;
+        public int top;
     }
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+        public enum Constraint { FixedColumnCount = 1 }
         public Vector2 cellSize = new Vector2(100f, 100f);
         public Vector2 spacing;
         public Constraint constraint;
@@ -275,66 +254,32 @@ namespace UnityEngine.UI
 
     public class GraphicRaycaster : UIBehaviour
     {
-        public enum BlockingObjects { None, TwoD, ThreeD, All }
+        public enum BlockingObjects { None }
         public BlockingObjects blockingObjects;
     }
 
+    /// <summary>The mesh effects that BetterOutline builds on: nothing is drawn, so a mesh pass changes nothing.</summary>
     public struct UIVertex
     {
-        public Vector3 position;
-        public Vector3 normal;
-        public Color32 color;
         public Vector2 uv1;
     }
 
     public class VertexHelper
     {
-        readonly List<UIVertex> vertices = new List<UIVertex>();
-        public void Clear() { vertices.Clear(); }
-        public void GetUIVertexStream(List<UIVertex> stream) { stream.Clear(); stream.AddRange(vertices); }
-        public void AddUIVertexTriangleStream(List<UIVertex> verts) { vertices.AddRange(verts); }
+        public void Clear() { }
+        public void GetUIVertexStream(List<UIVertex> stream) { }
+        public void AddUIVertexTriangleStream(List<UIVertex> verts) { }
     }
 
     public abstract class BaseMeshEffect : UIBehaviour
     {
-        public abstract void ModifyMesh(VertexHelper vh);
+        public virtual void ModifyMesh(VertexHelper vh) { }
     }
 
     public class Shadow : BaseMeshEffect
     {
-        [SerializeField] Color m_EffectColor = new Color(0f, 0f, 0f, 0.5f);
-        [SerializeField] Vector2 m_EffectDistance = new Vector2(1f, -1f);
-        [SerializeField] bool m_UseGraphicAlpha = true;
-        public Color effectColor { get { return m_EffectColor; } set { m_EffectColor = value; } }
-        public Vector2 effectDistance { get { return m_EffectDistance; } set { m_EffectDistance = value; } }
-
-        /// <summary>Appends a copy of verts[start..end) offset by (x, y) and tinted with color.</summary>
-        protected void ApplyShadowZeroAlloc(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
-        {
-            for (int i = start; i < end; ++i)
-            {
-                UIVertex vt = verts[i];
-                verts.Add(vt);
-                Vector3 v = vt.position;
-                v.x += x; v.y += y;
-                vt.position = v;
-                Color32 c = color;
-                if (m_UseGraphicAlpha) c.a = (byte)(c.a * verts[i].color.a / 255);
-                vt.color = c;
-                verts[i] = vt;
-            }
-        }
-
-        public override void ModifyMesh(VertexHelper vh)
-        {
-            if (!IsActive()) return;
-            var output = new List<UIVertex>();
-            vh.GetUIVertexStream(output);
-            ApplyShadowZeroAlloc(output, effectColor, 0, output.Count, effectDistance.x, effectDistance.y);
-            vh.Clear();
-            vh.AddUIVertexTriangleStream(output);
-        }
+        public Color effectColor;
+        public Vector2 effectDistance;
+        protected void ApplyShadowZeroAlloc(List<UIVertex> verts, Color color, int start, int end, float x, float y) { }
     }
-
-    public class Outline : Shadow { }
 }

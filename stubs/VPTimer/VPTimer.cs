@@ -22,7 +22,6 @@ public class VPTimer : MonoBehaviour
         internal float due, interval;
         internal int iterationsLeft;
         internal bool cancelled;
-        internal Handle handle;
     }
 
     static VPTimer instance;
@@ -52,7 +51,7 @@ public class VPTimer : MonoBehaviour
     {
         if (callback == null) return;
         if (timerHandle != null) timerHandle.Cancel();
-        var e = new Event { callback = callback, due = Time.time + delay, interval = interval, iterationsLeft = iterations, handle = timerHandle };
+        var e = new Event { callback = callback, due = Time.time + delay, interval = interval, iterationsLeft = iterations };
         if (timerHandle != null) timerHandle.owner = e;
         Instance.events.Add(e);
     }
@@ -63,12 +62,6 @@ public class VPTimer : MonoBehaviour
         if (instance == null) return;
         foreach (var e in instance.events)
             if (e.callback.Method.Name == methodName) e.cancelled = true;
-    }
-
-    public static void CancelAll()
-    {
-        if (instance == null) return;
-        foreach (var e in instance.events) e.cancelled = true;
     }
 
     void Update()
