@@ -50,8 +50,8 @@ static class Program
         switch (w[0])
         {
             case "click": foreach (var h in target.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data); break;
-            case "text": target.GetComponent<InputField>().text = w.Length > 2 ? w[2] : ""; break;
-            case "select": target.GetComponent<Dropdown>().value = int.Parse(w[2]); break;
+            case "text": var field = target.GetComponent<InputField>(); if (field == null) Console.WriteLine("[host] no InputField on " + w[1]); else field.text = w.Length > 2 ? w[2] : ""; break;
+            case "select": var list = target.GetComponent<Dropdown>(); if (list == null) Console.WriteLine("[host] no Dropdown on " + w[1]); else list.value = int.Parse(w[2]); break;
             case "drag":
                 var xy = w[2].Split(' ');
                 data.position = new Vector2(float.Parse(xy[0]), float.Parse(xy[1]));
@@ -67,7 +67,7 @@ static class Program
     {
         if (!t.gameObject.activeSelf) return;
         Text text = t.GetComponent<Text>();
-        Console.WriteLine(indent + t.name + (text != null && text.text.Length > 0 ? " \"" + text.text + "\"" : ""));
+        Console.WriteLine(indent + t.name + (t is RectTransform ? "" : string.Format(" ({0:0.00}, {1:0.00})", t.position.x, t.position.z)) + (text != null && text.text.Length > 0 ? " \"" + text.text + "\"" : ""));
         foreach (Transform c in t) Print(c, indent + "  ");
     }
 }

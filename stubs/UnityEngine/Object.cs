@@ -93,6 +93,7 @@ namespace UnityEngine
         public Material() { }
         public Material(Shader shader) { this.shader = shader; }
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
+        public float GetFloat(string propertyName) { float value; floats.TryGetValue(propertyName, out value); return value; }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
