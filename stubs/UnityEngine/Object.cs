@@ -80,6 +80,7 @@ namespace UnityEngine
         public Vector2 mainTextureScale = Vector2.one;
         public Material() { }
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
+        public float GetFloat(string propertyName) { float value; floats.TryGetValue(propertyName, out value); return value; }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
