@@ -93,15 +93,11 @@ public class BattleTests : StandIns
         hero.Body.Position = new Vector2d(7 * FixedMath.Half, 4 * FixedMath.One); // open ground south of Tree2 (3.5, 6.5), whose cells are z 7 to 9
         Frames(2);
         var tree = GameObject.Find("Map/Tree2").GetComponent<MeshRenderer>().material;
-        var stick = GameObject.Find("Canvas/JoyStick").GetComponent<JoyStick>();
-        var at = new PointerEventData(null) { position = (Vector2)stick.transform.position + new Vector2(0, 100) };
-        stick.OnPointerDown(at);
-        stick.OnDrag(at);
-        Assert.True(RunUntil(() => tree.GetFloat("_Alpha") == 0.5f));
+        Func<Vector2d> north = () => new Vector2d(7 * FixedMath.Half, 12 * FixedMath.One);
+        Assert.True(Walk(hero, north, () => tree.GetFloat("_Alpha") == 0.5f));
         Assert.InRange(hero.Body.PositionalTransform.position.z, 7f, 9f);
-        Assert.True(RunUntil(() => tree.GetFloat("_Alpha") == 1f));
+        Assert.True(Walk(hero, north, () => tree.GetFloat("_Alpha") == 1f));
         Assert.True(hero.Body.PositionalTransform.position.z >= 9f);
-        stick.OnPointerUp(at);
         Assert.Empty(EngineLoop.Exceptions);
     }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Lockstep;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -53,24 +52,6 @@ public class GrowthBattleTests : StandIns
         hero.Body.Position = Vector2d.zero;
         Frames(12);
         return hero;
-    }
-
-    /// <summary>Drags the joystick toward where() each frame until done(), then lets it go.</summary>
-    static bool Walk(LSAgent hero, Func<Vector2d> where, Func<bool> done, double seconds = 8)
-    {
-        var stick = GameObject.Find("Canvas/JoyStick").GetComponent<JoyStick>();
-        PointerEventData at = null;
-        bool ok = RunUntil(() =>
-        {
-            Vector2d d = where() - hero.Body.Position;
-            bool first = at == null;
-            at = new PointerEventData(null) { position = (Vector2)stick.transform.position + new Vector2(d.x, d.y).normalized * 100 };
-            if (first) stick.OnPointerDown(at);
-            stick.OnDrag(at);
-            return done();
-        }, seconds);
-        stick.OnPointerUp(at);
-        return ok;
     }
 
     [Fact]
