@@ -144,6 +144,19 @@ public class CoreRuleTests
     }
 
     [Fact]
+    public void OnAWideGridACellKeepsItsColumnAndRowAndLeavesTheFreeCellsWhenBlocked()
+    {
+        var grid = Manager<GridManager>(Managers.GridManager);
+        grid.Settings = new GridSettings(100, 100, 512); // 200 x 200 cells
+        grid.LateInitialize();
+        GridNode far = grid.Grids[199, 190];
+        Assert.Equal(new[] { 199, 190 }, new[] { far.GridX, far.GridY });
+        Block(grid, 199, 190);
+        Assert.Equal(200 * 200 - 1, grid.AvailableGridsCount);
+        Assert.DoesNotContain(far, grid.AvailableGrids.Take(grid.AvailableGridsCount));
+    }
+
+    [Fact]
     public void NoPathLeadsToABlockedWalledOffOrOffGridCell()
     {
         var grid = Manager<GridManager>(Managers.GridManager);

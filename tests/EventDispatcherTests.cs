@@ -38,6 +38,23 @@ public class EventDispatcherTests
         hub.DispatchEvent(Evt);
         Assert.Equal(1, count);
     }
+
+    [Fact]
+    public void ACallbackThatRemovesItselfOrDispatchesAgainLeavesTheOtherListenersAndASingleShotRunsOnce()
+    {
+        var calls = new List<string>();
+        var hub = GameGlobalEventManager.Instance;
+        EventDelegate leaving = null;
+        leaving = e => { calls.Add("leaving"); hub.RemoveEventListener(Evt + 1, leaving); };
+        hub.AddEventListener(Evt + 1, leaving);
+        hub.AddEventListener(Evt + 1, e => calls.Add("once"), EventDispatcherAddMode.SINGLE_SHOT);
+        hub.AddEventListener(Evt + 1, e => hub.DispatchEvent(Evt + 2));
+        hub.AddEventListener(Evt + 2, e => calls.Add("inner"));
+
+        hub.DispatchEvent(Evt + 1);
+        hub.DispatchEvent(Evt + 1);
+        Assert.Equal(new[] { "leaving", "once", "inner", "inner" }, calls);
+    }
 }
 
 public class MvcLinkTests : StandIns

@@ -185,6 +185,21 @@ public class GrowthBattleTests : StandIns
     }
 
     [Fact]
+    public void ASpeedPassiveLostAtDeathNoLongerSpeedsUpAKill()
+    {
+        var hero = AtCentre();
+        hero.AddExp(520 - hero.TotalExp);
+        hero.ObtainPassiveSkill((int)PassiveAbilitiesID.IncreaseSpeedWhenKill, 5);
+        Assert.NotNull(hero.FindPassiveAbility(1009));
+        hero.BeKilled(hero); // 30% lost: reborn at level 4
+        Assert.True(RunUntil(() => !hero.IsDead));
+        Assert.Null(hero.FindPassiveAbility(1009));
+        long speed = hero.Velocity.Value;
+        hero.KillAgent(hero);
+        Assert.Equal(speed, hero.Velocity.Value);
+    }
+
+    [Fact]
     public void DyingLosesExpAndLevelsAndDropsItemsTheKillerPicksUp()
     {
         Duel(1001);

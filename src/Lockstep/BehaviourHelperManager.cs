@@ -11,6 +11,7 @@ namespace Lockstep
     public class BehaviourHelperManager : LockstepComponent
     {
         FastCollections.FastList<ILockstepEventsHandler> Helpers;
+        bool _initialized;
 
         /// <summary>
         /// Setup must run before any other method here, because all of them use Helpers.
@@ -39,6 +40,7 @@ namespace Lockstep
             {
                 Helpers[i].Initialize();
             }
+            _initialized = true;
 
         }
 
@@ -99,9 +101,13 @@ namespace Lockstep
         public void AddBehaviourHelper(ILockstepEventsHandler helper)
         {
             Helpers.Add(helper);
-            // A helper added this way gets only Initialize; EarlyInitialize, LateInitialize and
+            // A helper added this way gets only Initialize, and only once the Initialize phase has
+            // run (before it, that phase initializes it); EarlyInitialize, LateInitialize and
             // GameStart are not called for it.
-            helper.Initialize();
+            if (_initialized)
+            {
+                helper.Initialize();
+            }
         }
 
         public void RemoveBehaviourHelper(ILockstepEventsHandler helper)

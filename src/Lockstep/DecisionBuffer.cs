@@ -110,9 +110,10 @@ public class DecisionBuffer
         }
         else
         {
-            disr = r.dis;
+            // The lerp below runs from disl at start to disr at end, and here start is r's angle.
+            disr = l.dis;
             start = r.angle;
-            disl = l.dis;
+            disl = r.dis;
             end = l.angle;
         }
 
@@ -124,7 +125,7 @@ public class DecisionBuffer
         for (long i = (start) / step; step * i <= end; i++)
         {
             var pos =(int)FixedMath.Normalized(i, Accuracity);
-            long dis = FixedMath.Lerp(disl, disr, FixedMath.Div(FixedMath.Sub( FixedMath.Add(start,step*i),start), length));
+            long dis = FixedMath.Lerp(disl, disr, FixedMath.Div(FixedMath.Sub(step*i, start), length));
             BlockAt(pos, dis);
         }
     }

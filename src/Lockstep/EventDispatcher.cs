@@ -24,7 +24,6 @@ namespace Lockstep {
         }
         // 保存要派发的事件的数组
         private Hashtable _eventListenerDatas_hashtable = new Hashtable();
-        private ArrayList toBeRemoved_arraylist = new ArrayList();
         /// <summary>
         /// One event object is reused for every dispatch, so listeners see it rewritten by the next
         /// DispatchEvent.
@@ -93,13 +92,20 @@ namespace Lockstep {
             int invokeCount = 0;
             if (_eventListenerDatas_hashtable.ContainsKey(eventName)) {
                 System.Collections.Generic.List<EventListenerData> eventListenerData_linklist = _eventListenerDatas_hashtable[eventName] as System.Collections.Generic.List<EventListenerData>;
-                toBeRemoved_arraylist.Clear();
+                // Each dispatch keeps its own removal list, so a dispatch from inside a callback
+                // leaves the outer one's single-shot records in place.
+                ArrayList toBeRemoved_arraylist = new ArrayList();
                 // Count is read on each pass, so a listener of this type added from inside a
-                // callback is also called in this pass.
+                // callback is also called in this pass. A callback that removes a record at or
+                // before its own shifts the list, and the index steps back with it.
                 for (int i = 0; i < eventListenerData_linklist.Count; ++i) {
-                    eventListenerData_linklist[i].eventDelegate(cachedEvent);
-                    if (eventListenerData_linklist[i].eventListeningMode == EventDispatcherAddMode.SINGLE_SHOT) {
-                        toBeRemoved_arraylist.Add(eventListenerData_linklist[i]);
+                    EventListenerData called = eventListenerData_linklist[i];
+                    called.eventDelegate(cachedEvent);
+                    if (called.eventListeningMode == EventDispatcherAddMode.SINGLE_SHOT) {
+                        toBeRemoved_arraylist.Add(called);
+                    }
+                    if (i >= eventListenerData_linklist.Count || eventListenerData_linklist[i] != called) {
+                        --i;
                     }
                     result = true;
                     ++invokeCount;

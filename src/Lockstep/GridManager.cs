@@ -59,7 +59,7 @@ namespace Lockstep
                 AvailableGrids[node.Index] = swapNode;
                 swapNode.Index = node.Index;
                 AvailableGrids[AvailableGridsCount - 1] = node;
-                node.Index = (short)(AvailableGridsCount - 1);
+                node.Index = AvailableGridsCount - 1;
 
                 AvailableGridsCount--;
             }
@@ -67,7 +67,7 @@ namespace Lockstep
             {
                 // Unblocking writes the node into the first slot past the walkable range and grows
                 // the range by one.
-                node.Index = (short)AvailableGridsCount;
+                node.Index = AvailableGridsCount;
                 AvailableGrids[AvailableGridsCount] = node;
                 AvailableGridsCount++;
             }
@@ -123,7 +123,7 @@ namespace Lockstep
                     GridNode node = new GridNode();
                     this.Grids[i, j] = node;
                     node.Setup(i, j);
-                    node.Index = (short)AvailableGridsCount;
+                    node.Index = AvailableGridsCount;
                     AvailableGrids[AvailableGridsCount++] = node;
                 }
             }

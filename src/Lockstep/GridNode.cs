@@ -1,5 +1,5 @@
 /*
- * Represents one grid cell: it packs the cell's column and row into a single short and counts the
+ * Represents one grid cell: it packs the cell's column and row into a single int and counts the
  * obstacles on it. It calls GridManager.NotifyGridChanged only when the count moves between zero
  * and non-zero, so the manager's walkable list changes once per transition, however many obstacles
  * overlap.
@@ -10,17 +10,17 @@ namespace Lockstep
     {
         private byte _obstacleCount;
         /// <summary>
-        /// Column in the high byte and row in the low byte: Setup(3, 5) stores 3*256+5 = 773, read
-        /// back as 773&gt;&gt;8 = 3 and 773&amp;0xFF = 5, so a row must stay within 0 to 255.
+        /// Column in the high half and row in the low half: Setup(3, 5) stores 3*65536+5 = 196613,
+        /// read back as 196613&gt;&gt;16 = 3 and 196613&amp;0xFFFF = 5, so a row must stay within 0 to 65535.
         /// </summary>
-        private short _GridIndex;
-        public short Index { get; set; }
+        private int _GridIndex;
+        public int Index { get; set; }
 
         public int GridX
         {
             get
             {
-                return _GridIndex >> 8;
+                return _GridIndex >> 16;
             }
         }
 
@@ -28,13 +28,13 @@ namespace Lockstep
         {
             get
             {
-                return _GridIndex & 0xFF;
+                return _GridIndex & 0xFFFF;
             }
         }
 
         public void Setup(int GridX, int GridY)
         {
-            _GridIndex = (short)((GridX << 8) + GridY);
+            _GridIndex = (GridX << 16) + GridY;
         }
 
         public byte ObstacleCount {

@@ -1,6 +1,7 @@
 /*
  * Grants a timed speed buff each time the agent kills a target. On level change, the bonus is set
- * to Effect1 times the agent's base velocity and the buff length to Effect2 times 20.
+ * to Effect1 times the agent's base velocity and the buff length to Effect2 times 20. Deactivate
+ * takes the kill handler off again.
  */
 using UnityEngine;
 
@@ -17,6 +18,11 @@ namespace Lockstep
         {
             base.OnSetup();
             _agent.RegisterLogicEvent<LSAgent.OnKillTargetFunction>(AgentLogicEvent.KillTarget, OnKillTarget);
+        }
+
+        protected override void OnDeactivate()
+        {
+            _agent.UnRegisterLogicEvent<LSAgent.OnKillTargetFunction>(AgentLogicEvent.KillTarget, OnKillTarget);
         }
 
         protected override void OnLevelChanged(PassiveSkill param)

@@ -4,7 +4,7 @@
  * body's position and facing, and states that arrive while that runs are queued. Update sums frame
  * time against a 0.05 second window, lerping position and slerping rotation. When the window is
  * reached it snaps to the target and takes the next queued state as the new target. A state that
- * reports neither position nor rotation stops interpolation.
+ * reports neither position nor rotation stops interpolation and drops the queued states.
  */
 using UnityEngine;
 
@@ -35,8 +35,8 @@ namespace Lockstep
 		/// </summary>
 		private float visualsTime;
 		/// <summary>
-		/// Seconds of frame time summed across Update calls; divided by visualsTime to give
-		/// lerpTime.
+		/// Seconds of frame time summed across Update calls since the window started; divided by
+		/// visualsTime to give lerpTime.
 		/// </summary>
 		private float accumilatedTime;
         private float lerpTime;
@@ -55,11 +55,12 @@ namespace Lockstep
 		
 		protected void OnSetVisuals(LSBody body)
 		{
-			// With neither flag set there is nothing to show, so interpolation stops and the next
-			// state restarts it from the current transform.
+			// With neither flag set there is nothing to show, so interpolation stops, the queued
+			// states are dropped and the next state restarts it from the current transform.
 			if(!body.SetVisualPosition && !body.SetVisualRotation)
 			{
 				_isCanVisuals = false;
+				_cachedLogicBodyData.Clear();
 				return;
 			}
 			
@@ -81,7 +82,7 @@ namespace Lockstep
 				_isCanVisuals = true;
 
                 lerpTime = 0;
-                accumilatedTime += Time.deltaTime;
+                accumilatedTime = Time.deltaTime;
                 // For example, with 0.02 seconds accumulated and visualsTime at 0.05, lerpTime is
                 // 0.4, so the position moves 40 percent of the way.
                 lerpTime = accumilatedTime / visualsTime;
@@ -92,7 +93,7 @@ namespace Lockstep
 				
 				if(SetVisualRotation)
 				{
-                    transform.rotation = Quaternion.Slerp(lastVisualRot, visualRot, 1/Time.fixedDeltaTime);
+                    transform.rotation = Quaternion.Slerp(lastVisualRot, visualRot, lerpTime);
 				}
 }
 			else //已经开启了可视化，则缓存接下来的数据
@@ -132,7 +133,7 @@ namespace Lockstep
 				
 				if(SetVisualRotation)
 				{
-                    transform.rotation = Quaternion.Slerp(lastVisualRot, visualRot, 1 / Time.fixedDeltaTime);
+                    transform.rotation = Quaternion.Slerp(lastVisualRot, visualRot, lerpTime);
                 }
 
                 // The window counts as finished once the accumulated time reaches visualsTime or
@@ -141,7 +142,10 @@ namespace Lockstep
                 {
                    
                     // Snapping to the target removes any gap left by the last partial lerp step.
-                    transform.position = visualPosition;
+                    if(SetVisualPosition)
+                    {
+                        transform.position = visualPosition;
+                    }
 
                     if(_cachedLogicBodyData.Count > 0)
                     {
@@ -156,6 +160,7 @@ namespace Lockstep
                         visualPosition = d.visualPosition;
                         visualRot = d.visualRot;
                         AppRoot.getInstance().DisplayLog("has cached data:" + accumilatedTime);
+                        accumilatedTime = 0;
                     }
                 }
 			}

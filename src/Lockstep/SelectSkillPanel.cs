@@ -183,8 +183,8 @@ public class SelectSkillPanel : MonoBehaviour {
     void OnObtainPassiveSkill(IEvent evt) {
         SkillChangeInfo info = evt.data as SkillChangeInfo;
         // Even-level skills are learned directly in OnLevelUp, so there is no offer to remove for
-        // them.
-        if (info.Level % 2 == 0)
+        // them, unless Initialize queued the hero's current level while it was even.
+        if (info.Level % 2 == 0 && FindSelectSkillByLevel(info.Level) < 0)
             return;
         int index = FindSelectSkillByLevel(info.Level);
         if (index >= 0)
