@@ -140,7 +140,7 @@ public class CoreRuleTests
         Block(grid, 3, 0, 3, 1, 3, 2, 3, 3, 3, 4);
         Assert.Equal(16 * 16 - 5, grid.AvailableGridsCount);
         Assert.DoesNotContain(grid.Grids[3, 2], grid.AvailableGrids.Take(grid.AvailableGridsCount));
-        Assert.Equal("2,3 2,4 3,5 4,4 5,3 5,2", Cells(grid.GetPath(1, 2, 5, 2)));
+        Assert.Equal("2,3 2,4 3,5 4,4 4,3 5,2", Cells(grid.GetPath(1, 2, 5, 2)));
     }
 
     [Fact]

@@ -75,7 +75,10 @@ namespace Lockstep
             int x2 = GetX(iEnd);
             int y2 = GetY(iEnd);
 
-            return (Math.Abs(x2 - x) + Math.Abs(y2 - y)) * 1024;
+            // Diagonal steps cost G2, so the estimate takes them where it can and never overshoots.
+            int dx = Math.Abs(x2 - x);
+            int dy = Math.Abs(y2 - y);
+            return Math.Max(dx, dy) * G1 + Math.Min(dx, dy) * (G2 - G1);
         }
 
         public void UpdateData(int iCurrent, int pre, int dis, int iEnd)

@@ -81,7 +81,10 @@ namespace Lockstep
                 Vector2 rectPos;
                 RectTransform parentRT = childRT.parent.transform as RectTransform;
                 if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(parentRT, realWorldPos, GameObject.Find("UICamera").GetComponent<Camera>(), out rectPos))
+                {
+                    OnDamageAnimCallBack(target.GlobalID, go);
                     return;
+                }
                 childRT.anchoredPosition = rectPos;
             }
             go.transform.localScale = new Vector3(1, 1, 1);

@@ -154,6 +154,7 @@ namespace Lockstep
                 }
                 ApplySettings();
                 Generate();
+                _settingsChanged = false;
             }
 
             _AStar_Searcher = new AStarPathSearch();

@@ -51,7 +51,7 @@ namespace Lockstep
             OnSimulate();
         }
 
-        protected void OnSimulate() { }
+        protected virtual void OnSimulate() { }
 
         /// <summary>
         /// The field leaves the manager's list first, then the subclass cleans up in OnDeactive.
