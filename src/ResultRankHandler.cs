@@ -58,6 +58,8 @@ public class ResultRankHandler : MonoBehaviour
             case 1003:
                 headResPath += "Head_Samurai";
                 break;
+            default:
+                return; // as with the name, any other id leaves the portrait as it was
         }
         if (_ImgHead != null)
         {

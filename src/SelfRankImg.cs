@@ -21,6 +21,10 @@ public class SelfRankImg : MonoBehaviour {
 
     public void updateUI()
     {
+        Rank1.SetActive(false);
+        Rank2.SetActive(false);
+        Rank3.SetActive(false);
+        RankT.SetActive(false);
         if(iRank == 1)
         {
             Rank1.SetActive(true);
