@@ -93,13 +93,13 @@ public abstract class BaseControl
     {
         if (uiState == UIState.UIStateLeaving)
         {
-            if ( fLeaveTimeout < Time.time )
+            if ( fLeaveTimeout <= 0f )
             {
                 FinishLeave();
             }
             else
             {
-                fLeaveTimeout -= Time.time;
+                fLeaveTimeout -= Time.deltaTime;
             }
         }
     }
