@@ -20,6 +20,14 @@ public class AnimationInfoHolder : MonoBehaviour, AnimInfoHolderInterface
             {
                 InnerPlayAnim(item, action);
             }
+            else if (dicAnimCallbacks.ContainsKey(item.eventName))
+            {
+                dicAnimCallbacks[item.eventName] += action;  // still playing: runs at its end too
+            }
+            else if (null != action)
+            {
+                action.Invoke();  // no Animation or clip: as with no anim
+            }
         }
         else
         {
@@ -66,7 +74,10 @@ public class AnimationInfoHolder : MonoBehaviour, AnimInfoHolderInterface
         if (null != item && null != animation)
         {
             AnimationClip clip = animation.GetClip(item.animName);
-            result = clip.length;
+            if (null != clip)
+            {
+                result = clip.length;
+            }
         }
         return result;
     }

@@ -19,6 +19,14 @@ public class AnimatorInfoHolder : MonoBehaviour, AnimInfoHolderInterface
             {
                 InnerPlayAnim(item, action);
             }
+            else if (dicAnimCallbacks.ContainsKey(item.eventName))
+            {
+                dicAnimCallbacks[item.eventName] += action;  // still playing: runs at its end too
+            }
+            else if (null != action)
+            {
+                action.Invoke();  // no Animation or clip: as with no anim
+            }
         }
         else
         {
@@ -50,7 +58,10 @@ public class AnimatorInfoHolder : MonoBehaviour, AnimInfoHolderInterface
         if (null != item && null != animation)
         {
             AnimationClip clip = animation.GetClip(item.animName);
-            result = clip.length;
+            if (null != clip)
+            {
+                result = clip.length;
+            }
         }
         return result;
     }
