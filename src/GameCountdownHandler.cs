@@ -1,7 +1,7 @@
 /*
  * Shows the remaining round time as minutes and seconds. Start stores the round length in frames
  * and draws it once. From game start, a core timer repeats UpdateCountDown, which subtracts the
- * influenced frame count and divides by 20 frames per second.
+ * influenced frame count and divides by the round's frames per second.
  */
 using UnityEngine;
 using Lockstep;
@@ -33,10 +33,10 @@ public class GameCountdownHandler : BehaviourHelper
         LockstepManager fsm = ManagerContext.GetManager(Managers.LockstepManager) as LockstepManager;
         int remainFrameCount = _CountDownTime - fsm.InfuenceFrameCount;
 
-        // For example, 1250 frames left gives 62 s, shown as 1:2.
-        int totalSecond = remainFrameCount / 20;
+        // For example, 1250 frames left at 20 frames per second gives 62 s, shown as 1:02.
+        int totalSecond = remainFrameCount / GameStateCenter.Instance.iFPS;
         _Minute = totalSecond / 60;
         _Second = totalSecond - 60 * _Minute;
-        _Text.text = string.Format("{0}:{1}", _Minute, _Second);
+        _Text.text = string.Format("{0}:{1:00}", _Minute, _Second);
     }
 }

@@ -123,7 +123,7 @@ public class BattleTests : StandIns
         var text = GameObject.Find("Canvas/Topbar/TxtCountDown").GetComponent<Text>();
         var shown = EachFrame(() => text.text);
         Assert.True(RunUntil(() => shown.Count > 40));
-        Assert.All(shown, f => Assert.Equal((180 - f.Key / 20) / 60 + ":" + (180 - f.Key / 20) % 60, f.Value));
+        Assert.All(shown, f => Assert.Equal((180 - f.Key / 20) / 60 + ":" + ((180 - f.Key / 20) % 60).ToString("00"), f.Value));
     }
 
     [Fact]
