@@ -145,8 +145,8 @@ public class LobbyView : BaseView<LobbyControl>,IView
     /// </summary>
     public void OnStartGame()
     {
-        bool startWaiting = true;
-        if (startGameBtnScript != null)
+        bool startWaiting = objCurrentSelectedHero != null;
+        if (startGameBtnScript != null && startWaiting)
         {
             startWaiting = !startGameBtnScript.waiting;
             startGameBtnScript.waiting = true;

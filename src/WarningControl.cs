@@ -30,7 +30,7 @@ public class WarningControl : BaseControl, IControl
                 onShowWarning(str);
             }
 
-            ationCallback = evt.callback;
+            ationCallback += evt.callback;
         }
         
     }
