@@ -20,11 +20,7 @@ public class AnimationInfoHolder : MonoBehaviour, AnimInfoHolderInterface
             {
                 InnerPlayAnim(item, action);
             }
-            else if (dicAnimCallbacks.ContainsKey(item.eventName))
-            {
-                dicAnimCallbacks[item.eventName] += action;  // still playing: runs at its end too
-            }
-            else if (null != action)
+            else if (null != action && !dicAnimCallbacks.ContainsKey(item.eventName))
             {
                 action.Invoke();  // no Animation or clip: as with no anim
             }
