@@ -20,6 +20,10 @@ public class AnimationInfoHolder : MonoBehaviour, AnimInfoHolderInterface
             {
                 InnerPlayAnim(item, action);
             }
+            else if (null != action && !dicAnimCallbacks.ContainsKey(item.eventName))
+            {
+                action.Invoke();  // no Animation or clip: as with no anim
+            }
         }
         else
         {
@@ -66,7 +70,10 @@ public class AnimationInfoHolder : MonoBehaviour, AnimInfoHolderInterface
         if (null != item && null != animation)
         {
             AnimationClip clip = animation.GetClip(item.animName);
-            result = clip.length;
+            if (null != clip)
+            {
+                result = clip.length;
+            }
         }
         return result;
     }

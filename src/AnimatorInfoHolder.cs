@@ -19,6 +19,10 @@ public class AnimatorInfoHolder : MonoBehaviour, AnimInfoHolderInterface
             {
                 InnerPlayAnim(item, action);
             }
+            else if (null != action && !dicAnimCallbacks.ContainsKey(item.eventName))
+            {
+                action.Invoke();  // no Animation or clip: as with no anim
+            }
         }
         else
         {
@@ -50,7 +54,10 @@ public class AnimatorInfoHolder : MonoBehaviour, AnimInfoHolderInterface
         if (null != item && null != animation)
         {
             AnimationClip clip = animation.GetClip(item.animName);
-            result = clip.length;
+            if (null != clip)
+            {
+                result = clip.length;
+            }
         }
         return result;
     }
