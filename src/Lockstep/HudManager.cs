@@ -1,8 +1,8 @@
 /*
  * Creates, moves and removes overhead life bars in response to global agent events. Setup
- * subscribes to agent creation and agent kills, and Deactivate unsubscribes. Creation
- * instantiates a widget for each agent and keeps it in a list, LateVisualize makes every listed
- * widget follow its anchor, and a kill event tears down that agent's widget.
+ * subscribes to agent creation and agent kills. Creation instantiates a widget for each agent and
+ * keeps it in a list, LateVisualize makes every listed widget follow its anchor, and a kill event
+ * tears down that agent's widget.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,8 +30,7 @@ namespace Lockstep
 
         public void Deactivate()
         {
-            EventDispatcher<GameGlobalEventManager>.Instance.RemoveEventListener(GameGlobalEvents.AgentCreated, OnCreateAgent);
-            EventDispatcher<GameGlobalEventManager>.Instance.RemoveEventListener(GameGlobalEvents.AgentKilled, OnAgentExit);
+
         }
         public void LateVisualize() {
             for (int i = 0; i < _agentsLifeBar.Count; i++)
