@@ -94,7 +94,7 @@ public class TcpWrapper
 
 	public static void OnSvrConnect4GS(bool ret)
 	{
-		_OnServerConnectedCallback4GS.Invoke();
+		if (ret) _OnServerConnectedCallback4GS.Invoke();
 	}
 
 	public static void OnSvrDisconnect4GS()
@@ -154,7 +154,7 @@ public class TcpWrapper
 
     public static void OnSvrConnect4Report(bool ret)
     {
-        _OnServerConnectedCallback4Report.Invoke();
+        if (ret) _OnServerConnectedCallback4Report.Invoke();
     }
 
     public static void OnSvrDisconnect4Report()

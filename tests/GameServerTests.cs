@@ -49,4 +49,20 @@ public class GameServerTests : StandIns
         GameStateCenter.Instance.skey = Convert.ToBase64String(new byte[16]);
         Assert.Equal((int)TCPConnect.EnCodeResult.EN_CODE_CLIENT_INVALID_UIN + ":", LogIn(login));
     }
+
+    [Fact]
+    public void ARefusedConnectIsNoConnectionAndEndsInTheConnectTimeout()
+    {
+        new GameObject("AppRoot").AddComponent(typeof(ConnectionModel).Assembly.GetType("TCPConnect.ConnectMgr"));
+        GameStateCenter.Instance.gameSvrAddr = "127.0.0.1:" + ClosedPort();
+        GameStateCenter.Instance.ResetIPPool();
+        var connection = new ConnectionModel();
+        connection.Initial();
+        bool? connected = null;
+        connection.onConnectResult = r => connected = r;
+        connection.Connect();
+        Assert.True(RunUntil(() => connected != null, 10, 0.5f));
+        Assert.False(connected);
+        Assert.Equal(1, Logged("OnConnectTimeout"));
+    }
 }

@@ -83,7 +83,7 @@ void connectSvr4GSBase(int index, const char *ip, int port, int udpPort)
     addr.sin_family = AF_INET;
     addr.sin_port = htons((uint16_t)port);
     c->fd = socket(AF_INET, SOCK_STREAM, 0);
-    c->state = CONNECTING; /* a failure below ends the attempt at the next process4GSBase */
+    c->state = CONNECTING; /* a failure below is reported by the next process4GSBase */
     if (c->fd < 0) return;
     fcntl(c->fd, F_SETFL, fcntl(c->fd, F_GETFL) | O_NONBLOCK);
     setsockopt(c->fd, IPPROTO_TCP, TCP_NODELAY, &(int){1}, sizeof(int));
@@ -125,7 +125,8 @@ static void check_connect(struct client *c)
     socklen_t size = sizeof err;
     if (c->fd >= 0 && poll(&p, 1, 0) == 0) return;
     if (c->fd < 0 || getsockopt(c->fd, SOL_SOCKET, SO_ERROR, &err, &size) != 0 || err != 0) {
-        close_client(c); /* no callback for a refused connect: the game's own connect timeout retries */
+        close_client(c);
+        if (c->on_connect) c->on_connect(0);
         return;
     }
     c->state = CONNECTED;
