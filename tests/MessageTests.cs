@@ -38,7 +38,7 @@ public class MessageTests
     }
 
     [Fact]
-    public void TheEnterRoundNotifyRoundTripsWithItsNestedArrays()
+    public void TheEnterRoundNotifyRoundTripsWithItsNestedArraysAndMessagesConstructOrLoadFreshOrUnpacked()
     {
         var notify = new CRspEnterRoundXGame
         {
@@ -64,5 +64,15 @@ public class MessageTests
         Assert.Equal(new[] { 6, 180, 20 }, back.CfgAttr);
         Assert.Equal(new[] { 1002, 1003 }, new[] { back.astEnterRoundInfo[0].IntAttr[0], back.astEnterRoundInfo[1].IntAttr[0] });
         Assert.Equal(-1, back.astEnterRoundInfo[1].iPlayerID);
+
+        byte[] zeros = new byte[65536];
+        int loaded = 0;
+        Assert.Equal(TdrError.ErrorType.TDR_NO_ERROR, back.load(ref zeros, zeros.Length, ref loaded, 0));
+        Assert.Equal(TdrError.ErrorType.TDR_NO_ERROR, new CRspEnterRoundXGame().load(ref zeros, zeros.Length, ref loaded, 0));
+        Assert.Equal(TdrError.ErrorType.TDR_NO_ERROR, back.construct());
+        Assert.Equal(TdrError.ErrorType.TDR_NO_ERROR, new CRspEnterRoundXGame().construct());
+        Assert.Equal(TdrError.ErrorType.TDR_NO_ERROR, new CReqFinishRoundXGame().construct());
+        var board = RoundTrip<CRspRoundBoardXGame>(new CRspRoundBoardXGame { nRoundBoardNum = 1, astRoundBoardInfo = new[] { new TBoardRoundInfo() } }, out packed);
+        Assert.Equal(TdrError.ErrorType.TDR_NO_ERROR, board.construct());
     }
 }

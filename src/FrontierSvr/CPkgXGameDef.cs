@@ -22,6 +22,14 @@ namespace FrontierSvr
 			iPlayMode = 0;
 			ullRoundID = 0;
 			nRoundFinishNum = 0;
+			if (astRoundFinishInfo == null || astRoundFinishInfo.Length < 20)
+			{
+				astRoundFinishInfo = new TRoundFinishInfo[20];
+				for (int i = 0; i < 20; i++)
+				{
+					astRoundFinishInfo[i] = new TRoundFinishInfo();
+				}
+			}
 			for (int i = 0; i < 20; i++)
 			{
 				iRet = astRoundFinishInfo[i].construct();

@@ -43,6 +43,14 @@ public class CRspEnterRoundXGame : tsf4g_tdr_csharp.tsf4g_csharp_interface, tsf4
 		this.nSeatID = (short)- 1;
 		this.nRelayToken = (short)0;
 		this.chRelayConnAddrNum = (sbyte)0;
+		if (astRelayConnAddr == null || astRelayConnAddr.Length < 32)
+		{
+			astRelayConnAddr = new TGameRelayConnAddr[32];
+			for (int i = 0; i < 32; ++i)
+			{
+				astRelayConnAddr[i] = new TGameRelayConnAddr();
+			}
+		}
 		for (int i = 0; i < 32; ++i)
 		{
 			ret = this.astRelayConnAddr[i].construct();
@@ -54,6 +62,14 @@ public class CRspEnterRoundXGame : tsf4g_tdr_csharp.tsf4g_csharp_interface, tsf4
 		this.bCfgAttrNum = (byte)0;
 		this.nRelayInfoLen = (short)0;
 		this.nEnterRoundNum = (short)0;
+		if (astEnterRoundInfo == null || astEnterRoundInfo.Length < 20)
+		{
+			astEnterRoundInfo = new TEnterRoundInfo[20];
+			for (int i = 0; i < 20; ++i)
+			{
+				astEnterRoundInfo[i] = new TEnterRoundInfo();
+			}
+		}
 		for (int i = 0; i < 20; ++i)
 		{
 			ret = this.astEnterRoundInfo[i].construct();
@@ -452,7 +468,7 @@ public class CRspEnterRoundXGame : tsf4g_tdr_csharp.tsf4g_csharp_interface, tsf4
 		{
 			return ret;
 		}
-		if (szResultStr.Length < 256)
+		if (szResultStr == null || szResultStr.Length < 256)
 		{
 			szResultStr = new sbyte[256];
 		}
@@ -489,8 +505,9 @@ public class CRspEnterRoundXGame : tsf4g_tdr_csharp.tsf4g_csharp_interface, tsf4
 		{
 			return ret;
 		}
-		if (astRelayConnAddr.Length < 32)
+		if (astRelayConnAddr == null || astRelayConnAddr.Length < 32)
 		{
+			astRelayConnAddr = new TGameRelayConnAddr[32];
 			for (int i = 0; i < 32; ++i)
 			{
 				astRelayConnAddr[i] = new TGameRelayConnAddr();
@@ -509,7 +526,7 @@ public class CRspEnterRoundXGame : tsf4g_tdr_csharp.tsf4g_csharp_interface, tsf4
 		{
 			return ret;
 		}
-		if (CfgAttr.Length < 20)
+		if (CfgAttr == null || CfgAttr.Length < 20)
 		{
 			CfgAttr = new int[20];
 		}
@@ -526,7 +543,7 @@ public class CRspEnterRoundXGame : tsf4g_tdr_csharp.tsf4g_csharp_interface, tsf4
 		{
 			return ret;
 		}
-		if (szRelayInfo.Length < 128)
+		if (szRelayInfo == null || szRelayInfo.Length < 128)
 		{
 			szRelayInfo = new sbyte[128];
 		}
@@ -543,8 +560,9 @@ public class CRspEnterRoundXGame : tsf4g_tdr_csharp.tsf4g_csharp_interface, tsf4
 		{
 			return ret;
 		}
-		if (astEnterRoundInfo.Length < 20)
+		if (astEnterRoundInfo == null || astEnterRoundInfo.Length < 20)
 		{
+			astEnterRoundInfo = new TEnterRoundInfo[20];
 			for (int i = 0; i < 20; ++i)
 			{
 				astEnterRoundInfo[i] = new TEnterRoundInfo();

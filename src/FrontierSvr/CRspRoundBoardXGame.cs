@@ -21,6 +21,14 @@ namespace FrontierSvr
 			this.iPlayMode = 0;
 			this.ullRoundID = 0uL;
 			this.nRoundBoardNum = 0;
+			if (this.astRoundBoardInfo == null || this.astRoundBoardInfo.Length < 20)
+			{
+				this.astRoundBoardInfo = new TBoardRoundInfo[20];
+				for (int j = 0; j < 20; j++)
+				{
+					this.astRoundBoardInfo[j] = new TBoardRoundInfo();
+				}
+			}
 			for (int i = 0; i < 20; i++)
 			{
 				_errorType = this.astRoundBoardInfo[i].construct();
