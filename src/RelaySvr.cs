@@ -107,6 +107,7 @@ public class RelaySvr : UnityEngine.MonoBehaviour
     /// 200-byte frame keeps the 1500-byte array with nDataLen 200. Readers must therefore use
     /// nDataLen, not Data.Length, and copy the contents if they need them past the next frame.
     /// </summary>
+    [MonoPInvokeCallback(typeof(OnRecvFrameDataFunc))]
     public static void OnRecvFrameData(int nFrameNum, IntPtr pDataBuf, int nFrameDataLen)
     {
         // Rejects negative lengths, and a null pointer paired with a positive length, before any
@@ -136,6 +137,7 @@ public class RelaySvr : UnityEngine.MonoBehaviour
     /// ignored. Any exception, such as a failed structure conversion, is logged and swallowed so it
     /// never unwinds into the native caller.
     /// </summary>
+    [MonoPInvokeCallback(typeof(OnTLSClientEventCallBackFunc))]
     public static void OnTLSClientEventCallBack(short nEventId, IntPtr pDataBuf, int nEventDataLen)
     {
         try

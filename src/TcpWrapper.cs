@@ -92,16 +92,19 @@ public class TcpWrapper
 		connectUdp4GSBase(_nIndex4GS, pDataBuf, len);
 	}
 
+	[MonoPInvokeCallback(typeof(OnSvrConnectDelegate))]
 	public static void OnSvrConnect4GS(bool ret)
 	{
 		if (ret) _OnServerConnectedCallback4GS.Invoke();
 	}
 
+	[MonoPInvokeCallback(typeof(OnSvrDisconnectDelegate))]
 	public static void OnSvrDisconnect4GS()
 	{
 		_OnServerDisconnectedCallback4GS.Invoke();
 	}
 
+	[MonoPInvokeCallback(typeof(OnSvrDataRecvDelegate))]
 	public static void OnSvrDataRecv4GS(IntPtr pDataBuf, int len,int delay)
 	{
         byte[] package = new byte[len];
@@ -152,16 +155,19 @@ public class TcpWrapper
         return sendData4GSBase(_nIndex4Report, pDataBuf, len);
     }
 
+    [MonoPInvokeCallback(typeof(OnSvrConnectDelegate))]
     public static void OnSvrConnect4Report(bool ret)
     {
         if (ret) _OnServerConnectedCallback4Report.Invoke();
     }
 
+    [MonoPInvokeCallback(typeof(OnSvrDisconnectDelegate))]
     public static void OnSvrDisconnect4Report()
     {
         _OnServerDisconnectedCallback4Report.Invoke();
     }
 
+    [MonoPInvokeCallback(typeof(OnSvrDataRecvDelegate))]
     public static void OnSvrDataRecv4Report(IntPtr pDataBuf, int len, int delay)
     {
         byte[] package = new byte[len];
