@@ -24,7 +24,7 @@ public class ConnectionControl : BaseControl, IControl
         });
         EventDispatcher<MVCEventDispatcher>.Instance.AddEventListener((int)MVCEventDefineEnum.APPLICATION_RESUME, (e) =>
         {
-            if (_pauseTime != 0 && getNewSecond() - _pauseTime > 60)
+            if (_pauseTime != 0 && (getNewSecond() - _pauseTime + 86400) % 86400 > 60)
 			{
 				Log.Debug ("reconnect");
 				Connect();
@@ -59,6 +59,8 @@ public class ConnectionControl : BaseControl, IControl
             //连上了，就开始发心跳包
             Log.Debug("连接成功");
             bConnected = true;
+            nCurrentReconnectGameSvrTimes = 0;
+            fReconnectGameSvrDelay = 1f;
 
             if (hHelloTimerHandle != null)
             {

@@ -266,6 +266,8 @@ public class LoginControl : BaseControl, IControl
 		nCurrentCGIReloginTimes = 0;
 		nCurrentReloginGameSvrTimes = 0;
 		nCurrentChangeGameSvrTimes = 0;
+		fCGIReloginDelay = 1;
+		fReloginGameSvrDelay = 1;
 	}
 
 	void ShowWaitingUI()
