@@ -27,7 +27,7 @@ public static class Utils
 
     public static sbyte[] ToSBytes(this byte[] bytes)
     {
-        return ToSBytes(bytes, bytes.Length);
+        return ToSBytes(bytes, bytes == null ? 0 : bytes.Length);
     }
 
     public static sbyte[] ToSBytes(this string str)
@@ -64,7 +64,7 @@ public static class Utils
 
     public static byte[] ToBytes(this sbyte[] bytes)
     {
-        return ToBytes(bytes, bytes.Length);
+        return ToBytes(bytes, bytes == null ? 0 : bytes.Length);
     }
 
     public static string ToString(this sbyte[] bytes, int iLen)
@@ -80,7 +80,7 @@ public static class Utils
 
     public static string ToString(this sbyte[] bytes)
     {
-        return ToString(bytes, bytes.Length);
+        return ToString(bytes, bytes == null ? 0 : bytes.Length);
     }
 
     /// <summary>
@@ -89,15 +89,16 @@ public static class Utils
     /// </summary>
     public static string ToStringEx(this sbyte[] bytes)
     {
-        return ToString(bytes, bytes.Length);
+        return ToString(bytes, bytes == null ? 0 : bytes.Length);
     }
 
     public static string ToString(this byte[] bytes, int iLen)
     {
-        // A non-positive length, or one past the end, decodes the whole array instead of failing.
+        // A null array gives an empty string; a non-positive length, or one past the end, decodes
+        // the whole array instead of failing.
         if (bytes == null || iLen <= 0 || iLen > bytes.Length)
         {
-            return System.Text.Encoding.UTF8.GetString(bytes);
+            return bytes == null ? string.Empty : System.Text.Encoding.UTF8.GetString(bytes);
         }
         return System.Text.Encoding.UTF8.GetString(bytes, 0, iLen);
     }
