@@ -212,14 +212,15 @@ namespace TCPConnect
 
             for (int i = 0; i < lstTimeOutSessions.Count; i++)
             {
-                if (_dicCacheSentData[lstTimeOutSessions[i]]._callback != null)
-                {
-                    _dicCacheSentData[lstTimeOutSessions[i]]._callback(ProtocalResult.Protocal_TimeOut, lstTimeOutSessions[i], null);
-                }
-
+                RequestData rd = _dicCacheSentData[lstTimeOutSessions[i]];
                 _dicCacheSentData.Remove(lstTimeOutSessions[i]);
                 //从失败数据中移除
                 this.RemoveNotSentData(lstTimeOutSessions[i]);
+
+                if (rd._callback != null)
+                {
+                    rd._callback(ProtocalResult.Protocal_TimeOut, lstTimeOutSessions[i], null);
+                }
             }
 
             lstTimeOutSessions.Clear();

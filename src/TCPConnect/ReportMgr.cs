@@ -246,15 +246,17 @@ namespace TCPConnect
 
             for (int i = 0; i < arrTempRecord.Count; i++)
             {
-                // The timed-out callback gets a null buffer; the entry and any queued copy of the
-                // message are then dropped, so it is not resent after a reconnect.
-                if (_dicCacheSentData[arrTempRecord[i]]._callback != null)
-                {
-                    _dicCacheSentData[arrTempRecord[i]]._callback(ProtocalResult.Protocal_TimeOut, arrTempRecord[i], null);
-                }
+                // The entry and any queued copy of the message are dropped first, so it is not
+                // resent after a reconnect; then the timed-out callback gets a null buffer, and a
+                // retry it sends with the same id stays pending.
+                RequestData request = _dicCacheSentData[arrTempRecord[i]];
                 _dicCacheSentData.Remove(arrTempRecord[i]);
 
                 RemoveNotSentData(arrTempRecord[i]);
+                if (request._callback != null)
+                {
+                    request._callback(ProtocalResult.Protocal_TimeOut, arrTempRecord[i], null);
+                }
             }
 
             arrTempRecord.Clear();
