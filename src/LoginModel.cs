@@ -190,7 +190,7 @@ public class LoginModel : BaseProtocalModel, IModel
 		strURL += "?";
 
 		uint uiVersion = getVersion();
-		strURL += "userid=" + strInput + "&accounttype=" + accountType + "&clienttype=" + clientType.ToString() +
+		strURL += "userid=" + WWW.EscapeURL(strInput) + "&accounttype=" + accountType + "&clienttype=" + clientType.ToString() +
 			"&gameid=" + gameID.ToString() + "&clientversion=" + uiVersion.ToString();
 		
 		
