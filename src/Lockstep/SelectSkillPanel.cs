@@ -182,11 +182,11 @@ public class SelectSkillPanel : MonoBehaviour {
     }
     void OnObtainPassiveSkill(IEvent evt) {
         SkillChangeInfo info = evt.data as SkillChangeInfo;
+        int index = FindSelectSkillByLevel(info.Level);
         // Even-level skills are learned directly in OnLevelUp, so there is no offer to remove for
         // them, unless Initialize queued the hero's current level while it was even.
-        if (info.Level % 2 == 0 && FindSelectSkillByLevel(info.Level) < 0)
+        if (info.Level % 2 == 0 && index < 0)
             return;
-        int index = FindSelectSkillByLevel(info.Level);
         if (index >= 0)
         {
             _selectSkillsQueue.RemoveAt(index);
