@@ -46,7 +46,7 @@ public class RelaySvr : UnityEngine.MonoBehaviour
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
     public delegate void OnRecvFrameDataFunc(int nFrameNum, IntPtr pDataBuf, int nFrameDataLen);
 
-    private static OnRecvFrameDataFunc cp;
+    private static OnRecvFrameDataFunc frameDataCallback;
 
     /// <summary>
     /// Native signature for client events: a short id matched against ENetworkEvent, plus a payload
@@ -55,7 +55,7 @@ public class RelaySvr : UnityEngine.MonoBehaviour
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
     public delegate void OnTLSClientEventCallBackFunc(short nEventId, IntPtr pDataBuf, int nEventDataLen);
 
-    private static OnTLSClientEventCallBackFunc cq;
+    private static OnTLSClientEventCallBackFunc clientEventCallback;
 
     [DllImport("RelayLib", CallingConvention = CallingConvention.Cdecl)]
     private static extern void Initialize(OnRecvFrameDataFunc frameDataRecvCallback, OnTLSClientEventCallBackFunc eventCallback);
@@ -125,7 +125,7 @@ public class RelaySvr : UnityEngine.MonoBehaviour
             frameData.Data = new byte[nFrameDataLen];
         }
 
-        Marshal.Copy(pDataBuf, frameData.Data, 0, (int)nFrameDataLen);
+        Marshal.Copy(pDataBuf, frameData.Data, 0, nFrameDataLen);
 
         frameData.nDataLen = nFrameDataLen;
 
@@ -251,7 +251,7 @@ public class RelaySvr : UnityEngine.MonoBehaviour
     private static void Initialize()
     {
         // Registers both callbacks first, then creates frameData with a 1024-byte starting buffer.
-        Initialize(cp = OnRecvFrameData, cq = OnTLSClientEventCallBack);
+        Initialize(frameDataCallback = OnRecvFrameData, clientEventCallback = OnTLSClientEventCallBack);
 
         frameData = new FrameData();
 
@@ -300,13 +300,13 @@ public class RelaySvr : UnityEngine.MonoBehaviour
 
 
         int size = System.Runtime.InteropServices.Marshal.SizeOf(stConnection);
-        IntPtr materials = Marshal.AllocHGlobal(size);
-        Marshal.StructureToPtr(stConnection, materials, false);
+        IntPtr pConnectionInfo = Marshal.AllocHGlobal(size);
+        Marshal.StructureToPtr(stConnection, pConnectionInfo, false);
 
         // The round id comes from GameStateCenter and is passed as a signed long.
-        ConnectRelaySvr(uiUin, ushToken, materials, (long)GameStateCenter.Instance.ullRoundID);
+        ConnectRelaySvr(uiUin, ushToken, pConnectionInfo, (long)GameStateCenter.Instance.ullRoundID);
 
-        Marshal.FreeHGlobal(materials);
+        Marshal.FreeHGlobal(pConnectionInfo);
     }
 
     /// <summary>
@@ -315,12 +315,12 @@ public class RelaySvr : UnityEngine.MonoBehaviour
     /// </summary>
     public static void SendMsg(CommandType type, byte[] data, int nDataLen)
     {
-        IntPtr materials = Marshal.AllocHGlobal(nDataLen);
-        Marshal.Copy(data, 0, materials, nDataLen);
+        IntPtr pDataBuf = Marshal.AllocHGlobal(nDataLen);
+        Marshal.Copy(data, 0, pDataBuf, nDataLen);
 
-        SendData((int)type, materials, nDataLen);
+        SendData((int)type, pDataBuf, nDataLen);
 
-        Marshal.FreeHGlobal(materials);
+        Marshal.FreeHGlobal(pDataBuf);
     }
     /// <summary>
     /// Shared by both SendFrameMsg overloads. Each call resets it onto bySendBuffer, so one packet
@@ -344,12 +344,12 @@ public class RelaySvr : UnityEngine.MonoBehaviour
 
         int nUsedLen = writeBuf.getUsedSize();
 
-        IntPtr materials = Marshal.AllocHGlobal(nUsedLen);
-        Marshal.Copy(writeBuf.getBeginPtr(), 0, materials, nUsedLen);
+        IntPtr pDataBuf = Marshal.AllocHGlobal(nUsedLen);
+        Marshal.Copy(writeBuf.getBeginPtr(), 0, pDataBuf, nUsedLen);
 
-        SendData((int)type, materials, nUsedLen);
+        SendData((int)type, pDataBuf, nUsedLen);
 
-        Marshal.FreeHGlobal(materials);
+        Marshal.FreeHGlobal(pDataBuf);
     }
     /// <summary>
     /// Reused stream for serializing Command objects.
@@ -376,12 +376,12 @@ public class RelaySvr : UnityEngine.MonoBehaviour
 
         int nUsedLen = writeBuf.getUsedSize();
 
-        IntPtr materials = Marshal.AllocHGlobal(nUsedLen);
-        Marshal.Copy(writeBuf.getBeginPtr(), 0, materials, nUsedLen);
+        IntPtr pDataBuf = Marshal.AllocHGlobal(nUsedLen);
+        Marshal.Copy(writeBuf.getBeginPtr(), 0, pDataBuf, nUsedLen);
 
-        SendData((int)type, materials, nUsedLen);
+        SendData((int)type, pDataBuf, nUsedLen);
 
-        Marshal.FreeHGlobal(materials);
+        Marshal.FreeHGlobal(pDataBuf);
     }
 }
 
