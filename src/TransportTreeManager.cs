@@ -83,25 +83,25 @@ public class TransportTreeManager : TestTransportTrees
     {
         float x = pos.x;
         float z = pos.z;
-        int num = this.f2n(x);
-        int num2 = this.f2n(z);
+        int cellX = this.ToCell(x);
+        int cellZ = this.ToCell(z);
         // Positions outside the grid leave the current tree state unchanged.
-        if (num < this.steps && num2 < this.steps && num >= 0 && num2 >= 0)
+        if (cellX < this.steps && cellZ < this.steps && cellX >= 0 && cellZ >= 0)
         {
             // Keys run along z within each x column: cell (3, 5) with 40 steps has key 3*40+5 =
             // 125. A missing key reads as 0, meaning no tree.
-            int num3 = (!this.dicPP.ContainsKey(num * this.steps + num2)) ? 0 : this.dicPP[num * this.steps + num2];
-            if (num3 != 0)
+            int treeNumber = (!this.dicPP.ContainsKey(cellX * this.steps + cellZ)) ? 0 : this.dicPP[cellX * this.steps + cellZ];
+            if (treeNumber != 0)
             {
                 // Value v refers to trees[v - 1]; switching only when the tree changes avoids
                 // resetting materials every frame.
-                if (this.trees[num3 - 1] != this.tempTransportTree)
+                if (this.trees[treeNumber - 1] != this.tempTransportTree)
                 {
                     if (this.tempTransportTree != null)
                     {
                         this.tempTransportTree.SetTransport(false);
                     }
-                    this.tempTransportTree = this.trees[num3 - 1];
+                    this.tempTransportTree = this.trees[treeNumber - 1];
                     this.tempTransportTree.SetTransport(true);
                 }
             }
@@ -113,7 +113,7 @@ public class TransportTreeManager : TestTransportTrees
         }
     }
 
-    private int f2n(float f)
+    private int ToCell(float f)
     {
         // Shifting by half the width centres the grid on the origin: with lenth 40 and stepLen 1,
         // x = -3.5 gives (-3.5 + 20) / 1 = 16.5, truncated to 16.
