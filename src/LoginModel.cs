@@ -101,8 +101,7 @@ public class LoginModel : BaseProtocalModel, IModel
 		strLog += "nSessionLen:" + value.nSessionLen.ToString() + ";";
 		Log.Debug("[ProtocalMgr]ReqLogin:" + strLog);
 		
-		bool bSend = InnerSend(33901, value);
-		return bSend;
+		return InnerSend(33901, value);
 	}
 
 	void FillClientInfo()
@@ -119,7 +118,7 @@ public class LoginModel : BaseProtocalModel, IModel
 		
 		_ClientInfo.nOperator = 0;
 		_ClientInfo.iChannel = 0;
-		_ClientInfo.dwClientVersion = (uint)getVersion();
+		_ClientInfo.dwClientVersion = getVersion();
 		_ClientInfo.szOSVersion = Utils.ToSBytes(UnityEngine.SystemInfo.operatingSystem);
 		_ClientInfo.nOSVersionLen = (Int16)_ClientInfo.szOSVersion.Length;
 
@@ -215,13 +214,13 @@ public class LoginModel : BaseProtocalModel, IModel
 		return strNewVersionURL;
 	}
 
-	public void OnCGILoginResult(bool bResult, string ErrorCode, CGI.CGILoginResult res)
+	public void OnCGILoginResult(bool bResult, string strError, CGI.CGILoginResult res)
 	{
 		if(!bResult)
 		{
 			if(onCGILoginReqResult != null)
 			{
-				onCGILoginReqResult(MVCCGILoginResult.MVCCGI_Other_Error, ErrorCode);
+				onCGILoginReqResult(MVCCGILoginResult.MVCCGI_Other_Error, strError);
 			}
 			return;
 		}
@@ -250,8 +249,8 @@ public class LoginModel : BaseProtocalModel, IModel
 			    gameStateCenter.ResetIPPool();
 				if(onCGILoginReqResult != null)
 				{
-					string iPattern = @"((25[0-5]|2[0-4]\d|((1\d{2})|([1-9]?\d)))\.){3}(25[0-5]|2[0-4]\d|((1\d{2})|([1-9]?\d)))";
-					bool bMatch = Regex.IsMatch(gameStateCenter.gameSvrIP, iPattern);
+					string strPattern = @"((25[0-5]|2[0-4]\d|((1\d{2})|([1-9]?\d)))\.){3}(25[0-5]|2[0-4]\d|((1\d{2})|([1-9]?\d)))";
+					bool bMatch = Regex.IsMatch(gameStateCenter.gameSvrIP, strPattern);
 					if(bMatch)
 					{
 					    onCGILoginReqResult(MVCCGILoginResult.MVCCGI_Login_Success, string.Empty);
@@ -371,7 +370,7 @@ public class LoginModel : BaseProtocalModel, IModel
 	public delegate void OnLoginReqResult(bool bResult, string strError);
 	public OnLoginReqResult onLoginReqResult;
 
-	public delegate void OnCGILoginReqResult(MVCCGILoginResult bResult, string strError);
+	public delegate void OnCGILoginReqResult(MVCCGILoginResult result, string strError);
 	public OnCGILoginReqResult onCGILoginReqResult;
 
 	public delegate void OnCGIChangeNameReqResult(bool bResult, string strError);
