@@ -32,7 +32,7 @@ public class ResultPanelHandler : MonoBehaviour
     {
         // Hero 1001 loads a fixed result model. Other ids look up their prefab through
         // CharacterManager, and nothing is spawned if that lookup returns null.
-        if(myData.iHeroId == 1001)
+        if(myData.iHeroId == (int)CharactorType.BLADE_PANTHER)
         {
             GameObject hero = Instantiate(ResourcesManager.ResourcesLoad("Hero/Model/Pc_BladeResult")) as GameObject;
             hero.transform.parent = transform.Find("Panel_Module");

@@ -32,13 +32,13 @@ public class ResultRankHandler : MonoBehaviour
         // Only ids 1001 to 1003 are mapped. Any other id leaves the label as it was.
         switch (heroId)
         {
-            case 1001:
+            case (int)CharactorType.BLADE_PANTHER:
                 _txtHeroName.text = "BLADE";
                 break;
-            case 1002:
+            case (int)CharactorType.ROSA_FRY:
                 _txtHeroName.text = "ROSA";
                 break;
-            case 1003:
+            case (int)CharactorType.SKULL_SAMURAI:
                 _txtHeroName.text = "SAMURAI";
                 break;
         }
@@ -49,13 +49,13 @@ public class ResultRankHandler : MonoBehaviour
         string headResPath = "UI/Result/";
         switch (heroId)
         {
-            case 1001:
+            case (int)CharactorType.BLADE_PANTHER:
                 headResPath += "Head_Blade";
                 break;
-            case 1002:
+            case (int)CharactorType.ROSA_FRY:
                 headResPath += "Head_Rosa";
                 break;
-            case 1003:
+            case (int)CharactorType.SKULL_SAMURAI:
                 headResPath += "Head_Samurai";
                 break;
             default:
