@@ -27,9 +27,7 @@ public class ResultModel : IModel
 
 	public ResultData[] GetGameResult()
 	{
-		ResultData[] arrResultData = null;
-		arrResultData = lstResultData.ToArray();
-		return arrResultData;
+		return lstResultData.ToArray();
 	}
 
 	public ResultData GetSelfGameResult()
