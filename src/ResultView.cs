@@ -93,8 +93,8 @@ public class ResultView : BaseView<ResultControl>, IView
         go.transform.localScale = Vector3.one;
 
 		ResultControl.ResultData dataSelf = control.GetSelfGameResult();
-		ResultControl.ResultData[] arrDataSelf = control.GetGameResult();
+		ResultControl.ResultData[] arrDataAll = control.GetGameResult();
         var panelHandler = go.GetComponent<ResultPanelHandler>();
-        panelHandler.SetRankData(dataSelf, arrDataSelf);
+        panelHandler.SetRankData(dataSelf, arrDataAll);
     }
 }
