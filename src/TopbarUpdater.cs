@@ -38,10 +38,10 @@ public class TopbarUpdater : MonoBehaviour {
 	void OnDestroy ()
 	{
 		EventDispatcher<GameGlobalEventManager>.Instance.RemoveEventListener((int)GameEvent.AGENT_CREATED, OnCreateAgent);
-		AgentManager agent = ManagerContext.GetManager(Managers.AgentManager) as AgentManager;
-		if (agent != null)
+		AgentManager agentManager = ManagerContext.GetManager(Managers.AgentManager) as AgentManager;
+		if (agentManager != null)
 		{
-			LSAgent localAgent = agent.GetLocalAgent ();
+			LSAgent localAgent = agentManager.GetLocalAgent ();
 			if(localAgent != null && localAgent.ViewEventMgr != null)
 			{
 				bAttachWithLocal = true;
@@ -55,8 +55,8 @@ public class TopbarUpdater : MonoBehaviour {
 	{
 		if (!bAttachWithLocal)
 		{
-			AgentManager agent = ManagerContext.GetManager (Managers.AgentManager) as AgentManager;
-			LSAgent localAgent = agent.GetLocalAgent ();
+			AgentManager agentManager = ManagerContext.GetManager (Managers.AgentManager) as AgentManager;
+			LSAgent localAgent = agentManager.GetLocalAgent ();
 			if (localAgent != null && localAgent.ViewEventMgr != null) 
 			{
 				bAttachWithLocal = true;
