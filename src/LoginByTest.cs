@@ -30,8 +30,8 @@ public class LoginByTest : MonoBehaviour {
                     string strLine = sr.ReadLine();
                     if (strLine == null)
                         break;
-                    var strUrl = Regex.Replace(strLine, @"\S*\s", string.Empty);
-                    m_loginList.Add(strUrl);
+                    var strAccount = Regex.Replace(strLine, @"\S*\s", string.Empty);
+                    m_loginList.Add(strAccount);
                 }
             }
         }
