@@ -44,7 +44,7 @@ public class ModelContainer
 			{
 				model.Initial();
 			}
-			return (IModel)model;
+			return model;
 		};
 	}
 
