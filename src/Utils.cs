@@ -36,8 +36,7 @@ public static class Utils
         {
             return new sbyte[0];
         }
-        byte[] by = System.Text.Encoding.UTF8.GetBytes(str);
-        return ToSBytes(by);
+        return ToSBytes(System.Text.Encoding.UTF8.GetBytes(str));
     }
 
     public static byte[] ToBytes(this string str)
@@ -46,8 +45,7 @@ public static class Utils
         {
             return new byte[0];
         }
-        byte[] by = System.Text.Encoding.UTF8.GetBytes(str);
-        return by;
+        return System.Text.Encoding.UTF8.GetBytes(str);
     }
 
     public static byte[] ToBytes(this sbyte[] bytes, int iLen)
@@ -127,13 +125,13 @@ public static class Utils
 
     #region GameObject
 
-    public static void BeginLoop(this GameObject behaviour)
+    public static void BeginLoop(this GameObject obj)
     {
-        if (behaviour == null)
+        if (obj == null)
         {
             return;
         }
-        var holder = behaviour.GetComponent<NormalUIAnimHolder>();
+        var holder = obj.GetComponent<NormalUIAnimHolder>();
         if (holder == null)
         {
             return;
@@ -147,13 +145,13 @@ public static class Utils
         holder.AnimLoop.Play(holder.LoopAnimName);
     }
 
-    public static void StopLoop(this GameObject behaviour)
+    public static void StopLoop(this GameObject obj)
     {
-        if (behaviour == null)
+        if (obj == null)
         {
             return;
         }
-        var holder = behaviour.GetComponent<NormalUIAnimHolder>();
+        var holder = obj.GetComponent<NormalUIAnimHolder>();
         if (holder == null)
         {
             return;
@@ -165,13 +163,13 @@ public static class Utils
         holder.AnimLoop.Stop(holder.LoopAnimName);
     }
 
-    public static void StopEnter(this GameObject behaviour)
+    public static void StopEnter(this GameObject obj)
     {
-        if (behaviour == null)
+        if (obj == null)
         {
             return;
         }
-        var holder = behaviour.GetComponent<NormalUIAnimHolder>();
+        var holder = obj.GetComponent<NormalUIAnimHolder>();
         if (holder == null)
         {
             return;
