@@ -5,13 +5,13 @@ public class ResultBigBang : MonoBehaviour {
 	public GameObject[] imgNumber;
 	public GameObject[] imgWord;
 
-	private int _i;
-	public int i { 
+	private int _iRank;
+	public int iRank { 
 		get { 
-			return _i;
+			return _iRank;
 		} 
 		set { 
-			_i = value;
+			_iRank = value;
 
 			updateUI ();
 		} 
@@ -19,10 +19,10 @@ public class ResultBigBang : MonoBehaviour {
 
 	public void updateUI()
 	{
-		if (i >= 1 && i <= 8) {
+		if (iRank >= 1 && iRank <= 8) {
             for(int k = 0; k < imgNumber.Length; k++)
             {
-                if((i-1) == k)
+                if((iRank-1) == k)
                 {
                     imgNumber[k].SetActive(true);
                 }
@@ -35,11 +35,11 @@ public class ResultBigBang : MonoBehaviour {
 
 
             int j = 0;
-            if(i < 2)
+            if(iRank < 2)
             {
                j = 0;
             }
-            else if(i < 6)
+            else if(iRank < 6)
             {
                j = 1;
             }
