@@ -27,10 +27,10 @@ public class AppRoot : MonoBehaviour
         gameObject.AddComponent<BGMAudioPlayer>();
 
 		byte[] Buffer = new byte[1024];
-		TdrReadBuf Item = new TdrReadBuf ();
+		TdrReadBuf readBuf = new TdrReadBuf ();
 
 		TdrWriteBuf write = new TdrWriteBuf(); 
-		write.set (ref Buffer, (int)Buffer.Length); 
+		write.set (ref Buffer, Buffer.Length); 
 		write.writeVarInt32 (500);
 
         DG.Tweening.DOTween.Init();
