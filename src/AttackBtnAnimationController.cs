@@ -34,12 +34,12 @@ public class AttackBtnAnimationController : MonoBehaviour
         if (AttackBtnAnimationController._StateParams == null)
         {
             // The loop hashes the names of AttackBtnAnimationParam values 0 and 1, in that order.
-            int num = 2;
-            AttackBtnAnimationController._StateParams = new int[num];
-            for (int i = 0; i < num; i++)
+            int paramCount = 2;
+            AttackBtnAnimationController._StateParams = new int[paramCount];
+            for (int i = 0; i < paramCount; i++)
             {
-                string str = ((AttackBtnAnimationParam)i).ToString();
-                AttackBtnAnimationController._StateParams[i] = Animator.StringToHash(str);
+                string paramName = ((AttackBtnAnimationParam)i).ToString();
+                AttackBtnAnimationController._StateParams[i] = Animator.StringToHash(paramName);
             }
             AttackBtnAnimationController._JiangjiAState = Animator.StringToHash("Base Layer.BtnAttack_JiangjiA");
             AttackBtnAnimationController._JiangjiBState = Animator.StringToHash("Base Layer.BtnAttack_JiangjiB");
