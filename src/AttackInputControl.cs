@@ -38,8 +38,7 @@ using UnityEngine.UI;
             ani.Play("BtnShengji");
             // The icon is found by name: the resource UI/BattleScene/Icon_ plus the enum name, for
             // example Icon_BlinkAttack, must carry an Image.
-            Sprite sprite = Resources.Load<GameObject>("UI/BattleScene/Icon_" + obtainSkillId.ToString()).GetComponent<Image>().sprite;
-            InputImage.sprite = sprite;
+            InputImage.sprite = Resources.Load<GameObject>("UI/BattleScene/Icon_" + obtainSkillId.ToString()).GetComponent<Image>().sprite;
             VPTimer.In(0.5f, () =>
             {
                 btnShengji.SetActive(false);
@@ -49,8 +48,8 @@ using UnityEngine.UI;
     private void OnLosePassiveSkill(IEvent param)
     {
         SkillChangeInfo skillChangeInfo = param.data as SkillChangeInfo;
-        PassiveAbilitiesID obtainSkillId = (PassiveAbilitiesID)skillChangeInfo.ID;
-        if (obtainSkillId == PassiveAbilitiesID.ThreeAttacks || obtainSkillId == PassiveAbilitiesID.ThreeFruitAttack || obtainSkillId == PassiveAbilitiesID.BlinkAttack)
+        PassiveAbilitiesID lostSkillId = (PassiveAbilitiesID)skillChangeInfo.ID;
+        if (lostSkillId == PassiveAbilitiesID.ThreeAttacks || lostSkillId == PassiveAbilitiesID.ThreeFruitAttack || lostSkillId == PassiveAbilitiesID.BlinkAttack)
         {
             PlayJiangji();
             var btnJiangji = Utils.GetChild(this.gameObject.transform.parent.gameObject, "BtnAttackJiangji");
