@@ -33,30 +33,30 @@ public class InputControl : AttackBtnAnimationController, IPointerDownHandler, I
         string filePath = "UI/BattleScene/";
         if (bSuperSkill == true)
         {
-            if (heroId == 1001)
+            if (heroId == (int)CharactorType.BLADE_PANTHER)
             {
                 filePath = filePath + "IC_Skills_Blade_Jump";
             }
-            else if (heroId == 1002)
+            else if (heroId == (int)CharactorType.ROSA_FRY)
             {
                 filePath = filePath + "IC_Skills_Rosa_Chanrao";
             }
-            else if (heroId == 1003)
+            else if (heroId == (int)CharactorType.SKULL_SAMURAI)
             {
                 filePath = filePath + "IC_Skills_Samura_Block";
             }
         }
         else
         {
-            if (heroId == 1001)
+            if (heroId == (int)CharactorType.BLADE_PANTHER)
             {
                 filePath = filePath + "IC_Skills_Blade_Attack";
             }
-            else if (heroId == 1002)
+            else if (heroId == (int)CharactorType.ROSA_FRY)
             {
                 filePath = filePath + "IC_Skills_Rosa_Attack";
             }
-            else if (heroId == 1003)
+            else if (heroId == (int)CharactorType.SKULL_SAMURAI)
             {
                 filePath = filePath + "IC_Skills_Samura_Attack";
             }
@@ -67,8 +67,7 @@ public class InputControl : AttackBtnAnimationController, IPointerDownHandler, I
         {
             InputImage = InputImageChild.GetComponent<Image>();
             GameObject btnPrefab = Resources.Load<GameObject>(filePath);
-            Sprite tempSprite = btnPrefab.GetComponent<Image>().sprite;
-            InputImage.sprite = tempSprite;
+            InputImage.sprite = btnPrefab.GetComponent<Image>().sprite;
             // The loaded icon is kept here so a subclass can restore it after swapping the sprite,
             // as SkillInputControl does when a passive skill is lost.
             OrginSprite = InputImage.sprite;
@@ -113,7 +112,7 @@ public class InputControl : AttackBtnAnimationController, IPointerDownHandler, I
         {
             this.CDText.gameObject.SetActive(true);
             // cd counts frames, and each frame lasts 0.05 s, so 60 frames shows 3.
-            this.CDText.text = (0.05f * cd).ToString();
+            this.CDText.text = (LockstepManager.BaseDeltaTime * cd).ToString();
             this.CDMask.gameObject.SetActive(true);
         }
     }
@@ -129,15 +128,15 @@ public class InputControl : AttackBtnAnimationController, IPointerDownHandler, I
         // This throttles text updates. Above 20 frames only every 20th frame refreshes, giving
         // whole seconds; at 20 or below every 2nd frame refreshes. For example, 40 updates, 39 is
         // skipped and 14 shows 0.7.
-        if (cd <= 20)
+        if (cd <= LockstepManager.FrameRate)
         {
             if (cd % 2 != 0)
                 return;
         }
-        else if (cd % 20 != 0)
+        else if (cd % LockstepManager.FrameRate != 0)
             return;
 
-        this.CDText.text = (0.05f * cd).ToString();
+        this.CDText.text = (LockstepManager.BaseDeltaTime * cd).ToString();
     }
 	
 }
