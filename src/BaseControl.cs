@@ -142,10 +142,10 @@ public abstract class BaseControl
 	            MethodInfo[] infoControlMethod = this.GetType().GetMethods();
 	
 	            // 收集 model 中的所有字段
-	            Dictionary<string, FieldInfo> listConnectField = new Dictionary<string, FieldInfo>();
+	            Dictionary<string, FieldInfo> dicConnectField = new Dictionary<string, FieldInfo>();
 	            for (int i = 0; i < infosModelField.Length; ++i)
 	            {
-                    listConnectField.Add(infosModelField[i].Name, infosModelField[i]);
+                    dicConnectField.Add(infosModelField[i].Name, infosModelField[i]);
 	            }
 	
 	            // 按 MVCModelSinkAttribute 的名字，将 model 中的同名字段与 control 中的函数绑定
@@ -157,17 +157,17 @@ public abstract class BaseControl
                     if(null != custom)
                     {
                         string modelFieldName = custom.Name;
-                        if (listConnectField.ContainsKey(modelFieldName))
+                        if (dicConnectField.ContainsKey(modelFieldName))
                         {
                             try
                             {
                                 // 赋值
-                                Delegate d = Delegate.CreateDelegate(listConnectField[modelFieldName].FieldType, this, infoControlMethod[i]);
-                                listConnectField[modelFieldName].SetValue(model, d);
+                                Delegate d = Delegate.CreateDelegate(dicConnectField[modelFieldName].FieldType, this, infoControlMethod[i]);
+                                dicConnectField[modelFieldName].SetValue(model, d);
                             }
                             catch (System.ArgumentException)
                             {
-                                Log.Debug("[BaseControl] fail to link Model:" + listConnectField[modelFieldName].Name + " to control:" + infoControlMethod[i].Name);
+                                Log.Debug("[BaseControl] fail to link Model:" + dicConnectField[modelFieldName].Name + " to control:" + infoControlMethod[i].Name);
                             }
                         }
                     }
