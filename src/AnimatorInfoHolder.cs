@@ -166,10 +166,10 @@ public class AnimatorInfoHolder : MonoBehaviour, AnimInfoHolderInterface
         ListAnimItem item = null;
         for (int i = 0; i < listAnims.Count; ++i )
         {
-            ListAnimItem item2 = listAnims[i];
-            if (item2.eventName == eventName)
+            ListAnimItem candidate = listAnims[i];
+            if (candidate.eventName == eventName)
             {
-                item = item2;
+                item = candidate;
                 break;
             }
         }
