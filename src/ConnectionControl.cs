@@ -135,8 +135,8 @@ public class ConnectionControl : BaseControl, IControl
 	{
 		DateTime dt = System.DateTime.Now;
 
-		float x = (((float)dt.Hour *60) + (float)dt.Minute)*60 + (float)dt.Second;
-		Log.Debug("getNewSecond " + x);
-		return x;
+		float seconds = ((dt.Hour *60) + dt.Minute)*60 + dt.Second;
+		Log.Debug("getNewSecond " + seconds);
+		return seconds;
 	}
 }
