@@ -57,7 +57,7 @@ public class GameControl : GameManager
         _hasLoadingFrameFinish = false;
 
         _MaxFrameNum = GameStateCenter.Instance.iFPS * GameStateCenter.Instance.iRoundDuration;
-        FrameLength = 0.05f;
+        FrameLength = LockstepManager.BaseDeltaTime;
 
         PassiveSkillManager psm = ResourcesManager.ResourcesLoad("Asset/PassiveSkillDatas") as PassiveSkillManager;
         psm.Initialize();
@@ -128,11 +128,7 @@ public class GameControl : GameManager
             pos.x = gm.GetWorldX(node.GridX);
             pos.y = gm.GetWorldY(node.GridY);
         }
-        int iSeatID = seatID;
-        int iModelID = (int)HeroID;
-        int iPlayerID = (int)PlayerID;
-        string szPlayerName = name;
-        LSAgent aiAgent = am.CreateHero(iSeatID, iPlayerID, iModelID , 0, szPlayerName, pos, rot);
+        LSAgent aiAgent = am.CreateHero(seatID, PlayerID, HeroID , 0, name, pos, rot);
         if (aiAgent != null)
         {
             am.AddAgent(aiAgent as HeroAgent);
@@ -142,7 +138,7 @@ public class GameControl : GameManager
         }
         else
         {
-            Log.Debug("Create Agent error:" + (int)HeroID);
+            Log.Debug("Create Agent error:" + HeroID);
         }
     }
 
