@@ -11,27 +11,27 @@ public class GameCountdownHandler : BehaviourHelper
 {
     [SerializeField]
     private Text _Text;
-    private int _CountDownTime;
+    private int _CountDownFrames;
 
     private int _Minute;
     private int _Second;
 
     void Start()
     {
-        _CountDownTime = GameStateCenter.Instance.iFPS * GameStateCenter.Instance.iRoundDuration;
+        _CountDownFrames = GameStateCenter.Instance.iFPS * GameStateCenter.Instance.iRoundDuration;
         UpdateCountDown();
     }
 
     protected override void OnGameStart()
     {
         CoreTimerManager ctm = ManagerContext.GetManager(Managers.CoreTimerManager) as CoreTimerManager;
-        ctm.In(0, UpdateCountDown, 0, 20);
+        ctm.In(0, UpdateCountDown, 0, LockstepManager.FrameRate);
     }
 
     void UpdateCountDown()
     {
-        LockstepManager fsm = ManagerContext.GetManager(Managers.LockstepManager) as LockstepManager;
-        int remainFrameCount = _CountDownTime - fsm.InfuenceFrameCount;
+        LockstepManager lockstepManager = ManagerContext.GetManager(Managers.LockstepManager) as LockstepManager;
+        int remainFrameCount = _CountDownFrames - lockstepManager.InfuenceFrameCount;
 
         // For example, 1250 frames left at 20 frames per second gives 62 s, shown as 1:02.
         int totalSecond = remainFrameCount / GameStateCenter.Instance.iFPS;
