@@ -40,7 +40,7 @@ public class AttributesTest : MonoBehaviour
             // Current health is rounded up and maximum health is rounded to the nearest integer,
             // so 99.2 of 150 shows as 100/150.
             Life.text = "生命值:"+ FixedMath.CeilToInt( localAgent.HP.CurrentHealth )+ "/"+FixedMath.RoundToInt(localAgent.HP.Value);
-            Velocity.text = "移动速度:" + FixedMath.ToFloat(localAgent.Velocity.Value)*20; 
+            Velocity.text = "移动速度:" + FixedMath.ToFloat(localAgent.Velocity.Value)*LockstepManager.FrameRate; 
             Damage.text = "攻击力:" + FixedMath.RoundToInt(localAgent.Damage.Value);
 
             // Both lookups cast the enum member to int and so match abilities by the values
