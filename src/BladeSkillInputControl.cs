@@ -48,7 +48,7 @@ public class BladeSkillInputControl : SkillInputControl
             var agent = agentManager.GetLocalAgent();
             // Unity's bool conversion is false for a null or destroyed object, so until the local
             // agent exists the indicator is shown but keeps its last position.
-            if ((bool)agent)
+            if (agent)
             {
                 var skill = agent.SkillAbility as BladeSkillAbility;
                 _Indicator.transform.position = skill.DamagePosition();
