@@ -147,14 +147,14 @@ public class LobbyControl : BaseControl,IControl
                 {
                     for (int i = 0; i < gameCenter.lstRelaySvrHost.Count; i++)
                     {
-                        GameStateCenter.RelaySvrHost make = gameCenter.lstRelaySvrHost[i];
+                        GameStateCenter.RelaySvrHost host = gameCenter.lstRelaySvrHost[i];
                         GameStateCenter.RelaySvrAddress address = new GameStateCenter.RelaySvrAddress();
-                        address.strIP = make.ip;
-                        address.nProtocalType = make.nProtocolType;
+                        address.strIP = host.ip;
+                        address.nProtocalType = host.nProtocolType;
                         address.lstPorts = new System.Collections.Generic.List<ushort>();
-                        for (int j = 0; j < make.ports.Length; j++)
+                        for (int j = 0; j < host.ports.Length; j++)
                         {
-                            address.lstPorts.Add(make.ports[j]);
+                            address.lstPorts.Add(host.ports[j]);
                         }
                         lstRelaySvrAddr.Add(address);
                     }
