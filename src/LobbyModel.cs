@@ -55,8 +55,7 @@ public class LobbyModel : BaseProtocalModel,IModel
                 break;
         }
         req.iRoleID = iRoleID;
-        bool bResult = InnerSend(MessageID.MSGID_XGAME_REQ_JOIN_ROUND, req);
-        return bResult;
+        return InnerSend(MessageID.MSGID_XGAME_REQ_JOIN_ROUND, req);
 
     }
 
@@ -88,8 +87,7 @@ public class LobbyModel : BaseProtocalModel,IModel
         CReqRoundBoardXGame req = new CReqRoundBoardXGame();
         req.iPlayMode = (int)GameStateCenter.Instance.xGamePlayMode;
         req.ullRoundID = GameStateCenter.Instance.ullRoundID;
-        bool bResult = InnerSend(MessageID.MSGID_XGAME_END_ROUND, req);
-        return bResult;
+        return InnerSend(MessageID.MSGID_XGAME_END_ROUND, req);
     }
 
     public void OnJoinRoundResult(ProtocalResult result, string strError, CRspJoinRoundXGame msgParam)
