@@ -39,37 +39,37 @@ public class LobbyView : BaseView<LobbyControl>,IView
         string strType = CharactorIndex2Name(iCharactorID);//英雄类型
         //生成头像
         string strLoadPath = "UI/Lobby/Lobby_" + strType + "Head";
-        GameObject headobj = ResourcesManager.ResourcesLoad(strLoadPath) as GameObject;
-        if (headobj != null)
+        GameObject headPrefab = ResourcesManager.ResourcesLoad(strLoadPath) as GameObject;
+        if (headPrefab != null)
         {
-            GameObject obj = GameObject.Instantiate<GameObject>(headobj);
-            obj.transform.parent = base.gameObject.transform;
+            GameObject headObj = GameObject.Instantiate<GameObject>(headPrefab);
+            headObj.transform.parent = base.gameObject.transform;
 
-            RectTransform rectTransNow =  obj.GetComponent<RectTransform>();
-            RectTransform rectTransPre =  headobj.GetComponent<RectTransform>();
+            RectTransform rectTransNow =  headObj.GetComponent<RectTransform>();
+            RectTransform rectTransPre =  headPrefab.GetComponent<RectTransform>();
             if(rectTransNow != null && rectTransPre != null)
             {
                 rectTransNow.localScale = rectTransPre.localScale;
                 rectTransNow.anchoredPosition = rectTransPre.anchoredPosition;
             }
 
-            dicHeroHeads.Add(obj, iCharactorID);
-            Utils.PlayUIAnim(obj, UIAnimEvents.OnShowEvent);
+            dicHeroHeads.Add(headObj, iCharactorID);
+            Utils.PlayUIAnim(headObj, UIAnimEvents.OnShowEvent);
             if (objCurrentSelectedHero == null)
             {
-                objCurrentSelectedHero = obj;
+                objCurrentSelectedHero = headObj;
             }
         }
 
         //生成立绘
         string strDrawLoadPath = "UI/Lobby/Lobby_" + strType;
-        GameObject drawobj = ResourcesManager.ResourcesLoad(strDrawLoadPath) as GameObject;
-        if(drawobj != null)
+        GameObject drawPrefab = ResourcesManager.ResourcesLoad(strDrawLoadPath) as GameObject;
+        if(drawPrefab != null)
         {
-            GameObject drawObj = GameObject.Instantiate<GameObject>(drawobj);
+            GameObject drawObj = GameObject.Instantiate<GameObject>(drawPrefab);
             drawObj.transform.parent = gameObject.transform.Find("P_heroDraw");
             RectTransform rectTransNow = drawObj.GetComponent<RectTransform>();
-            RectTransform rectTransPre = drawobj.GetComponent<RectTransform>();
+            RectTransform rectTransPre = drawPrefab.GetComponent<RectTransform>();
             if (rectTransNow != null && rectTransPre != null)
             {
                 rectTransNow.localScale = rectTransPre.localScale;
@@ -134,9 +134,9 @@ public class LobbyView : BaseView<LobbyControl>,IView
     }
 
 
-    GameObject GetHeroByHead(GameObject obj)
+    GameObject GetHeroByHead(GameObject head)
     {
-        int iTag = dicHeroHeads[obj];
+        int iTag = dicHeroHeads[head];
         return dicHeroDraw[iTag];
     }
 
@@ -207,10 +207,10 @@ public class LobbyView : BaseView<LobbyControl>,IView
 
 
 
-    string CharactorIndex2Name(int i)
+    string CharactorIndex2Name(int heroId)
     {
         string strBack = string.Empty;
-        switch (i)
+        switch (heroId)
         {
             case (int)CharactorType.BLADE_PANTHER:
                 strBack =  "Blade";
