@@ -36,10 +36,10 @@ public class DebugView : BaseView<DebugControl>,IView
         GameObject obj = ResourcesManager.ResourcesLoad("UI/Debug/BoolControl") as GameObject;
         if(obj != null)
         {
-            GameObject g = GameObject.Instantiate<GameObject>(obj);
-            Utils.AddTo(g, gameObject);
+            GameObject boolControl = GameObject.Instantiate<GameObject>(obj);
+            Utils.AddTo(boolControl, gameObject);
 
-            RectTransform newRT = g.GetComponent<RectTransform>();
+            RectTransform newRT = boolControl.GetComponent<RectTransform>();
             RectTransform objRT = obj.GetComponent<RectTransform>();
 
             if (newRT != null && objRT != null)
@@ -52,13 +52,13 @@ public class DebugView : BaseView<DebugControl>,IView
                 newRT.offsetMin = objRT.offsetMin;
             }
 
-            Text t = g.GetComponentInChildren<Text>();
+            Text t = boolControl.GetComponentInChildren<Text>();
             if(t != null)
             {
                 t.text = value.name;
             }
 
-            Toggle toggle = g.GetComponent<Toggle>();
+            Toggle toggle = boolControl.GetComponent<Toggle>();
             if (toggle != null)
             {
                 toggle.isOn = (bool)value.objectVale;
