@@ -40,8 +40,8 @@ public class DebugControl : BaseControl, IControl
         {
             PropertyInfo propertyInfo = propertyInfos[i];
 
-            DEBUGConfigAttribute m = (DEBUGConfigAttribute)Attribute.GetCustomAttribute(propertyInfo, typeof(DEBUGConfigAttribute));
-            if (m != null)
+            DEBUGConfigAttribute debugConfig = (DEBUGConfigAttribute)Attribute.GetCustomAttribute(propertyInfo, typeof(DEBUGConfigAttribute));
+            if (debugConfig != null)
             {
                 ValueInfo v = new ValueInfo();
                 v.name = propertyInfo.Name;
