@@ -84,8 +84,7 @@ public class ControlContainer
         //不存在但是有注册新建函数则调用新建函数新建之
         if (xControl == null && dicAllControlFactories.ContainsKey(controlType))
         {
-            CrontrolCreator c = dicAllControlFactories[controlType];
-            xControl = c(bAutoCreateView);
+            xControl = dicAllControlFactories[controlType](bAutoCreateView);
             if (xControl != null)
             {
                 dicAllControls[controlType] = xControl;
