@@ -7,15 +7,15 @@ public class ClickEventRouter : MonoBehaviour
 	{
         if (gameObject != null)
         {
-            GameObject obj = gameObject.GetComponent<AnimationInfoHolder>() == null ? null : gameObject;
+            GameObject objAnim = gameObject.GetComponent<AnimationInfoHolder>() == null ? null : gameObject;
             IView view = gameObject.GetComponent<IView>();
             if (view != null)
             {
-                view.OnElementClicked(eventName, obj, null);
+                view.OnElementClicked(eventName, objAnim, null);
             }
             else
             {
-                PostToParent(eventName, obj, null);
+                PostToParent(eventName, objAnim, null);
             }
         }
 	}
@@ -37,7 +37,7 @@ public class ClickEventRouter : MonoBehaviour
         }
     }
 
-	void PostToParent(string eventName,GameObject obj, GameObject obj2)
+	void PostToParent(string eventName,GameObject objAnim, GameObject obj)
 	{
 		Transform tranCur = gameObject.transform.parent;
 		while (tranCur != null)
@@ -45,14 +45,14 @@ public class ClickEventRouter : MonoBehaviour
 			GameObject gameObj = tranCur.gameObject;
 			if (gameObj != null)
 			{
-				if (obj == null)
+				if (objAnim == null)
 				{
-                    obj = gameObj.GetComponent<AnimationInfoHolder>() == null ? null : gameObj;
+                    objAnim = gameObj.GetComponent<AnimationInfoHolder>() == null ? null : gameObj;
 				}
 				IView view = gameObj.GetComponent<IView>();
 				if (view != null)
 				{
-					view.OnElementClicked(eventName, obj, obj2);
+					view.OnElementClicked(eventName, objAnim, obj);
 					break;
 				}
 			}
