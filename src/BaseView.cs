@@ -207,11 +207,11 @@ public class BaseView<T> : AnimationInfoHolder where T : IControl
     public void ShowInFrontOfAll()
     {
         int nMaxOrder = 0;  //最大值 layer顺序
-        GameObject obj = GameObject.Find("Canvas");
-        if (obj != null)
+        GameObject canvasObj = GameObject.Find("Canvas");
+        if (canvasObj != null)
         {
             //搜索所有Canvas 因为很多唤起的Canvas都是独立的
-            Canvas[] canvasList = obj.GetComponentsInChildren<Canvas>();
+            Canvas[] canvasList = canvasObj.GetComponentsInChildren<Canvas>();
             for (int i = 0; i < canvasList.Length; ++i)
             {
                 if (canvasList[i].sortingOrder > nMaxOrder)
@@ -220,7 +220,7 @@ public class BaseView<T> : AnimationInfoHolder where T : IControl
                 }
             }
             //搜索Canvas下的所有Renderer
-            Renderer[] rList = obj.GetComponentsInChildren<Renderer>();
+            Renderer[] rList = canvasObj.GetComponentsInChildren<Renderer>();
             for (int i = 0; i < rList.Length; ++i)
             {
                 if (rList[i].sortingOrder > nMaxOrder)
