@@ -6,9 +6,9 @@ namespace Lockstep {
 
     public class EventListenerData {
 
-        public EventListenerData(object aEventListener, int aEventName_string, EventDelegate aEventDelegate, EventDispatcherAddMode aEventListeningMode) {
+        public EventListenerData(object aEventListener, int aEventType, EventDelegate aEventDelegate, EventDispatcherAddMode aEventListeningMode) {
             eventListener = aEventListener;
-            eventType = aEventName_string;
+            eventType = aEventType;
             eventDelegate = aEventDelegate;
             eventListeningMode = aEventListeningMode;
         }
