@@ -67,7 +67,7 @@ namespace Lockstep
             bInitialed = true;
         }
 
-        public long GetF(int iCurent, int iEnd)
+        public long GetH(int iCurent, int iEnd)
         {
             int x = GetX(iCurent);
             int y = GetY(iCurent);
@@ -83,31 +83,31 @@ namespace Lockstep
 
         public void UpdateData(int iCurrent, int pre, int dis, int iEnd)
         {
-            long oldG = 0;
+            long newG = 0;
             if (dis == 1)
             {
-                oldG = localNodes[pre].g + G1;
+                newG = localNodes[pre].g + G1;
             }
             else if (dis == 2)
             {
-                oldG = localNodes[pre].g + G2;
+                newG = localNodes[pre].g + G2;
             }
 
             if (localNodes[iCurrent].bOpen)
             {
-                if (localNodes[iCurrent].g > oldG)
+                if (localNodes[iCurrent].g > newG)
                 {
-                    localNodes[iCurrent].g = oldG;
+                    localNodes[iCurrent].g = newG;
                     localNodes[iCurrent].nParent = pre;
                     localNodes[iCurrent].deapth = localNodes[pre].deapth + 1;
                 }
             }
             else
             {
-                localNodes[iCurrent].g = oldG;
+                localNodes[iCurrent].g = newG;
                 localNodes[iCurrent].nParent = pre;
                 localNodes[iCurrent].deapth = localNodes[pre].deapth + 1;
-                localNodes[iCurrent].h = GetF(iCurrent, iEnd);
+                localNodes[iCurrent].h = GetH(iCurrent, iEnd);
                 open.Add(iCurrent);
                 localNodes[iCurrent].bOpen = true;
             }
@@ -148,7 +148,7 @@ namespace Lockstep
             int end = GetIndex(xend, yend);
             localNodes[start].g = 0;
             localNodes[start].deapth = 0;
-            localNodes[start].h = GetF(start, end);
+            localNodes[start].h = GetH(start, end);
             open.Add(start);
             localNodes[start].bOpen = true;
             int idx = start;
