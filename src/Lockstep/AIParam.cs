@@ -119,7 +119,7 @@ namespace Lockstep
 
         /// <summary>
         /// Each value changes with chance 0.5 by a random factor within about five percent. Long
-        /// values and long[] elements are multiplied with FixedMath.Mul by 1024L plus
+        /// values and long[] elements are multiplied with FixedMath.Mul by FixedMath.One plus
         /// FixedMath.Create of the offset. Int fields are scaled in float and truncated: 6 with
         /// +0.04 gives 6.24, which becomes 6, so small ints often stay the same.
         /// </summary>
@@ -135,7 +135,7 @@ namespace Lockstep
                     {
                         long value = (long)field.GetValue(this);
                         float rangeValue = Random.RandomRange(-0.05f, 0.05f);
-                        field.SetValue(this, FixedMath.Mul(value, (1024L + FixedMath.Create(rangeValue))));
+                        field.SetValue(this, FixedMath.Mul(value, (FixedMath.One + FixedMath.Create(rangeValue))));
                     }
                 }
                 else if (field.FieldType == typeof(int))
@@ -156,14 +156,14 @@ namespace Lockstep
                         {
                             long value = values[j];
                             float rangeValue = Random.RandomRange(-0.05f, 0.05f);
-                            values[j] = FixedMath.Mul(value, (1024L + FixedMath.Create(rangeValue)));
+                            values[j] = FixedMath.Mul(value, (FixedMath.One + FixedMath.Create(rangeValue)));
                         }
                     }
                 }
             }
         }
 
-        [FixedNumber(false, false, 0, 1024)]
+        [FixedNumber(false, false, 0, FixedMath.One)]
         public long AttackRadio;
 
         [FrameCount(false)]

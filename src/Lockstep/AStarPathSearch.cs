@@ -23,7 +23,7 @@ namespace Lockstep
 
         private FastList<int> close = new FastList<int>();
 
-        private long G1 = 1024;
+        private long G1 = FixedMath.One;
 
         private long G2 = 1434;
 

@@ -11,7 +11,7 @@ namespace Lockstep
         protected override void OnLevelChanged(PassiveSkill param)
         {
             _agent.CritProp._modifier -= _prop;
-            _prop = FixedMath.ToInt(param.Effect1 * 100 + 512);
+            _prop = FixedMath.ToInt(param.Effect1 * 100 + FixedMath.Half);
             _agent.CritProp._modifier += _prop;
         }
 

@@ -22,7 +22,7 @@ namespace Lockstep
         /// Min and Max are stored whatever Ranged is set to; with no arguments the attribute is
         /// unscaled and unranged, with bounds 0 and 1024.
         /// </summary>
-        public FixedNumberAttribute(bool timescaled = false, bool ranged = false, long min = 0, long max = 1024)
+        public FixedNumberAttribute(bool timescaled = false, bool ranged = false, long min = 0, long max = FixedMath.One)
         {
             Timescaled = timescaled;
             Ranged = ranged;

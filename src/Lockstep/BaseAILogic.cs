@@ -416,7 +416,7 @@ namespace Lockstep
                 var localAgentPos = localAgent.Body.Position;
                 var vector = localAgentPos - vSelfPos;
                 vector.Normalize();
-                long radio = 3 * 1024 + 2048;
+                long radio = 3 * FixedMath.One + 2048;
                 var targetPos = localAgentPos + vector * radio;
                 bool bWalkable = false;
                 while (!bWalkable)
@@ -425,7 +425,7 @@ namespace Lockstep
                     int iGridX = gridManager.GetGridX(targetPos.x);
                     int iGridY = gridManager.GetGridY(targetPos.y);
                     bWalkable = gridManager.CheckValid(iGridX,iGridY) && !gridManager.Grids[iGridX, iGridY].Unwalkable;
-                    radio -= 1024;
+                    radio -= FixedMath.One;
                 }
                 _path = gridManager.GetPath(gridManager.GetGridX(vSelfPos.x), gridManager.GetGridY(vSelfPos.y),gridManager.GetGridX(targetPos.x), gridManager.GetGridY(targetPos.y));
                 pathProgress = 0;

@@ -149,7 +149,7 @@ namespace Lockstep
                 _angeFromOther.Normalize();
                 long dir = _angeFromOther.Dot(_agent.Body.Forward);
 
-                if ((dir - 1024L) >= 32L || dir >= _maxAttakAngle)
+                if ((dir - FixedMath.One) >= 32L || dir >= _maxAttakAngle)
                 {
                     return true;
                 }

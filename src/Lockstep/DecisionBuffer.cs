@@ -30,8 +30,8 @@ public class DecisionBuffer
         }
     }
 
-    long param1 = 1024;
-    long param2 = 1024;
+    long param1 = FixedMath.One;
+    long param2 = FixedMath.One;
     public void AddPoint(DecisionFactorPoint pt)
     {
         if (pt.dis < 32)

@@ -10,7 +10,7 @@ namespace Lockstep {
         public long GridSize { get; private set; }
 
         public GridSettings() {
-            Init(256, 256, 512L);
+            Init(256, 256, FixedMath.Half);
         }
 
         public GridSettings(int width, int height, long gridSize)

@@ -9,7 +9,7 @@ namespace Lockstep {
     public sealed class GridSettingsSaver : EnvironmentSaver {
         [SerializeField] private int _mapWidth= 100;
         [SerializeField] private int _mapHeight = 100;
-        [SerializeField] [FixedNumber(false, false, 0L, 1024L)] private long _gridSize = 512L;
+        [SerializeField] [FixedNumber(false, false, 0L, FixedMath.One)] private long _gridSize = FixedMath.Half;
 
         public int MapWidth { get { return _mapWidth; } }
         public int MapHeight { get { return _mapHeight; } }
