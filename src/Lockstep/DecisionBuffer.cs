@@ -30,8 +30,8 @@ public class DecisionBuffer
         }
     }
 
-    long param1 = FixedMath.One;
-    long param2 = FixedMath.One;
+    long valueWeight = FixedMath.One;
+    long distanceWeight = FixedMath.One;
     public void AddPoint(DecisionFactorPoint pt)
     {
         if (pt.dis < 32)
@@ -43,14 +43,14 @@ public class DecisionBuffer
         {
             return;
         }
-        long d = FixedMath.Normalized(pt.angle, FixedMath.PI2);
+        long centerAngle = FixedMath.Normalized(pt.angle, FixedMath.PI2);
         long value = pt.value;
-        long start = FixedMath.Sub(d, halfDegree);
-        long end = FixedMath.Add( d, halfDegree);
+        long start = FixedMath.Sub(centerAngle, halfDegree);
+        long end = FixedMath.Add( centerAngle, halfDegree);
         for (long i= start /step; step*i < end; i++)
         {
             var pos =(int)FixedMath.Normalized(i , Accuracity);
-            long dis = FixedMath.Sub(step * i, d);
+            long dis = FixedMath.Sub(step * i, centerAngle);
             if (dis < 0)
             {
                 dis = -dis;
@@ -146,7 +146,7 @@ public class DecisionBuffer
     {
         for (int i = 0; i < Accuracity; i++)
         {
-            buffer[i] = FixedMath.Mul(buffer[i], param1)  + FixedMath.Mul(disbuffer[i], param2);
+            buffer[i] = FixedMath.Mul(buffer[i], valueWeight)  + FixedMath.Mul(disbuffer[i], distanceWeight);
         }
     }
     public long GetBestDirection()
