@@ -67,9 +67,9 @@ namespace Lockstep
             ResetAllState();
 
             LSAgentProperty property = _agent.Velocity;
-            long fd = FixedMath.Div(property.Value, property.Base);
-            float d = FixedMath.ToFloat(fd);
-            _animator.SetFloat(_MoveSpeedParam, d);
+            long fixedSpeedRatio = FixedMath.Div(property.Value, property.Base);
+            float speedRatio = FixedMath.ToFloat(fixedSpeedRatio);
+            _animator.SetFloat(_MoveSpeedParam, speedRatio);
             _animator.SetBool(_StateParams[(int)LSAgentAnimState.Moving], true);
         }
 
