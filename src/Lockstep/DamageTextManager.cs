@@ -59,11 +59,11 @@ namespace Lockstep
             if (target == null) return;
 
             //cached check
-            int num = 0;
+            int cachedCount = 0;
             if (_CachedDamage.ContainsKey(target.GlobalID))
             {
-                num = _CachedDamage[target.GlobalID];
-                _CachedDamage[target.GlobalID] = num + 1;
+                cachedCount = _CachedDamage[target.GlobalID];
+                _CachedDamage[target.GlobalID] = cachedCount + 1;
             }
             else
             {
@@ -77,10 +77,10 @@ namespace Lockstep
             Camera camera = Camera.main;
             if (camera != null)
             {
-                Vector3 realWorldPos = UnityEngine.Camera.main.WorldToScreenPoint(target.DamageAnchor.position);
+                Vector3 screenPos = UnityEngine.Camera.main.WorldToScreenPoint(target.DamageAnchor.position);
                 Vector2 rectPos;
                 RectTransform parentRT = childRT.parent.transform as RectTransform;
-                if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(parentRT, realWorldPos, GameObject.Find("UICamera").GetComponent<Camera>(), out rectPos))
+                if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(parentRT, screenPos, GameObject.Find("UICamera").GetComponent<Camera>(), out rectPos))
                 {
                     OnDamageAnimCallBack(target.GlobalID, go);
                     return;
@@ -90,7 +90,7 @@ namespace Lockstep
             go.transform.localScale = new Vector3(1, 1, 1);
 
             Sequence seq = DOTween.Sequence();
-            if (num >= 1)
+            if (cachedCount >= 1)
                 seq.AppendInterval(0.1f);
 
             Vector3 oriPos = go.transform.localPosition;
@@ -101,8 +101,8 @@ namespace Lockstep
 
         void OnDamageAnimCallBack(int targetId, GameObject go)
         {
-            int num = _CachedDamage[targetId];
-            _CachedDamage[targetId] = num - 1;
+            int cachedCount = _CachedDamage[targetId];
+            _CachedDamage[targetId] = cachedCount - 1;
 
             GameObject.Destroy(go);
         }
