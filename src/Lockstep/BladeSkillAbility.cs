@@ -56,9 +56,9 @@ public class BladeSkillAbility : SkillAbility
         base.OnEnterEffect();
         long dis = _targetPosition.Distance(_agent.Body.Position);
         float distance = FixedMath.ToFloat(dis);
-        float time = distance / (_duration * 0.05f);
+        float speed = distance / (_duration * 0.05f);
         
-        _agent.Body.speed = time;
+        _agent.Body.speed = speed;
         this._agent.IsDamageImmunity = true;
     }
     
