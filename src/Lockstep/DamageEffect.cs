@@ -147,9 +147,9 @@ namespace Lockstep
                 _angeFromOther.y = y;
                 
                 _angeFromOther.Normalize();
-                long dir = _angeFromOther.Dot(_agent.Body.Forward);
+                long cosToOther = _angeFromOther.Dot(_agent.Body.Forward);
 
-                if ((dir - FixedMath.One) >= 32L || dir >= _maxAttakAngle)
+                if ((cosToOther - FixedMath.One) >= 32L || cosToOther >= _maxAttakAngle)
                 {
                     return true;
                 }
