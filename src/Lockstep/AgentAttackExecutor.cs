@@ -14,10 +14,10 @@ namespace Lockstep
             var agent = AgentManager.GetAgent(action.playerId);
             if (null != agent)
             {
-                var from = new Vector2d();
-                from.x = attackCom.Direction.y;
-                from.y = attackCom.Direction.x;
-                agent.Attack(from);
+                var direction = new Vector2d();
+                direction.x = attackCom.Direction.y;
+                direction.y = attackCom.Direction.x;
+                agent.Attack(direction);
             }
         }
     }
