@@ -77,8 +77,8 @@ namespace Lockstep
                 (_agent as HeroAgent).AddExp(Exp);
                 if (_Arrived)
                 {
-                    ItemManager mgr1 = ManagerContext.GetManager(Managers.ItemManager) as ItemManager;
-                    mgr1.RecycleItem(this);
+                    ItemManager itemMgr = ManagerContext.GetManager(Managers.ItemManager) as ItemManager;
+                    itemMgr.RecycleItem(this);
                 }
             }
         }
