@@ -256,15 +256,15 @@ namespace Lockstep
                             break;
                         case CommandID.Attack:
 
-                            int angleX = 0;
-                            int angleY = 0;
-                            bodyReadBuf.readVarInt32(ref angleX);
-                            bodyReadBuf.readVarInt32(ref angleY);
+                            int dirX = 0;
+                            int dirY = 0;
+                            bodyReadBuf.readVarInt32(ref dirX);
+                            bodyReadBuf.readVarInt32(ref dirY);
 
                             command.attackCom = new AttackCommand();
                             command.attackCom.Direction = new Vector2D();
-                            command.attackCom.Direction.x = angleX;
-                            command.attackCom.Direction.y = angleY;
+                            command.attackCom.Direction.x = dirX;
+                            command.attackCom.Direction.y = dirY;
                             break;
                         case CommandID.SelectSkill:
                             int id = 0;
