@@ -150,7 +150,7 @@ public class AgentLifeBar : MonoBehaviour
             // Fill is progress within the current level: 30 of a next-level requirement of 120
             // gives 0.25. At MaxLevel the sector stays full.
             if (agent.Level < agent.MaxLevel)
-                imgExpSector.fillAmount = (float)agent.ExpOfLevel / (float)character.exp;
+                imgExpSector.fillAmount = (float)agent.ExpOfLevel / character.exp;
             else
                 imgExpSector.fillAmount = 1;
         }

@@ -98,11 +98,11 @@ namespace Lockstep
         void ApplySettings() {
             Width = Settings.Width;
             Height = Settings.Height;
-            GridSizeX = FixedMath.ToInt(FixedMath.Div(FixedMath.Create((long)this.Width), this.Settings.GridSize));
-            GridSizeY = FixedMath.ToInt(FixedMath.Div(FixedMath.Create((long)this.Height), this.Settings.GridSize));
+            GridSizeX = FixedMath.ToInt(FixedMath.Div(FixedMath.Create(this.Width), this.Settings.GridSize));
+            GridSizeY = FixedMath.ToInt(FixedMath.Div(FixedMath.Create(this.Height), this.Settings.GridSize));
 
-            GridSizeXL = FixedMath.Div(FixedMath.Create((long)this.Width), this.Settings.GridSize);
-            GridSizeYL = FixedMath.Div(FixedMath.Create((long)this.Height), this.Settings.GridSize);
+            GridSizeXL = FixedMath.Div(FixedMath.Create(this.Width), this.Settings.GridSize);
+            GridSizeYL = FixedMath.Div(FixedMath.Create(this.Height), this.Settings.GridSize);
             GridSpacing = this.Settings.GridSize;
             BoundX = -GridSizeX / 2;
             BoundY = -GridSizeY / 2;
@@ -181,11 +181,11 @@ namespace Lockstep
         /// subtracting BoundX.
         /// </summary>
         public long GetWorldX(int gridX) {
-            return FixedMath.Mul(FixedMath.Create((long)(gridX + BoundX)), GridSpacing);
+            return FixedMath.Mul(FixedMath.Create(gridX + BoundX), GridSpacing);
         }
 
         public long GetWorldY(int gridY) {
-            return FixedMath.Mul(FixedMath.Create((long)(gridY + BoundY)), GridSpacing);
+            return FixedMath.Mul(FixedMath.Create(gridY + BoundY), GridSpacing);
         }
 
         /// <summary>
