@@ -57,7 +57,7 @@ namespace Lockstep
 
         public AIState _aiState;
 
-        string name;
+        string agentName;
 
         private long Fix_pointSix = (long)(0.6 * FixedMath.One);
         private long Fix_pointTwo = 205;
@@ -124,7 +124,7 @@ namespace Lockstep
                 AttackEffectRadio = _AIParam.AttackRadio;
             }
             nAttackDelay = _AIParam.AttackDelay;
-            name = _agent.AgentName;
+            agentName = _agent.AgentName;
         }
 
         private void HandlePassiveSkill()
@@ -190,10 +190,10 @@ namespace Lockstep
             Vector2d vSelfPos = _agent.Body.Position;
             int iSelfGridX = partition.GetGridX(vSelfPos.x);
             int iSelfGridY = partition.GetGridY(vSelfPos.y);
-            int i = partition.GetGridX(vSelfPos.x - scanRadio);
-            int j = partition.GetGridX(vSelfPos.x + scanRadio);
-            int k = partition.GetGridY(vSelfPos.y - scanRadio);
-            int h = partition.GetGridY(vSelfPos.y + scanRadio);
+            int minGridX = partition.GetGridX(vSelfPos.x - scanRadio);
+            int maxGridX = partition.GetGridX(vSelfPos.x + scanRadio);
+            int minGridY = partition.GetGridY(vSelfPos.y - scanRadio);
+            int maxGridY = partition.GetGridY(vSelfPos.y + scanRadio);
 
             long vSelfWorldPositionX = partition.GetWorldX(iSelfGridX);
             long vSelfWorldPositionY = partition.GetWorldY(iSelfGridY);
@@ -293,17 +293,17 @@ namespace Lockstep
                 {
                     break;
                 }
-                leftEnd = left == i;
+                leftEnd = left == minGridX;
                 if (!leftEnd)
                     left--;
-                downEnd = right == j;
+                downEnd = right == maxGridX;
                 if (!downEnd)
                     right++;
 
-                rightEnd = up == h;
+                rightEnd = up == maxGridY;
                 if (!rightEnd)
                     up++;
-                upEnd = down == k;
+                upEnd = down == minGridY;
                 if (!upEnd)
                     down--;
                 distanceInCurrentGrid += partition.PartitionNodeWidth;
@@ -358,8 +358,8 @@ namespace Lockstep
                 }
                 else
                 {
-                    int i1 = 0;
-                    int i2 = 0;
+                    int stepsOnLeg = 0;
+                    int legIndex = 0;
                     int iTryTimes = 0;
 
                     bool bSucceedFindWalkableGrid = true;
@@ -371,13 +371,13 @@ namespace Lockstep
                             break;
                         }
                         iTryTimes++;
-                        i1++;
-                        if (i1 > i2 / 2 + 1)
+                        stepsOnLeg++;
+                        if (stepsOnLeg > legIndex / 2 + 1)
                         {
-                            i1 = 1;
-                            i2++;
+                            stepsOnLeg = 1;
+                            legIndex++;
                         }
-                        switch (i2 % 4)
+                        switch (legIndex % 4)
                         {
                             case 0: iPathSearchGridY--; break;
                             case 1: iPathSearchGridX++; break;
@@ -652,16 +652,16 @@ namespace Lockstep
             int iSelfGridY = gridManager.GetGridY(vSelfPos.y);
             int iTargetGridX = gridManager.GetGridX(_runaway_target.Position.x);
             int iTargetGridY = gridManager.GetGridY(_runaway_target.Position.y);
-            int i = gridManager.GetGridX(vSelfPos.x - runawayPathSearchRadio);
-            int j = gridManager.GetGridX(vSelfPos.x + runawayPathSearchRadio);
-            int k = gridManager.GetGridY(vSelfPos.y - runawayPathSearchRadio);
-            int h = gridManager.GetGridY(vSelfPos.y + runawayPathSearchRadio);
+            int minGridX = gridManager.GetGridX(vSelfPos.x - runawayPathSearchRadio);
+            int maxGridX = gridManager.GetGridX(vSelfPos.x + runawayPathSearchRadio);
+            int minGridY = gridManager.GetGridY(vSelfPos.y - runawayPathSearchRadio);
+            int maxGridY = gridManager.GetGridY(vSelfPos.y + runawayPathSearchRadio);
             int max = 0;
             int maxX = 0;
             int maxY = 0;
-            for (int x = i; x <= j; x++)
+            for (int x = minGridX; x <= maxGridX; x++)
             {
-                for (int y = k; y <= h; y++)
+                for (int y = minGridY; y <= maxGridY; y++)
                 {
                     if (gridManager.CheckValid(x, y))
                     {
@@ -885,8 +885,8 @@ namespace Lockstep
             while(iTestTime < iTestTimes &&( !IsDirectionEmpty(v2d) || !IsDirectionValid(v2d)))
             {
                 iTestTime++;
-                int fan = iTestTime%2 == 1 ? 1 : -1;
-                long rad = fan * iTestTime * 3216L / 4;
+                int sign = iTestTime%2 == 1 ? 1 : -1;
+                long rad = sign * iTestTime * 3216L / 4;
                 v2d.Rotate(FixedMath.Trig.Cos(rad), FixedMath.Trig.Sin(rad));
             }
 
