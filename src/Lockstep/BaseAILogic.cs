@@ -325,9 +325,7 @@ namespace Lockstep
                 }
                 int iEndGridX = gridManager.GetGridX(_wonder_target.Position.x);
                 int iEndGridY = gridManager.GetGridY(_wonder_target.Position.y);
-                int iStartGridX = iPathSearchStartGridX;
-                int iStartGridY = iPathSearchStartGridY;
-                _path = gridManager.GetPath(iStartGridX, iStartGridY, iEndGridX, iEndGridY);
+                _path = gridManager.GetPath(iPathSearchStartGridX, iPathSearchStartGridY, iEndGridX, iEndGridY);
                 pathProgress = 0;
             }
             else if (!bPathUsable)
@@ -391,11 +389,7 @@ namespace Lockstep
                     }
                     else
                     {
-                        int nPathSearchGridX = iPathSearchGridX;
-                        int nPathSearchGridY = iPathSearchGridY;
-                        int iStartGridX = iPathSearchStartGridX;
-                        int iStartGridY = iPathSearchStartGridY;
-                        _path = gridManager.GetPath(iStartGridX, iStartGridY, nPathSearchGridX, nPathSearchGridY);
+                        _path = gridManager.GetPath(iPathSearchStartGridX, iPathSearchStartGridY, iPathSearchGridX, iPathSearchGridY);
                         pathProgress = 0;
                     }
                 }
@@ -681,11 +675,7 @@ namespace Lockstep
             }
             if (max != 0)
             {
-                int iStartGridX = iSelfGridX;
-                int iStartGridY = iSelfGridY;
-                int iEndGridX = maxX;
-                int iEndGridY = maxY;
-                _path = gridManager.GetPath(iStartGridX, iStartGridY, iEndGridX, iEndGridY);
+                _path = gridManager.GetPath(iSelfGridX, iSelfGridY, maxX, maxY);
                 pathProgress = 0;
             }
         }
