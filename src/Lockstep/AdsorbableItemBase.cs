@@ -48,8 +48,7 @@ namespace Lockstep
 
         public override void Initialize(Vector3d position)
         {
-            LSBody body = GetComponent<UnityLSBody>().InternalBody;
-            _body = body;
+            _body = GetComponent<UnityLSBody>().InternalBody;
             //设置物体逻辑位置
             _body.Initialize(position, Vector2d.right,false);
         }

@@ -33,8 +33,7 @@ namespace Lockstep
             _agent = null;
             _time = 0;
             _Arrived = false;
-            LSBody body = GetComponent<UnityLSBody>().InternalBody;
-            _body = body;
+            _body = GetComponent<UnityLSBody>().InternalBody;
             //设置物体逻辑位置
             Vector2d randomDir = Vector2d.CreateRotation(Random.Range(0f, 180f)*Mathf.Deg2Rad);
             _body.Initialize(position, randomDir,false);
