@@ -156,9 +156,9 @@ namespace Lockstep
             while (open.Count != 0 && idx != end)
             {
                 idx = open[0];
-                int count2 = open.Count;
+                int openCount = open.Count;
                 long min = 0;
-                for (int i = 0; i < count2; i++)
+                for (int i = 0; i < openCount; i++)
                 {
                     int index = open[i];
                     if (min == 0 || localNodes[index].f < min)
