@@ -754,7 +754,7 @@ namespace Lockstep
             bool bCondition = false;
             int count = agentManager.Agents.Count;
             long check = FixedMath.Mul(AttackRadio, AttackRadio);
-            long check2 = FixedMath.Mul(runawayPathSearchRadio, runawayPathSearchRadio);
+            long runawayCheck = FixedMath.Mul(runawayPathSearchRadio, runawayPathSearchRadio);
             _attack_target_sqrdis = 0;
             _runaway_target = null;
             long minDis = 0;
@@ -776,7 +776,7 @@ namespace Lockstep
                         bCondition = true;
                     }
                 }
-                if (sqrdis < check2)
+                if (sqrdis < runawayCheck)
                 {
                     if (minDis == 0 || sqrdis < minDis)
                     {
