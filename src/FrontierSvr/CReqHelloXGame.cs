@@ -30,7 +30,7 @@ namespace FrontierSvr
 		}
 		public TdrError.ErrorType pack(ref TdrWriteBuf destBuf, uint cutVer)
 		{
-			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
+			TdrError.ErrorType iRet = TdrError.ErrorType.TDR_NO_ERROR;
 			if (cutVer == 0u || 1u < cutVer)
 			{
 				cutVer = 1u;
@@ -39,10 +39,10 @@ namespace FrontierSvr
 			{
 				return TdrError.ErrorType.TDR_ERR_CUTVER_TOO_SMALL;
 			}
-			_errorType = destBuf.writeInt16(this.nHelloDataLen);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = destBuf.writeInt16(this.nHelloDataLen);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			if (0 > (int)this.nHelloDataLen)
 			{
@@ -61,13 +61,13 @@ namespace FrontierSvr
 				int num = (int)this.nHelloDataLen;
 				byte[] src = new byte[num];
 				Buffer.BlockCopy(this.szHelloData, 0, src, 0, num);
-				_errorType = destBuf.writeBytes(ref src, num);
-				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				iRet = destBuf.writeBytes(ref src, num);
+				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
-					return _errorType;
+					return iRet;
 				}
 			}
-			return _errorType;
+			return iRet;
 		}
 		public TdrError.ErrorType unpack(ref byte[] buffer, int size, ref int usedSize, uint cutVer)
 		{
@@ -82,7 +82,7 @@ namespace FrontierSvr
 		}
 		public TdrError.ErrorType unpack(ref TdrReadBuf srcBuf, uint cutVer)
 		{
-			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
+			TdrError.ErrorType iRet = TdrError.ErrorType.TDR_NO_ERROR;
 			if (cutVer == 0u || 1u < cutVer)
 			{
 				cutVer = 1u;
@@ -91,10 +91,10 @@ namespace FrontierSvr
 			{
 				return TdrError.ErrorType.TDR_ERR_CUTVER_TOO_SMALL;
 			}
-			_errorType = srcBuf.readInt16(ref this.nHelloDataLen);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = srcBuf.readInt16(ref this.nHelloDataLen);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			if (0 > (int)this.nHelloDataLen)
 			{
@@ -109,14 +109,14 @@ namespace FrontierSvr
 			{
 				int num = (int)this.nHelloDataLen;
 				byte[] dst = new byte[num];
-				_errorType = srcBuf.readBytes(ref dst, num);
-				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				iRet = srcBuf.readBytes(ref dst, num);
+				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
-					return _errorType;
+					return iRet;
 				}
 				Buffer.BlockCopy(dst, 0, this.szHelloData, 0, num);
 			}
-			return _errorType;
+			return iRet;
 		}
 		public TdrError.ErrorType load(ref byte[] buffer, int size, ref int usedSize, uint cutVer)
 		{
@@ -132,7 +132,7 @@ namespace FrontierSvr
 		public TdrError.ErrorType load(ref TdrReadBuf srcBuf, uint cutVer)
 		{
 			srcBuf.disableEndian();
-			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
+			TdrError.ErrorType iRet = TdrError.ErrorType.TDR_NO_ERROR;
 			if (cutVer == 0u || 1u < cutVer)
 			{
 				cutVer = 1u;
@@ -141,10 +141,10 @@ namespace FrontierSvr
 			{
 				return TdrError.ErrorType.TDR_ERR_CUTVER_TOO_SMALL;
 			}
-			_errorType = srcBuf.readInt16(ref this.nHelloDataLen);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = srcBuf.readInt16(ref this.nHelloDataLen);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			if (this.szHelloData == null || this.szHelloData.Length < 128)
 			{
@@ -152,13 +152,13 @@ namespace FrontierSvr
 			}
 			for (int i = 0; i < 128; i++)
 			{
-				_errorType = srcBuf.readInt8(ref this.szHelloData[i]);
-				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				iRet = srcBuf.readInt8(ref this.szHelloData[i]);
+				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
-					return _errorType;
+					return iRet;
 				}
 			}
-			return _errorType;
+			return iRet;
 		}
 		public TdrError.ErrorType visualize(ref string buffer, int indent, char separator)
 		{
@@ -169,14 +169,14 @@ namespace FrontierSvr
 		}
 		public TdrError.ErrorType visualize(ref TdrVisualBuf destBuf, int indent, char separator)
 		{
-			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
-			_errorType = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[nHelloDataLen]", "{0:d}", new object[]
+			TdrError.ErrorType iRet = TdrError.ErrorType.TDR_NO_ERROR;
+			iRet = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[nHelloDataLen]", "{0:d}", new object[]
 			{
 				this.nHelloDataLen
 			});
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			if (0 > (int)this.nHelloDataLen)
 			{
@@ -186,31 +186,31 @@ namespace FrontierSvr
 			{
 				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
 			}
-			_errorType = TdrBufUtil.printArray(ref destBuf, indent, separator, "[szHelloData]", (int)this.nHelloDataLen);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = TdrBufUtil.printArray(ref destBuf, indent, separator, "[szHelloData]", (int)this.nHelloDataLen);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			for (int i = 0; i < (int)this.nHelloDataLen; i++)
 			{
-				_errorType = destBuf.sprintf("0x{0:x2}", new object[]
+				iRet = destBuf.sprintf("0x{0:x2}", new object[]
 				{
 					this.szHelloData[i]
 				});
-				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
-					return _errorType;
+					return iRet;
 				}
 			}
-			_errorType = destBuf.sprintf("{0}", new object[]
+			iRet = destBuf.sprintf("{0}", new object[]
 			{
 				separator
 			});
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			return _errorType;
+			return iRet;
 		}
 		public TdrError.ErrorType getSizeInfo(byte[] buffer, int size, ref uint sizeInfo)
 		{

@@ -15,7 +15,7 @@ namespace FrontierSvr
 		public TBoardRoundInfo[] astRoundBoardInfo;
 		public TdrError.ErrorType construct()
 		{
-			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
+			TdrError.ErrorType iRet = TdrError.ErrorType.TDR_NO_ERROR;
 			this.iResultID = 0;
 			this.nResultStrLen = 0;
 			this.iPlayMode = 0;
@@ -31,13 +31,13 @@ namespace FrontierSvr
 			}
 			for (int i = 0; i < 20; i++)
 			{
-				_errorType = this.astRoundBoardInfo[i].construct();
-				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				iRet = this.astRoundBoardInfo[i].construct();
+				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
-					return _errorType;
+					return iRet;
 				}
 			}
-			return _errorType;
+			return iRet;
 		}
 		public TdrError.ErrorType pack(ref byte[] buffer, int size, ref int usedSize, uint cutVer)
 		{
@@ -56,7 +56,7 @@ namespace FrontierSvr
 		}
 		public TdrError.ErrorType pack(ref TdrWriteBuf destBuf, uint cutVer)
 		{
-			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
+			TdrError.ErrorType iRet = TdrError.ErrorType.TDR_NO_ERROR;
 			if (cutVer == 0u || 1u < cutVer)
 			{
 				cutVer = 1u;
@@ -65,15 +65,15 @@ namespace FrontierSvr
 			{
 				return TdrError.ErrorType.TDR_ERR_CUTVER_TOO_SMALL;
 			}
-			_errorType = destBuf.writeInt32(this.iResultID);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = destBuf.writeInt32(this.iResultID);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			_errorType = destBuf.writeInt16(this.nResultStrLen);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = destBuf.writeInt16(this.nResultStrLen);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			if (0 > (int)this.nResultStrLen)
 			{
@@ -92,26 +92,26 @@ namespace FrontierSvr
 				int num = (int)this.nResultStrLen;
 				byte[] src = new byte[num];
 				Buffer.BlockCopy(this.szResultStr, 0, src, 0, num);
-				_errorType = destBuf.writeBytes(ref src, num);
-				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				iRet = destBuf.writeBytes(ref src, num);
+				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
-					return _errorType;
+					return iRet;
 				}
 			}
-			_errorType = destBuf.writeInt32(this.iPlayMode);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = destBuf.writeInt32(this.iPlayMode);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			_errorType = destBuf.writeUInt64(this.ullRoundID);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = destBuf.writeUInt64(this.ullRoundID);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			_errorType = destBuf.writeInt16(this.nRoundBoardNum);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = destBuf.writeInt16(this.nRoundBoardNum);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			if (0 > (int)this.nRoundBoardNum)
 			{
@@ -127,13 +127,13 @@ namespace FrontierSvr
 			}
 			for (int i = 0; i < (int)this.nRoundBoardNum; i++)
 			{
-				_errorType = this.astRoundBoardInfo[i].pack(ref destBuf, cutVer);
-				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				iRet = this.astRoundBoardInfo[i].pack(ref destBuf, cutVer);
+				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
-					return _errorType;
+					return iRet;
 				}
 			}
-			return _errorType;
+			return iRet;
 		}
 		public TdrError.ErrorType unpack(ref byte[] buffer, int size, ref int usedSize, uint cutVer)
 		{
@@ -148,7 +148,7 @@ namespace FrontierSvr
 		}
 		public TdrError.ErrorType unpack(ref TdrReadBuf srcBuf, uint cutVer)
 		{
-			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
+			TdrError.ErrorType iRet = TdrError.ErrorType.TDR_NO_ERROR;
 			if (cutVer == 0u || 1u < cutVer)
 			{
 				cutVer = 1u;
@@ -157,15 +157,15 @@ namespace FrontierSvr
 			{
 				return TdrError.ErrorType.TDR_ERR_CUTVER_TOO_SMALL;
 			}
-			_errorType = srcBuf.readInt32(ref this.iResultID);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = srcBuf.readInt32(ref this.iResultID);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			_errorType = srcBuf.readInt16(ref this.nResultStrLen);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = srcBuf.readInt16(ref this.nResultStrLen);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			if (0 > (int)this.nResultStrLen)
 			{
@@ -180,27 +180,27 @@ namespace FrontierSvr
 			{
 				int num = (int)this.nResultStrLen;
 				byte[] dst = new byte[num];
-				_errorType = srcBuf.readBytes(ref dst, num);
-				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				iRet = srcBuf.readBytes(ref dst, num);
+				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
-					return _errorType;
+					return iRet;
 				}
 				Buffer.BlockCopy(dst, 0, this.szResultStr, 0, num);
 			}
-			_errorType = srcBuf.readInt32(ref this.iPlayMode);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = srcBuf.readInt32(ref this.iPlayMode);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			_errorType = srcBuf.readUInt64(ref this.ullRoundID);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = srcBuf.readUInt64(ref this.ullRoundID);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			_errorType = srcBuf.readInt16(ref this.nRoundBoardNum);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = srcBuf.readInt16(ref this.nRoundBoardNum);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			if (0 > (int)this.nRoundBoardNum)
 			{
@@ -217,13 +217,13 @@ namespace FrontierSvr
 			}
 			for (int j = 0; j < (int)this.nRoundBoardNum; j++)
 			{
-				_errorType = this.astRoundBoardInfo[j].unpack(ref srcBuf, cutVer);
-				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				iRet = this.astRoundBoardInfo[j].unpack(ref srcBuf, cutVer);
+				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
-					return _errorType;
+					return iRet;
 				}
 			}
-			return _errorType;
+			return iRet;
 		}
 		public TdrError.ErrorType load(ref byte[] buffer, int size, ref int usedSize, uint cutVer)
 		{
@@ -239,7 +239,7 @@ namespace FrontierSvr
 		public TdrError.ErrorType load(ref TdrReadBuf srcBuf, uint cutVer)
 		{
 			srcBuf.disableEndian();
-			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
+			TdrError.ErrorType iRet = TdrError.ErrorType.TDR_NO_ERROR;
 			if (cutVer == 0u || 1u < cutVer)
 			{
 				cutVer = 1u;
@@ -248,15 +248,15 @@ namespace FrontierSvr
 			{
 				return TdrError.ErrorType.TDR_ERR_CUTVER_TOO_SMALL;
 			}
-			_errorType = srcBuf.readInt32(ref this.iResultID);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = srcBuf.readInt32(ref this.iResultID);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			_errorType = srcBuf.readInt16(ref this.nResultStrLen);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = srcBuf.readInt16(ref this.nResultStrLen);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			if (this.szResultStr == null || this.szResultStr.Length < 256)
 			{
@@ -264,26 +264,26 @@ namespace FrontierSvr
 			}
 			for (int i = 0; i < 256; i++)
 			{
-				_errorType = srcBuf.readInt8(ref this.szResultStr[i]);
-				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				iRet = srcBuf.readInt8(ref this.szResultStr[i]);
+				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
-					return _errorType;
+					return iRet;
 				}
 			}
-			_errorType = srcBuf.readInt32(ref this.iPlayMode);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = srcBuf.readInt32(ref this.iPlayMode);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			_errorType = srcBuf.readUInt64(ref this.ullRoundID);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = srcBuf.readUInt64(ref this.ullRoundID);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			_errorType = srcBuf.readInt16(ref this.nRoundBoardNum);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = srcBuf.readInt16(ref this.nRoundBoardNum);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			if (this.astRoundBoardInfo == null || this.astRoundBoardInfo.Length < 20)
 			{
@@ -295,13 +295,13 @@ namespace FrontierSvr
 			}
 			for (int k = 0; k < 20; k++)
 			{
-				_errorType = this.astRoundBoardInfo[k].load(ref srcBuf, cutVer);
-				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				iRet = this.astRoundBoardInfo[k].load(ref srcBuf, cutVer);
+				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
-					return _errorType;
+					return iRet;
 				}
 			}
-			return _errorType;
+			return iRet;
 		}
 		public TdrError.ErrorType visualize(ref string buffer, int indent, char separator)
 		{
@@ -312,22 +312,22 @@ namespace FrontierSvr
 		}
 		public TdrError.ErrorType visualize(ref TdrVisualBuf destBuf, int indent, char separator)
 		{
-			TdrError.ErrorType _errorType = TdrError.ErrorType.TDR_NO_ERROR;
-			_errorType = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[iResultID]", "{0:d}", new object[]
+			TdrError.ErrorType iRet = TdrError.ErrorType.TDR_NO_ERROR;
+			iRet = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[iResultID]", "{0:d}", new object[]
 			{
 				this.iResultID
 			});
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			_errorType = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[nResultStrLen]", "{0:d}", new object[]
+			iRet = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[nResultStrLen]", "{0:d}", new object[]
 			{
 				this.nResultStrLen
 			});
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			if (0 > (int)this.nResultStrLen)
 			{
@@ -337,53 +337,53 @@ namespace FrontierSvr
 			{
 				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
 			}
-			_errorType = TdrBufUtil.printArray(ref destBuf, indent, separator, "[szResultStr]", (int)this.nResultStrLen);
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			iRet = TdrBufUtil.printArray(ref destBuf, indent, separator, "[szResultStr]", (int)this.nResultStrLen);
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			for (int i = 0; i < (int)this.nResultStrLen; i++)
 			{
-				_errorType = destBuf.sprintf("0x{0:x2}", new object[]
+				iRet = destBuf.sprintf("0x{0:x2}", new object[]
 				{
 					this.szResultStr[i]
 				});
-				if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
-					return _errorType;
+					return iRet;
 				}
 			}
-			_errorType = destBuf.sprintf("{0}", new object[]
+			iRet = destBuf.sprintf("{0}", new object[]
 			{
 				separator
 			});
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			_errorType = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[iPlayMode]", "{0:d}", new object[]
+			iRet = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[iPlayMode]", "{0:d}", new object[]
 			{
 				this.iPlayMode
 			});
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			_errorType = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[ullRoundID]", "{0:d}", new object[]
+			iRet = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[ullRoundID]", "{0:d}", new object[]
 			{
 				this.ullRoundID
 			});
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
-			_errorType = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[nRoundBoardNum]", "{0:d}", new object[]
+			iRet = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[nRoundBoardNum]", "{0:d}", new object[]
 			{
 				this.nRoundBoardNum
 			});
-			if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
-				return _errorType;
+				return iRet;
 			}
 			if (0 > (int)this.nRoundBoardNum)
 			{
@@ -397,26 +397,26 @@ namespace FrontierSvr
 			{
 				if (this.astRoundBoardInfo[j] != null)
 				{
-					_errorType = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[astRoundBoardInfo]", j, true);
-					if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+					iRet = TdrBufUtil.printVariable(ref destBuf, indent, separator, "[astRoundBoardInfo]", j, true);
+					if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 					{
-						return _errorType;
+						return iRet;
 					}
 					if (0 > indent)
 					{
-						_errorType = this.astRoundBoardInfo[j].visualize(ref destBuf, indent, separator);
+						iRet = this.astRoundBoardInfo[j].visualize(ref destBuf, indent, separator);
 					}
 					else
 					{
-						_errorType = this.astRoundBoardInfo[j].visualize(ref destBuf, indent + 1, separator);
+						iRet = this.astRoundBoardInfo[j].visualize(ref destBuf, indent + 1, separator);
 					}
-					if (_errorType != TdrError.ErrorType.TDR_NO_ERROR)
+					if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 					{
-						return _errorType;
+						return iRet;
 					}
 				}
 			}
-			return _errorType;
+			return iRet;
 		}
 		public TdrError.ErrorType getSizeInfo(byte[] buffer, int size, ref uint sizeInfo)
 		{
