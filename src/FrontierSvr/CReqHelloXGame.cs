@@ -58,10 +58,10 @@ namespace FrontierSvr
 			}
 			if (this.nHelloDataLen > 0)
 			{
-				int num = (int)this.nHelloDataLen;
-				byte[] src = new byte[num];
-				Buffer.BlockCopy(this.szHelloData, 0, src, 0, num);
-				iRet = destBuf.writeBytes(ref src, num);
+				int count = (int)this.nHelloDataLen;
+				byte[] data = new byte[count];
+				Buffer.BlockCopy(this.szHelloData, 0, data, 0, count);
+				iRet = destBuf.writeBytes(ref data, count);
 				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
 					return iRet;
@@ -107,14 +107,14 @@ namespace FrontierSvr
 			this.szHelloData = new sbyte[(int)this.nHelloDataLen];
 			if (this.nHelloDataLen > 0)
 			{
-				int num = (int)this.nHelloDataLen;
-				byte[] dst = new byte[num];
-				iRet = srcBuf.readBytes(ref dst, num);
+				int count = (int)this.nHelloDataLen;
+				byte[] data = new byte[count];
+				iRet = srcBuf.readBytes(ref data, count);
 				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
 					return iRet;
 				}
-				Buffer.BlockCopy(dst, 0, this.szHelloData, 0, num);
+				Buffer.BlockCopy(data, 0, this.szHelloData, 0, count);
 			}
 			return iRet;
 		}

@@ -86,12 +86,12 @@ namespace FrontierSvr // metalib FrontierSvr tagVersion 1
             }
 
             if (0 < nResultStrLen) {
-                int iBegin = this.nResultStrLen;
+                int count = this.nResultStrLen;
                 // writeBytes takes bytes, so the sbytes are copied across; BlockCopy copies raw
                 // bits, so negative values keep their bit pattern.
-                byte[] data = new byte[iBegin];
-                Buffer.BlockCopy(szResultStr, 0, data, 0, iBegin);
-                iRet = destBuf.writeBytes(ref data, iBegin);
+                byte[] data = new byte[count];
+                Buffer.BlockCopy(szResultStr, 0, data, 0, count);
+                iRet = destBuf.writeBytes(ref data, count);
                 if (TdrError.ErrorType.TDR_NO_ERROR != iRet) {
                     return iRet;
                 }
@@ -137,13 +137,13 @@ namespace FrontierSvr // metalib FrontierSvr tagVersion 1
             // Allocated even for length 0, so after a successful unpack szResultStr is never null.
             this.szResultStr = new SByte[nResultStrLen];
             if (0 < nResultStrLen) {
-                int iBegin = this.nResultStrLen;
-                byte[] data = new byte[iBegin];
-                iRet = srcBuf.readBytes(ref data, iBegin);
+                int count = this.nResultStrLen;
+                byte[] data = new byte[count];
+                iRet = srcBuf.readBytes(ref data, count);
                 if (TdrError.ErrorType.TDR_NO_ERROR != iRet) {
                     return iRet;
                 }
-                Buffer.BlockCopy(data, 0, szResultStr, 0, iBegin);
+                Buffer.BlockCopy(data, 0, szResultStr, 0, count);
             }
             return iRet;
         }

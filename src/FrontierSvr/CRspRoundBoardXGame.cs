@@ -89,10 +89,10 @@ namespace FrontierSvr
 			}
 			if (this.nResultStrLen > 0)
 			{
-				int num = (int)this.nResultStrLen;
-				byte[] src = new byte[num];
-				Buffer.BlockCopy(this.szResultStr, 0, src, 0, num);
-				iRet = destBuf.writeBytes(ref src, num);
+				int count = (int)this.nResultStrLen;
+				byte[] data = new byte[count];
+				Buffer.BlockCopy(this.szResultStr, 0, data, 0, count);
+				iRet = destBuf.writeBytes(ref data, count);
 				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
 					return iRet;
@@ -178,14 +178,14 @@ namespace FrontierSvr
 			this.szResultStr = new sbyte[(int)this.nResultStrLen];
 			if (this.nResultStrLen > 0)
 			{
-				int num = (int)this.nResultStrLen;
-				byte[] dst = new byte[num];
-				iRet = srcBuf.readBytes(ref dst, num);
+				int count = (int)this.nResultStrLen;
+				byte[] data = new byte[count];
+				iRet = srcBuf.readBytes(ref data, count);
 				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 				{
 					return iRet;
 				}
-				Buffer.BlockCopy(dst, 0, this.szResultStr, 0, num);
+				Buffer.BlockCopy(data, 0, this.szResultStr, 0, count);
 			}
 			iRet = srcBuf.readInt32(ref this.iPlayMode);
 			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
