@@ -31,11 +31,11 @@ namespace FrontierSvr
 		public TdrError.ErrorType pack(ref TdrWriteBuf destBuf, uint cutVer)
 		{
 			TdrError.ErrorType iRet = TdrError.ErrorType.TDR_NO_ERROR;
-			if (cutVer == 0u || 1u < cutVer)
+			if (cutVer == 0u || CURRVERSION < cutVer)
 			{
-				cutVer = 1u;
+				cutVer = CURRVERSION;
 			}
-			if (1u > cutVer)
+			if (BASEVERSION > cutVer)
 			{
 				return TdrError.ErrorType.TDR_ERR_CUTVER_TOO_SMALL;
 			}
@@ -83,11 +83,11 @@ namespace FrontierSvr
 		public TdrError.ErrorType unpack(ref TdrReadBuf srcBuf, uint cutVer)
 		{
 			TdrError.ErrorType iRet = TdrError.ErrorType.TDR_NO_ERROR;
-			if (cutVer == 0u || 1u < cutVer)
+			if (cutVer == 0u || CURRVERSION < cutVer)
 			{
-				cutVer = 1u;
+				cutVer = CURRVERSION;
 			}
-			if (1u > cutVer)
+			if (BASEVERSION > cutVer)
 			{
 				return TdrError.ErrorType.TDR_ERR_CUTVER_TOO_SMALL;
 			}
@@ -133,11 +133,11 @@ namespace FrontierSvr
 		{
 			srcBuf.disableEndian();
 			TdrError.ErrorType iRet = TdrError.ErrorType.TDR_NO_ERROR;
-			if (cutVer == 0u || 1u < cutVer)
+			if (cutVer == 0u || CURRVERSION < cutVer)
 			{
-				cutVer = 1u;
+				cutVer = CURRVERSION;
 			}
-			if (1u > cutVer)
+			if (BASEVERSION > cutVer)
 			{
 				return TdrError.ErrorType.TDR_ERR_CUTVER_TOO_SMALL;
 			}
