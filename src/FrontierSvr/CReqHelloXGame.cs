@@ -44,21 +44,21 @@ namespace FrontierSvr
 			{
 				return iRet;
 			}
-			if (0 > (int)this.nHelloDataLen)
+			if (0 > this.nHelloDataLen)
 			{
 				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
 			}
-			if (128 < (int)this.nHelloDataLen)
+			if (128 < this.nHelloDataLen)
 			{
 				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
 			}
-			if (this.szHelloData != null && (int)this.nHelloDataLen > this.szHelloData.Length)
+			if (this.szHelloData != null && this.nHelloDataLen > this.szHelloData.Length)
 			{
 				return TdrError.ErrorType.TDR_ERR_VAR_ARRAY_CONFLICT;
 			}
 			if (this.nHelloDataLen > 0)
 			{
-				int count = (int)this.nHelloDataLen;
+				int count = this.nHelloDataLen;
 				byte[] data = new byte[count];
 				Buffer.BlockCopy(this.szHelloData, 0, data, 0, count);
 				iRet = destBuf.writeBytes(ref data, count);
@@ -96,18 +96,18 @@ namespace FrontierSvr
 			{
 				return iRet;
 			}
-			if (0 > (int)this.nHelloDataLen)
+			if (0 > this.nHelloDataLen)
 			{
 				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
 			}
-			if (128 < (int)this.nHelloDataLen)
+			if (128 < this.nHelloDataLen)
 			{
 				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
 			}
-			this.szHelloData = new sbyte[(int)this.nHelloDataLen];
+			this.szHelloData = new sbyte[this.nHelloDataLen];
 			if (this.nHelloDataLen > 0)
 			{
-				int count = (int)this.nHelloDataLen;
+				int count = this.nHelloDataLen;
 				byte[] data = new byte[count];
 				iRet = srcBuf.readBytes(ref data, count);
 				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
@@ -178,20 +178,20 @@ namespace FrontierSvr
 			{
 				return iRet;
 			}
-			if (0 > (int)this.nHelloDataLen)
+			if (0 > this.nHelloDataLen)
 			{
 				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
 			}
-			if (128 < (int)this.nHelloDataLen)
+			if (128 < this.nHelloDataLen)
 			{
 				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
 			}
-			iRet = TdrBufUtil.printArray(ref destBuf, indent, separator, "[szHelloData]", (int)this.nHelloDataLen);
+			iRet = TdrBufUtil.printArray(ref destBuf, indent, separator, "[szHelloData]", this.nHelloDataLen);
 			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
 				return iRet;
 			}
-			for (int i = 0; i < (int)this.nHelloDataLen; i++)
+			for (int i = 0; i < this.nHelloDataLen; i++)
 			{
 				iRet = destBuf.sprintf("0x{0:x2}", new object[]
 				{

@@ -75,21 +75,21 @@ namespace FrontierSvr
 			{
 				return iRet;
 			}
-			if (0 > (int)this.nResultStrLen)
+			if (0 > this.nResultStrLen)
 			{
 				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
 			}
-			if (256 < (int)this.nResultStrLen)
+			if (256 < this.nResultStrLen)
 			{
 				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
 			}
-			if (this.szResultStr != null && (int)this.nResultStrLen > this.szResultStr.Length)
+			if (this.szResultStr != null && this.nResultStrLen > this.szResultStr.Length)
 			{
 				return TdrError.ErrorType.TDR_ERR_VAR_ARRAY_CONFLICT;
 			}
 			if (this.nResultStrLen > 0)
 			{
-				int count = (int)this.nResultStrLen;
+				int count = this.nResultStrLen;
 				byte[] data = new byte[count];
 				Buffer.BlockCopy(this.szResultStr, 0, data, 0, count);
 				iRet = destBuf.writeBytes(ref data, count);
@@ -113,19 +113,19 @@ namespace FrontierSvr
 			{
 				return iRet;
 			}
-			if (0 > (int)this.nRoundBoardNum)
+			if (0 > this.nRoundBoardNum)
 			{
 				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
 			}
-			if (20 < (int)this.nRoundBoardNum)
+			if (20 < this.nRoundBoardNum)
 			{
 				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
 			}
-			if (this.astRoundBoardInfo != null && (int)this.nRoundBoardNum > this.astRoundBoardInfo.Length)
+			if (this.astRoundBoardInfo != null && this.nRoundBoardNum > this.astRoundBoardInfo.Length)
 			{
 				return TdrError.ErrorType.TDR_ERR_VAR_ARRAY_CONFLICT;
 			}
-			for (int i = 0; i < (int)this.nRoundBoardNum; i++)
+			for (int i = 0; i < this.nRoundBoardNum; i++)
 			{
 				iRet = this.astRoundBoardInfo[i].pack(ref destBuf, cutVer);
 				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
@@ -167,18 +167,18 @@ namespace FrontierSvr
 			{
 				return iRet;
 			}
-			if (0 > (int)this.nResultStrLen)
+			if (0 > this.nResultStrLen)
 			{
 				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
 			}
-			if (256 < (int)this.nResultStrLen)
+			if (256 < this.nResultStrLen)
 			{
 				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
 			}
-			this.szResultStr = new sbyte[(int)this.nResultStrLen];
+			this.szResultStr = new sbyte[this.nResultStrLen];
 			if (this.nResultStrLen > 0)
 			{
-				int count = (int)this.nResultStrLen;
+				int count = this.nResultStrLen;
 				byte[] data = new byte[count];
 				iRet = srcBuf.readBytes(ref data, count);
 				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
@@ -202,20 +202,20 @@ namespace FrontierSvr
 			{
 				return iRet;
 			}
-			if (0 > (int)this.nRoundBoardNum)
+			if (0 > this.nRoundBoardNum)
 			{
 				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
 			}
-			if (20 < (int)this.nRoundBoardNum)
+			if (20 < this.nRoundBoardNum)
 			{
 				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
 			}
-			this.astRoundBoardInfo = new TBoardRoundInfo[(int)this.nRoundBoardNum];
-			for (int i = 0; i < (int)this.nRoundBoardNum; i++)
+			this.astRoundBoardInfo = new TBoardRoundInfo[this.nRoundBoardNum];
+			for (int i = 0; i < this.nRoundBoardNum; i++)
 			{
 				this.astRoundBoardInfo[i] = new TBoardRoundInfo();
 			}
-			for (int j = 0; j < (int)this.nRoundBoardNum; j++)
+			for (int j = 0; j < this.nRoundBoardNum; j++)
 			{
 				iRet = this.astRoundBoardInfo[j].unpack(ref srcBuf, cutVer);
 				if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
@@ -329,20 +329,20 @@ namespace FrontierSvr
 			{
 				return iRet;
 			}
-			if (0 > (int)this.nResultStrLen)
+			if (0 > this.nResultStrLen)
 			{
 				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
 			}
-			if (256 < (int)this.nResultStrLen)
+			if (256 < this.nResultStrLen)
 			{
 				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
 			}
-			iRet = TdrBufUtil.printArray(ref destBuf, indent, separator, "[szResultStr]", (int)this.nResultStrLen);
+			iRet = TdrBufUtil.printArray(ref destBuf, indent, separator, "[szResultStr]", this.nResultStrLen);
 			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
 				return iRet;
 			}
-			for (int i = 0; i < (int)this.nResultStrLen; i++)
+			for (int i = 0; i < this.nResultStrLen; i++)
 			{
 				iRet = destBuf.sprintf("0x{0:x2}", new object[]
 				{
@@ -385,15 +385,15 @@ namespace FrontierSvr
 			{
 				return iRet;
 			}
-			if (0 > (int)this.nRoundBoardNum)
+			if (0 > this.nRoundBoardNum)
 			{
 				return TdrError.ErrorType.TDR_ERR_MINUS_REFER_VALUE;
 			}
-			if (20 < (int)this.nRoundBoardNum)
+			if (20 < this.nRoundBoardNum)
 			{
 				return TdrError.ErrorType.TDR_ERR_REFER_SURPASS_COUNT;
 			}
-			for (int j = 0; j < (int)this.nRoundBoardNum; j++)
+			for (int j = 0; j < this.nRoundBoardNum; j++)
 			{
 				if (this.astRoundBoardInfo[j] != null)
 				{
