@@ -43,7 +43,7 @@ namespace TCPConnect
 		TdrWriteBuf destBuf = new TdrWriteBuf(ref buffer, size);
 		
 			TdrError.ErrorType iRet =   TdrError.ErrorType.TDR_NO_ERROR;
-			iRet = destBuf.writeUInt16((ushort)usedSize);
+			iRet = destBuf.writeUInt16(usedSize);
 			if (iRet != TdrError.ErrorType.TDR_NO_ERROR)
 			{
 				return iRet;

@@ -467,7 +467,7 @@ namespace TCPConnect
 
                             for (int i = 0; i < 16; i++)
                             {
-                                k1[i] = (byte)(0);
+                                k1[i] = 0;
                             }
 
                             Array.Copy(encryptionKeyBlob, 0, k1, 0, encryptionKeyBlob.Length);

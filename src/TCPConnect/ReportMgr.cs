@@ -621,7 +621,7 @@ namespace TCPConnect
         private bool InnerSend(byte[] buffer, int len)
         {
             bool bRes = false;
-            IntPtr request = Marshal.AllocHGlobal((int)len);
+            IntPtr request = Marshal.AllocHGlobal(len);
             Marshal.Copy(buffer, 0, request, len);
             bRes = TcpWrapper.sendData4Report(request, len);
             Marshal.FreeHGlobal(request);
