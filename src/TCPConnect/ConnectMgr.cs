@@ -458,39 +458,39 @@ namespace TCPConnect
                         {
                             readSize = desttdrBuf.getUsedSize() + readSize;
 
-                            IntPtr p1 = Marshal.AllocHGlobal(readSize);
-                            Marshal.Copy(msgTemp, 0, p1, readSize);
+                            IntPtr pIn = Marshal.AllocHGlobal(readSize);
+                            Marshal.Copy(msgTemp, 0, pIn, readSize);
 
                             byte[] encryptionKeyBlob = System.Convert.FromBase64String(GameStateCenter.Instance.enckey);
 
-                            byte[] k1 = new byte[16];
+                            byte[] key = new byte[16];
 
                             for (int i = 0; i < 16; i++)
                             {
-                                k1[i] = 0;
+                                key[i] = 0;
                             }
 
-                            Array.Copy(encryptionKeyBlob, 0, k1, 0, encryptionKeyBlob.Length);
+                            Array.Copy(encryptionKeyBlob, 0, key, 0, encryptionKeyBlob.Length);
 
-                            IntPtr pk = Marshal.AllocHGlobal(k1.Length);
-                            Marshal.Copy(k1, 0, pk, k1.Length);
+                            IntPtr pKey = Marshal.AllocHGlobal(key.Length);
+                            Marshal.Copy(key, 0, pKey, key.Length);
 
 
-                            IntPtr pOut1 = Marshal.AllocHGlobal(msgBufferLen);
+                            IntPtr pOut = Marshal.AllocHGlobal(msgBufferLen);
 
-                            int iOutSize1 = 0;
+                            int iOutSize = 0;
                             //加密的数据放在CCSHead之后
 
 
-                            TcpWrapper.enCryptData4GS(p1, readSize, pk, pOut1, ref iOutSize1);
+                            TcpWrapper.enCryptData4GS(pIn, readSize, pKey, pOut, ref iOutSize);
 
-                            Marshal.Copy(pOut1, msgBuffer, destBuf.getUsedSize(), iOutSize1);
+                            Marshal.Copy(pOut, msgBuffer, destBuf.getUsedSize(), iOutSize);
 
-                            Marshal.FreeHGlobal(p1);
-                            Marshal.FreeHGlobal(pk);
-                            Marshal.FreeHGlobal(pOut1);
+                            Marshal.FreeHGlobal(pIn);
+                            Marshal.FreeHGlobal(pKey);
+                            Marshal.FreeHGlobal(pOut);
 
-                            outreadsize = destBuf.getUsedSize() + iOutSize1;
+                            outreadsize = destBuf.getUsedSize() + iOutSize;
 
                             //pack ccshead
                             head.packLength(ref msgBuffer, msgBufferLen, (ushort)outreadsize);
