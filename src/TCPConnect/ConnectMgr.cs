@@ -358,7 +358,7 @@ namespace TCPConnect
         //0：请求，1：回复
         public void Send(ushort shMsgID, SvrMsgType msgType, tsf4g_csharp_interface msgPara, OnRecvDelegate d)
         {
-            bool bSyncFailed = false;
+            bool bHandled = false;
             if (bConnected)
             {
                 _iSeq++;
@@ -521,7 +521,7 @@ namespace TCPConnect
                         CacheIt(shMsgID, d);
                     }
 
-                    bSyncFailed = true;  // tmp solution , 逻辑要保证回包回来一定会处理，不要特殊处理，有些场景不方便处理
+                    bHandled = true;  // tmp solution , 逻辑要保证回包回来一定会处理，不要特殊处理，有些场景不方便处理
                 }
             }
             else
@@ -535,11 +535,11 @@ namespace TCPConnect
                     CacheIt(shMsgID, d);
                 }
 
-                bSyncFailed = true;  // tmp solution , 逻辑要保证回包回来一定会处理，不要特殊处理，有些场景不方便处理
+                bHandled = true;  // tmp solution , 逻辑要保证回包回来一定会处理，不要特殊处理，有些场景不方便处理
 
             }
 
-            if (!bSyncFailed)
+            if (!bHandled)
             {
                 Utils.RunNextFrame(this, () => { if (null != d) d(ProtocalResult.Protocal_Fail, shMsgID, null); });
             }
