@@ -199,7 +199,6 @@ namespace TCPConnect
 
             List<ushort> lstTimeOutSessions = new List<ushort>();
             var it = _dicCacheSentData.GetEnumerator();
-            float fProcessStartTime = Time.time;
             while (it.MoveNext())
             {
                 KeyValuePair<ushort, RequestData> p = it.Current;

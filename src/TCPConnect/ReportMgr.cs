@@ -232,7 +232,6 @@ namespace TCPConnect
             // it throws.
             List<UInt16> arrTempRecord = new List<ushort>();
             var enu = _dicCacheSentData.GetEnumerator();
-            float _curTime = Time.time;
             while (enu.MoveNext())
             {
                 var item = enu.Current;
