@@ -108,15 +108,15 @@ namespace TCPConnect
             if (res == ProtocalResult.Protocal_Succeed)
             {
                 TdrReadBuf srcBuf = new TdrReadBuf(ref buffer, buffer.Length);
-                Int16 loginnRet = 0;
-                TdrError.ErrorType iReta = srcBuf.readInt16(ref loginnRet);
-                if (iReta != 0)
+                Int16 nTotalLen = 0;
+                TdrError.ErrorType iRet = srcBuf.readInt16(ref nTotalLen);
+                if (iRet != 0)
                 {
                     return;
                 }
                 FrontierSvr.CRspLoginXGame loginResp = new FrontierSvr.CRspLoginXGame();
-                iReta = loginResp.unpack(ref srcBuf);
-                if (iReta != 0)
+                iRet = loginResp.unpack(ref srcBuf);
+                if (iRet != 0)
                 {
                     return;
                 }
