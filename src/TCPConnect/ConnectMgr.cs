@@ -108,15 +108,15 @@ namespace TCPConnect
             if (res == ProtocalResult.Protocal_Succeed)
             {
                 TdrReadBuf srcBuf = new TdrReadBuf(ref buffer, buffer.Length);
-                Int16 loginnRet = 0;
-                TdrError.ErrorType iReta = srcBuf.readInt16(ref loginnRet);
-                if (iReta != 0)
+                Int16 nTotalLen = 0;
+                TdrError.ErrorType iRet = srcBuf.readInt16(ref nTotalLen);
+                if (iRet != 0)
                 {
                     return;
                 }
                 FrontierSvr.CRspLoginXGame loginResp = new FrontierSvr.CRspLoginXGame();
-                iReta = loginResp.unpack(ref srcBuf);
-                if (iReta != 0)
+                iRet = loginResp.unpack(ref srcBuf);
+                if (iRet != 0)
                 {
                     return;
                 }
@@ -199,7 +199,6 @@ namespace TCPConnect
 
             List<ushort> lstTimeOutSessions = new List<ushort>();
             var it = _dicCacheSentData.GetEnumerator();
-            float fProcessStartTime = Time.time;
             while (it.MoveNext())
             {
                 KeyValuePair<ushort, RequestData> p = it.Current;
@@ -358,7 +357,7 @@ namespace TCPConnect
         //0：请求，1：回复
         public void Send(ushort shMsgID, SvrMsgType msgType, tsf4g_csharp_interface msgPara, OnRecvDelegate d)
         {
-            bool bSyncFailed = false;
+            bool bHandled = false;
             if (bConnected)
             {
                 _iSeq++;
@@ -458,39 +457,39 @@ namespace TCPConnect
                         {
                             readSize = desttdrBuf.getUsedSize() + readSize;
 
-                            IntPtr p1 = Marshal.AllocHGlobal(readSize);
-                            Marshal.Copy(msgTemp, 0, p1, readSize);
+                            IntPtr pIn = Marshal.AllocHGlobal(readSize);
+                            Marshal.Copy(msgTemp, 0, pIn, readSize);
 
                             byte[] encryptionKeyBlob = System.Convert.FromBase64String(GameStateCenter.Instance.enckey);
 
-                            byte[] k1 = new byte[16];
+                            byte[] key = new byte[16];
 
                             for (int i = 0; i < 16; i++)
                             {
-                                k1[i] = (byte)(0);
+                                key[i] = 0;
                             }
 
-                            Array.Copy(encryptionKeyBlob, 0, k1, 0, encryptionKeyBlob.Length);
+                            Array.Copy(encryptionKeyBlob, 0, key, 0, encryptionKeyBlob.Length);
 
-                            IntPtr pk = Marshal.AllocHGlobal(k1.Length);
-                            Marshal.Copy(k1, 0, pk, k1.Length);
+                            IntPtr pKey = Marshal.AllocHGlobal(key.Length);
+                            Marshal.Copy(key, 0, pKey, key.Length);
 
 
-                            IntPtr pOut1 = Marshal.AllocHGlobal(msgBufferLen);
+                            IntPtr pOut = Marshal.AllocHGlobal(msgBufferLen);
 
-                            int iOutSize1 = 0;
+                            int iOutSize = 0;
                             //加密的数据放在CCSHead之后
 
 
-                            TcpWrapper.enCryptData4GS(p1, readSize, pk, pOut1, ref iOutSize1);
+                            TcpWrapper.enCryptData4GS(pIn, readSize, pKey, pOut, ref iOutSize);
 
-                            Marshal.Copy(pOut1, msgBuffer, destBuf.getUsedSize(), iOutSize1);
+                            Marshal.Copy(pOut, msgBuffer, destBuf.getUsedSize(), iOutSize);
 
-                            Marshal.FreeHGlobal(p1);
-                            Marshal.FreeHGlobal(pk);
-                            Marshal.FreeHGlobal(pOut1);
+                            Marshal.FreeHGlobal(pIn);
+                            Marshal.FreeHGlobal(pKey);
+                            Marshal.FreeHGlobal(pOut);
 
-                            outreadsize = destBuf.getUsedSize() + iOutSize1;
+                            outreadsize = destBuf.getUsedSize() + iOutSize;
 
                             //pack ccshead
                             head.packLength(ref msgBuffer, msgBufferLen, (ushort)outreadsize);
@@ -521,7 +520,7 @@ namespace TCPConnect
                         CacheIt(shMsgID, d);
                     }
 
-                    bSyncFailed = true;  // tmp solution , 逻辑要保证回包回来一定会处理，不要特殊处理，有些场景不方便处理
+                    bHandled = true;  // tmp solution , 逻辑要保证回包回来一定会处理，不要特殊处理，有些场景不方便处理
                 }
             }
             else
@@ -535,11 +534,11 @@ namespace TCPConnect
                     CacheIt(shMsgID, d);
                 }
 
-                bSyncFailed = true;  // tmp solution , 逻辑要保证回包回来一定会处理，不要特殊处理，有些场景不方便处理
+                bHandled = true;  // tmp solution , 逻辑要保证回包回来一定会处理，不要特殊处理，有些场景不方便处理
 
             }
 
-            if (!bSyncFailed)
+            if (!bHandled)
             {
                 Utils.RunNextFrame(this, () => { if (null != d) d(ProtocalResult.Protocal_Fail, shMsgID, null); });
             }

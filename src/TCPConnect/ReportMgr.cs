@@ -232,7 +232,6 @@ namespace TCPConnect
             // it throws.
             List<UInt16> arrTempRecord = new List<ushort>();
             var enu = _dicCacheSentData.GetEnumerator();
-            float _curTime = Time.time;
             while (enu.MoveNext())
             {
                 var item = enu.Current;
@@ -621,7 +620,7 @@ namespace TCPConnect
         private bool InnerSend(byte[] buffer, int len)
         {
             bool bRes = false;
-            IntPtr request = Marshal.AllocHGlobal((int)len);
+            IntPtr request = Marshal.AllocHGlobal(len);
             Marshal.Copy(buffer, 0, request, len);
             bRes = TcpWrapper.sendData4Report(request, len);
             Marshal.FreeHGlobal(request);
