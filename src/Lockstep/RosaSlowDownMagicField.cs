@@ -46,14 +46,14 @@ namespace Lockstep
             var buff = new RosaSlowDownBuff();
             buff.SlowDown = _slowDown;
             // The buff gets int.MaxValue as its duration, leaving OnCantactExit to take it away.
-            other.Agent.AddBuff((int)BuffType.RosaSlowDown, int.MaxValue, buff);
+            other.Agent.AddBuff(BuffType.RosaSlowDown, int.MaxValue, buff);
         }
         private void OnCantactExit(LSBody other)
         {
             if (other.Agent == null || other.Agent == _creator)
                 return;
             // Removes the buff by type only, so it does not check which field added it.
-            other.Agent.RemoveBuff((int)BuffType.RosaSlowDown);
+            other.Agent.RemoveBuff(BuffType.RosaSlowDown);
         }
     }
 }

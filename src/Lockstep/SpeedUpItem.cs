@@ -36,7 +36,7 @@ namespace Lockstep
             buff.SpeedUp =  FixedMath.Mul(_agent.Velocity._base, _speedup);
             if (agent != null)
             {
-                agent.AddBuff((int)BuffType.SpeedUp, _effectDuration, buff);
+                agent.AddBuff(BuffType.SpeedUp, _effectDuration, buff);
             }
             // Raised whether or not a buff was added.
             if (onItemPicked != null)
