@@ -483,34 +483,34 @@ namespace Lockstep
             PassiveAbility ability = null;
             switch (ID)
             {
-                case 1001:
+                case (int)PassiveAbilitiesID.IncreaseHP:
                     ability = gameObject.AddComponent<IncreaseHPAbility>();
                     break;
-                case 1002:
+                case (int)PassiveAbilitiesID.RecoverHpWhenMotionless:
                     ability = gameObject.AddComponent<RecoverHpWhenMotionless>();
                     break;
-                case 1003:
+                case (int)PassiveAbilitiesID.RunFaster:
                     ability = gameObject.AddComponent<RunFasterAbility>();
                     break;
-                case 1004:
+                case (int)PassiveAbilitiesID.AttackStun:
                     ability = gameObject.AddComponent<StunAbility>();
                     break;
-                case 1005:
+                case (int)PassiveAbilitiesID.IncreaseExp:
                     ability = gameObject.AddComponent<IncreaseExp>();
                     break;
-                case 1006:
+                case (int)PassiveAbilitiesID.VampiricAura:
                     ability = gameObject.AddComponent<VampiricAuraAbility>();
                     break;
-                case 1007:
+                case (int)PassiveAbilitiesID.ReduceLoseOfExpWhenDead:
                     ability = gameObject.AddComponent<ReduceLoseOfExpWhenDeadAbility>();
                     break;
-                case 1008:
+                case (int)PassiveAbilitiesID.IncreaseAttack:
                     ability = gameObject.AddComponent<IncreaseAttackAbility>();
                     break;
-                case 1009:
+                case (int)PassiveAbilitiesID.IncreaseSpeedWhenKill:
                     ability = gameObject.AddComponent<IncreaseSpeedWhenKill>();
                     break;
-                case 1010:
+                case (int)PassiveAbilitiesID.AttackCrit:
                     ability = gameObject.AddComponent<AttackCritAbility>();
                     break;
             }

@@ -154,14 +154,14 @@ namespace Lockstep
 
         void OnObtainSkill(int id)
         {
-            if (id == 2006)
+            if (id == (int)PassiveAbilitiesID.BlinkAttack)
             {
                 _canBlink = true;
             }
         }
         void OnLoseSkill(int id)
         {
-            if (id == 2006)
+            if (id == (int)PassiveAbilitiesID.BlinkAttack)
             {
                 _canBlink = false;
             }

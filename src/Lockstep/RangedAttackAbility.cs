@@ -91,7 +91,7 @@ namespace Lockstep
 
         void OnObtainSkill(int id)
         {
-            if (id == 2003)
+            if (id == (int)PassiveAbilitiesID.ThreeFruitAttack)
             {
                 PassiveSkill skill = PassiveSkillManager.Instance.GetScriptableData(id * 100 + 1);
                 if (skill != null)
@@ -104,7 +104,7 @@ namespace Lockstep
                 }
                 _FireProjectileNum = 3;
             }
-            else if (id == 2004)
+            else if (id == (int)PassiveAbilitiesID.DetonateBuff)
             {
                 _DetonateBuff = true;
                 var para = PassiveSkillManager.Instance.GetSkillParam(id, 1);
@@ -114,12 +114,12 @@ namespace Lockstep
         }
         void OnLoseSkill(int id)
         {
-            if (id == 2003)
+            if (id == (int)PassiveAbilitiesID.ThreeFruitAttack)
             {
                 _FireProjectileNum = 1;
                 _damgeMulti = 1024;
             }
-            else if (id == 2004)
+            else if (id == (int)PassiveAbilitiesID.DetonateBuff)
             {
                 _DetonateBuff = false;
                 _DetonateRaduis = 0;

@@ -84,7 +84,7 @@ namespace Lockstep
 
         void OnObtainSkill(int id)
         {
-            if (id==2005)
+            if (id==(int)PassiveAbilitiesID.CounterAttack)
             {
                 PassiveSkill tmp=PassiveSkillManager.Instance.GetSkillParam(id,1);
                 _CounterAttackDamage=tmp.Effect1;
@@ -96,7 +96,7 @@ namespace Lockstep
         }
         void OnLoseSkill(int id)
         {
-            if (id == 2005)
+            if (id == (int)PassiveAbilitiesID.CounterAttack)
             {
                 _CounterAttackDamage=0;
                 _slowDown=0;
