@@ -7,8 +7,8 @@ namespace Lockstep
     [System.Serializable]
     public class LSAgentProperty
     {
-        [SerializeField][FixedNumber(false, false, 0L, 1024L)] public Int64 _base;
-        [SerializeField][FixedNumber(false, false, 0L, 1024L)] public Int64 _modifier;
+        [SerializeField][FixedNumber(false, false, 0L, FixedMath.One)] public Int64 _base;
+        [SerializeField][FixedNumber(false, false, 0L, FixedMath.One)] public Int64 _modifier;
 
         public LSAgentProperty()
         {

@@ -14,7 +14,7 @@ namespace Lockstep
     public class MagneticPullAbility : PassiveAbility
     {
         [SerializeField]
-        [FixedNumber(false, false, 0L, 1024L)]
+        [FixedNumber(false, false, 0L, FixedMath.One)]
         long _radius;
         LSBody _body;
         Partition partition;

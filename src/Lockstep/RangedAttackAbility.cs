@@ -24,7 +24,7 @@ namespace Lockstep
         private long _DetonateDamage;
         protected override void OnSetup()
         {
-            _damgeMulti = 1024;
+            _damgeMulti = FixedMath.One;
             ProjectileManager = ManagerContext.GetManager(Managers.ProjectileManager) as ProjectileManager;
             _agent.RegisterLogicEvent<HeroAgent.OnObtainSkill>(AgentLogicEvent.OnObtainSkill, OnObtainSkill);
             _agent.RegisterLogicEvent<HeroAgent.OnLoseSkill>(AgentLogicEvent.OnLoseSkill, OnLoseSkill);
@@ -100,7 +100,7 @@ namespace Lockstep
                 }
                 else
                 {
-                    _damgeMulti = 1024;
+                    _damgeMulti = FixedMath.One;
                 }
                 _FireProjectileNum = 3;
             }
@@ -117,7 +117,7 @@ namespace Lockstep
             if (id == (int)PassiveAbilitiesID.ThreeFruitAttack)
             {
                 _FireProjectileNum = 1;
-                _damgeMulti = 1024;
+                _damgeMulti = FixedMath.One;
             }
             else if (id == (int)PassiveAbilitiesID.DetonateBuff)
             {

@@ -18,7 +18,7 @@ namespace Lockstep
 
         protected override void OnLevelChanged(PassiveSkill param)
         {
-            _reduceLoseExp = (FixedMath.ToInt(param.Effect1 * 100 + 512L));
+            _reduceLoseExp = (FixedMath.ToInt(param.Effect1 * 100 + FixedMath.Half));
 
         }
 

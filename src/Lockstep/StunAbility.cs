@@ -31,7 +31,7 @@ namespace Lockstep
 
         protected override void OnLevelChanged(PassiveSkill param)
         {
-            probability = FixedMath.ToInt(param.Effect1 * 100 + 512L);
+            probability = FixedMath.ToInt(param.Effect1 * 100 + FixedMath.Half);
             duration = FixedMath.ToInt(param.Effect2 * 20);
 
         }

@@ -19,7 +19,7 @@ namespace Lockstep
 
         protected override void OnLevelChanged(PassiveSkill param)
         {
-            _increaseHp = (FixedMath.ToInt(param.Effect1 * 100 + 512L));
+            _increaseHp = (FixedMath.ToInt(param.Effect1 * 100 + FixedMath.Half));
 
         }
 
