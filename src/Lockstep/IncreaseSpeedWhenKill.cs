@@ -28,7 +28,7 @@ namespace Lockstep
         protected override void OnLevelChanged(PassiveSkill param)
         {
             _increaseSpeed = FixedMath.Mul(_agent.Velocity._base, param.Effect1);
-            _duration = FixedMath.ToInt(param.Effect2 * 20);
+            _duration = FixedMath.ToInt(param.Effect2 * LockstepManager.FrameRate);
         }
 
         void OnKillTarget(LSAgent target)

@@ -282,7 +282,7 @@ namespace Lockstep
             Body._rotation = direction;
             Body.RotationChanged = true;
             Body.Velocity = Body.Forward * _velocity.Value;
-            Body.speed = FixedMath.ToFloat(_velocity.Value * 20);
+            Body.speed = FixedMath.ToFloat(_velocity.Value * LockstepManager.FrameRate);
 
             InterruptAbility();
 

@@ -65,7 +65,7 @@ namespace Lockstep
 				pred += velocity;
 				
 				// For example, a velocity of 0.1 per step becomes 2 after this scaling by 20.
-				velocity *= 20;
+				velocity *= LockstepManager.FrameRate;
                 
 				_velocity = velocity.ToVector3();
 				_predictPosition = pred.ToVector3(_logicBody._heightPos.ToFloat());

@@ -114,7 +114,7 @@ namespace Lockstep
             {
                 _agent.IsDamageImmunity = true;
                 Blink();
-                _agent.Body.speed = FixedMath.ToFloat(_blinkSpeed * 20);
+                _agent.Body.speed = FixedMath.ToFloat(_blinkSpeed * LockstepManager.FrameRate);
             }
             else if(_target != null )
             {

@@ -32,7 +32,7 @@ namespace Lockstep
         protected override void OnLevelChanged(PassiveSkill param)
         {
             probability = FixedMath.ToInt(param.Effect1 * 100 + FixedMath.Half);
-            duration = FixedMath.ToInt(param.Effect2 * 20);
+            duration = FixedMath.ToInt(param.Effect2 * LockstepManager.FrameRate);
 
         }
 
