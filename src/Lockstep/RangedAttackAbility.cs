@@ -57,7 +57,7 @@ namespace Lockstep
             if (_agent.IsDead)
                 return;
             proj.OnHit = null;
-            if (_DetonateBuff && target.IsHaveBuff(3))
+            if (_DetonateBuff && target.IsHaveBuff(BuffType.RosaSlowDown))
             { 
 
                 var finalDamage = FixedMath.Mul(_agent.Damage.Value, _DetonateDamage) ;

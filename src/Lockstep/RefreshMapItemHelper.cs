@@ -56,8 +56,8 @@ namespace Lockstep
 
             //init prefab obj
             objReal = new GameObject[2];
-            objReal[0] = ResourcesManager.ResourcesLoad("Map/Items/Heal") as GameObject;
-            objReal[1] = ResourcesManager.ResourcesLoad("Map/Items/SpeedUp") as GameObject;
+            objReal[OBJIndex_Heal] = ResourcesManager.ResourcesLoad("Map/Items/Heal") as GameObject;
+            objReal[OBJIndex_SpeedUp] = ResourcesManager.ResourcesLoad("Map/Items/SpeedUp") as GameObject;
 
             //init instance pool: every type has OBJIndex_MAX copys with its poslist
             //only consider initposlist, no need for poslist which changes in the game

@@ -91,7 +91,7 @@ namespace Lockstep
             {
                 // Lowers the base class's fourth state parameter when the casting start state is
                 // entered.
-                _animator.SetBool(_StateParams[3], false);
+                _animator.SetBool(_StateParams[(int)LSAgentAnimState.Casting], false);
             }
 
         }
