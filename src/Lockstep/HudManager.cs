@@ -66,20 +66,20 @@ namespace Lockstep
             // The kill event carries the agent's GlobalID. Only the first matching widget is
             // removed, after its agent listeners are taken off; an unknown id does nothing.
             int id = (int)evt.data;
-            AgentLifeBar toDelab = null;
+            AgentLifeBar lifeBarToRemove = null;
             for (int i = 0; i < _agentsLifeBar.Count; i++)
             {
                 if (_agentsLifeBar[i]._agent.GlobalID == id)
                 {
-                    toDelab = _agentsLifeBar[i];
+                    lifeBarToRemove = _agentsLifeBar[i];
                     break;
                 }
             }
-            if (null != toDelab)
+            if (null != lifeBarToRemove)
             {
-                toDelab.UnInitialize();
-                _agentsLifeBar.Remove(toDelab);
-                Object.Destroy(toDelab.gameObject);
+                lifeBarToRemove.UnInitialize();
+                _agentsLifeBar.Remove(lifeBarToRemove);
+                Object.Destroy(lifeBarToRemove.gameObject);
             }
         }
     }
