@@ -70,8 +70,8 @@ namespace Lockstep
         {
             // Items are read from the cell's immovable list and looked up in SimObjects by their
             // stored ID. Null slots and non-item layers are skipped.
-            int numberMovables = node.ContainedImmovableObjects.Count;
-            for (int i = numberMovables - 1; i >= 0; i--)
+            int numberImmovables = node.ContainedImmovableObjects.Count;
+            for (int i = numberImmovables - 1; i >= 0; i--)
             {
                 int otherPhysicsObjectID = node.ContainedImmovableObjects[i];
                 LSBody other = PhysicsManager.SimObjects[otherPhysicsObjectID];
