@@ -78,8 +78,8 @@ namespace Lockstep
             }
             if (_canBlink && null != _target)
             {
-                long __dis = co.Range +  _target.Body.Radius ;
-                if (sqrDis > __dis*__dis)
+                long attackReach = co.Range +  _target.Body.Radius ;
+                if (sqrDis > attackReach*attackReach)
                 {
                     _agent.ViewEventMgr.DispatchEvent(ViewEvent.OnDash, this);
                     CacheSqrDistance = _target.Body.Radius + _agent.Body.Radius;
