@@ -86,10 +86,10 @@ namespace Lockstep
         {
             if (id==(int)PassiveAbilitiesID.CounterAttack)
             {
-                PassiveSkill tmp=PassiveSkillManager.Instance.GetSkillParam(id,1);
-                _CounterAttackDamage=tmp.Effect1;
-                _slowDown=tmp.Effect2;
-                _CounterAttackRaius=tmp.Effect3;
+                PassiveSkill param=PassiveSkillManager.Instance.GetSkillParam(id,1);
+                _CounterAttackDamage=param.Effect1;
+                _slowDown=param.Effect2;
+                _CounterAttackRaius=param.Effect3;
                 _slowDownDuration=20;
                 _canCounterAttack=true;
             }
