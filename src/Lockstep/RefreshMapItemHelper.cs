@@ -32,7 +32,7 @@ namespace Lockstep
         /// <summary>
         /// Prefabs, indexed by the type codes above.
         /// </summary>
-        private GameObject[] objReal;
+        private GameObject[] itemPrefabs;
 
         [System.Serializable]
         public class SingleStaticItemInfo
@@ -55,9 +55,9 @@ namespace Lockstep
             int _totalCount = singleStaticItemInfos.Length;
 
             //init prefab obj
-            objReal = new GameObject[2];
-            objReal[OBJIndex_Heal] = ResourcesManager.ResourcesLoad("Map/Items/Heal") as GameObject;
-            objReal[OBJIndex_SpeedUp] = ResourcesManager.ResourcesLoad("Map/Items/SpeedUp") as GameObject;
+            itemPrefabs = new GameObject[2];
+            itemPrefabs[OBJIndex_Heal] = ResourcesManager.ResourcesLoad("Map/Items/Heal") as GameObject;
+            itemPrefabs[OBJIndex_SpeedUp] = ResourcesManager.ResourcesLoad("Map/Items/SpeedUp") as GameObject;
 
             //init instance pool: every type has OBJIndex_MAX copys with its poslist
             //only consider initposlist, no need for poslist which changes in the game
@@ -67,7 +67,7 @@ namespace Lockstep
             healObjPool = new GameObject[OBJIndex_MAX];
             for (int n = 0; n < OBJIndex_MAX; n++)
             {
-                GameObject _obj = GameObject.Instantiate<GameObject>(objReal[OBJIndex_Heal], itemNodeBase.transform);
+                GameObject _obj = GameObject.Instantiate<GameObject>(itemPrefabs[OBJIndex_Heal], itemNodeBase.transform);
                 _obj.SetActive(false);
                 healObjPool[n] = _obj;
                 HPItem hpItem = _obj.GetComponentInChildren<HPItem>(true);
@@ -83,7 +83,7 @@ namespace Lockstep
             speedUpObjPool = new GameObject[OBJIndex_MAX];
             for (int n = 0; n < OBJIndex_MAX; n++)
             {
-                GameObject _obj = GameObject.Instantiate<GameObject>(objReal[OBJIndex_SpeedUp], itemNodeBase.transform);
+                GameObject _obj = GameObject.Instantiate<GameObject>(itemPrefabs[OBJIndex_SpeedUp], itemNodeBase.transform);
                 _obj.SetActive(false);
                 speedUpObjPool[n] = _obj;
                 SpeedUpItem speedUpItem = _obj.GetComponentInChildren<SpeedUpItem>(true);
