@@ -457,7 +457,7 @@ namespace Lockstep
             }
 
             IsDead = true;
-            ClearBuffers();
+            ClearBuffs();
             Body.Deactivate();
 
             OnKilled(attacker);
@@ -530,7 +530,7 @@ namespace Lockstep
             }
         }
 
-        protected void ClearBuffers()
+        protected void ClearBuffs()
         {
             LinkedList<KeyValuePair<int, Buff>> list = Buffs.LinkedList;
             if( null == list.First)
