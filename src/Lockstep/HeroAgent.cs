@@ -25,7 +25,7 @@ namespace Lockstep
         public delegate void OnAddExp(ref int ExpToAdd);
         public delegate void OnObtainSkill(int id);
         public delegate void OnLoseSkill(int id);
-        public delegate void OnLoseExp(ref int id);
+        public delegate void OnLoseExp(ref int ExpToLose);
 #endregion
 
         public HeroAgent() : base()
@@ -229,13 +229,13 @@ namespace Lockstep
                 {
                     int ID = _ObtainedPassiveSkills[nLevel - 1];
                     PassiveSkillManager mgr = PassiveSkillManager.Instance;
-                    PassiveSkill sd = mgr.GetScriptableData(ID * 100 + 1);
-                    if(sd == null)
+                    PassiveSkill skillData = mgr.GetScriptableData(ID * 100 + 1);
+                    if(skillData == null)
                     {
                         return;
                     }
 
-                    if(sd.Type == PassiveSkillType.Ability)
+                    if(skillData.Type == PassiveSkillType.Ability)
                     {
                         PassiveAbility ability = FindPassiveAbility(ID);
                         if(null != ability)
@@ -420,13 +420,13 @@ namespace Lockstep
             }
 
             PassiveSkillManager mgr = PassiveSkillManager.Instance;
-            PassiveSkill sd = mgr.GetScriptableData(ID * 100 + 1);
-            if(sd == null)
+            PassiveSkill skillData = mgr.GetScriptableData(ID * 100 + 1);
+            if(skillData == null)
             {
                 return;
             }
 
-            if(sd.Type == PassiveSkillType.Ability)
+            if(skillData.Type == PassiveSkillType.Ability)
             {
                 if(nObtainLevel % 2 == 0)
                 {
