@@ -11,8 +11,8 @@ namespace Lockstep
         public override void Initialize(LSAgent agent)
         {
             SamuraiSkillAbility ability = agent.SkillAbility as SamuraiSkillAbility;
-            CounterAttackAbility passiveSkill = ability.CounterAttack;
-            OnInitialize(passiveSkill);
+            CounterAttackAbility counterAttack = ability.CounterAttack;
+            OnInitialize(counterAttack);
         }
     }
 }
