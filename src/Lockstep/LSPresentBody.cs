@@ -41,7 +41,7 @@ namespace Lockstep
 		private float accumilatedTime;
         private float lerpTime;
         private float startTime;
-        private float velocity;
+        private float framesPerStep;
         private Vector3 velocityPosition = Vector3.zero;
         
 		public void Initialize(LSBody logicBody)
@@ -49,7 +49,7 @@ namespace Lockstep
             _logicBody = logicBody;
             visualsTime = 0.05f;
             // Rendered frames per logic step: a target frame rate of 60 gives 3.
-            velocity = Application.targetFrameRate / 20f;
+            framesPerStep = Application.targetFrameRate / 20f;
             lerpTime = 0;
         }
 		
