@@ -21,7 +21,6 @@ namespace Lockstep
 			get { return _currentHealth; }
 			set
 			{
-				long delta = value - _currentHealth;
 				_currentHealth = value;
 				if (_currentHealth <= 0)
 				{

@@ -100,7 +100,6 @@ public class SelectSkillPanel : MonoBehaviour {
             return false;
         }
         var skills = info.skills;
-        int level = info.Level;
         for (int i = 0; i < skills.Count; i++)
         {
             _handlers[i].SelectedSkill = skills[i];
@@ -119,7 +118,6 @@ public class SelectSkillPanel : MonoBehaviour {
         // the manager's list. With five general skills the picks come from 0..4, then 0..3, then
         // 0..2, so at least three general skills are needed.
         List<PassiveSkill> copySkills = new List<PassiveSkill>(commonSkills);
-        Hashtable rates = new Hashtable();
 
         for (int i = 0; i < _maxSkillForLevel; i++)
         {
