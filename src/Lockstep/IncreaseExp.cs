@@ -32,8 +32,7 @@ namespace Lockstep
         {
             // Integer math truncates. With a percentage of 10, a gain of 15 adds 15*10/100 = 1, so
             // the gain becomes 16.
-            int addInc = ExpAdd * _increaseExp / 100; 
-            ExpAdd += addInc;
+            ExpAdd += ExpAdd * _increaseExp / 100;
         }
     }
 }

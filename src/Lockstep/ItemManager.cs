@@ -102,9 +102,7 @@ namespace Lockstep
                 return list.Pop();
             }
 
-            Item item = RawCreateItem((int)type);
-
-            return item;
+            return RawCreateItem((int)type);
         }
 
         public void RecycleItem(Item item)

@@ -96,8 +96,7 @@ namespace Lockstep
         {
             if(Buffs.ContainsKey(ID))
             {
-                Buff buf = Buffs[ID];
-                buf.Deactivate();
+                Buffs[ID].Deactivate();
                 Buffs.Remove(ID);
             }
         }

@@ -31,8 +31,7 @@ namespace Lockstep
         {
             // With a percentage of 30, a loss of 200 drops by 60 to 140. Integer division
             // truncates any fraction.
-            int addInc = nLoseExp * _reduceLoseExp / 100;
-            nLoseExp -= addInc;
+            nLoseExp -= nLoseExp * _reduceLoseExp / 100;
         }
     }
 }
