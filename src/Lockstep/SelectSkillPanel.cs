@@ -160,10 +160,10 @@ public class SelectSkillPanel : MonoBehaviour {
             EventDispatcher<GameGlobalEventManager>.Instance.DispatchEvent(GameGlobalEvents.LearnSkillPanelClosed, info);
             return;
         }
-        SelectSkillInfo info2 = new SelectSkillInfo();
-        info2.Level = agent.Level;
-        info2.skills = _cachedHeroSkills[agent.Level - 1];
-        _selectSkillsQueue.Add(info2);
+        SelectSkillInfo offer = new SelectSkillInfo();
+        offer.Level = agent.Level;
+        offer.skills = _cachedHeroSkills[agent.Level - 1];
+        _selectSkillsQueue.Add(offer);
         // SetSkills shows the queue's head, so an earlier unanswered offer stays on screen ahead
         // of this one.
         SetSkills();
