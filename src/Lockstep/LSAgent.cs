@@ -563,9 +563,9 @@ namespace Lockstep
 
                 if(!node.Value.Value.Active)
                 {
-                    var temp = node.Next;
+                    var next = node.Next;
                     Buffs.Remove(node);
-                    node = temp;
+                    node = next;
                 }
                 else
                 {
