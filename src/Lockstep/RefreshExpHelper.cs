@@ -48,10 +48,10 @@ namespace Lockstep
             ItemManager = ManagerContext.GetManager(Managers.ItemManager) as ItemManager;
             _index = 0;
 
-            TextAsset text = Resources.Load("Asset/ExpConfig") as TextAsset;
-            if (null != text)
+            TextAsset configAsset = Resources.Load("Asset/ExpConfig") as TextAsset;
+            if (null != configAsset)
             {
-                ExpConfigLoader.getInstance().load(text.bytes);
+                ExpConfigLoader.getInstance().load(configAsset.bytes);
                 _cachedExpConfig = ExpConfigLoader.getInstance().getAllCachedConfig();
             }
         }
