@@ -69,10 +69,10 @@ namespace Lockstep
                 var target = (bodys[i].Agent);
                 if (target == null)
                     continue;
-                long dis = (_agent.Body._position - target.Body._position).FastMagnitude();
-                if (sqrDis > dis)
+                long targetSqrDis = (_agent.Body._position - target.Body._position).FastMagnitude();
+                if (sqrDis > targetSqrDis)
                 {
-                    sqrDis = dis;
+                    sqrDis = targetSqrDis;
                     _target = target;
                 }
             }
