@@ -25,7 +25,7 @@ namespace Lockstep
         public delegate void OnAddExp(ref int ExpToAdd);
         public delegate void OnObtainSkill(int id);
         public delegate void OnLoseSkill(int id);
-        public delegate void OnLoseExp(ref int id);
+        public delegate void OnLoseExp(ref int ExpToLose);
 #endregion
 
         public HeroAgent() : base()
@@ -229,13 +229,13 @@ namespace Lockstep
                 {
                     int ID = _ObtainedPassiveSkills[nLevel - 1];
                     PassiveSkillManager mgr = PassiveSkillManager.Instance;
-                    PassiveSkill sd = mgr.GetScriptableData(ID * 100 + 1);
-                    if(sd == null)
+                    PassiveSkill skillData = mgr.GetScriptableData(ID * 100 + 1);
+                    if(skillData == null)
                     {
                         return;
                     }
 
-                    if(sd.Type == PassiveSkillType.Ability)
+                    if(skillData.Type == PassiveSkillType.Ability)
                     {
                         PassiveAbility ability = FindPassiveAbility(ID);
                         if(null != ability)
@@ -420,13 +420,13 @@ namespace Lockstep
             }
 
             PassiveSkillManager mgr = PassiveSkillManager.Instance;
-            PassiveSkill sd = mgr.GetScriptableData(ID * 100 + 1);
-            if(sd == null)
+            PassiveSkill skillData = mgr.GetScriptableData(ID * 100 + 1);
+            if(skillData == null)
             {
                 return;
             }
 
-            if(sd.Type == PassiveSkillType.Ability)
+            if(skillData.Type == PassiveSkillType.Ability)
             {
                 if(nObtainLevel % 2 == 0)
                 {
@@ -483,34 +483,34 @@ namespace Lockstep
             PassiveAbility ability = null;
             switch (ID)
             {
-                case 1001:
+                case (int)PassiveAbilitiesID.IncreaseHP:
                     ability = gameObject.AddComponent<IncreaseHPAbility>();
                     break;
-                case 1002:
+                case (int)PassiveAbilitiesID.RecoverHpWhenMotionless:
                     ability = gameObject.AddComponent<RecoverHpWhenMotionless>();
                     break;
-                case 1003:
+                case (int)PassiveAbilitiesID.RunFaster:
                     ability = gameObject.AddComponent<RunFasterAbility>();
                     break;
-                case 1004:
+                case (int)PassiveAbilitiesID.AttackStun:
                     ability = gameObject.AddComponent<StunAbility>();
                     break;
-                case 1005:
+                case (int)PassiveAbilitiesID.IncreaseExp:
                     ability = gameObject.AddComponent<IncreaseExp>();
                     break;
-                case 1006:
+                case (int)PassiveAbilitiesID.VampiricAura:
                     ability = gameObject.AddComponent<VampiricAuraAbility>();
                     break;
-                case 1007:
+                case (int)PassiveAbilitiesID.ReduceLoseOfExpWhenDead:
                     ability = gameObject.AddComponent<ReduceLoseOfExpWhenDeadAbility>();
                     break;
-                case 1008:
+                case (int)PassiveAbilitiesID.IncreaseAttack:
                     ability = gameObject.AddComponent<IncreaseAttackAbility>();
                     break;
-                case 1009:
+                case (int)PassiveAbilitiesID.IncreaseSpeedWhenKill:
                     ability = gameObject.AddComponent<IncreaseSpeedWhenKill>();
                     break;
-                case 1010:
+                case (int)PassiveAbilitiesID.AttackCrit:
                     ability = gameObject.AddComponent<AttackCritAbility>();
                     break;
             }

@@ -96,8 +96,7 @@ namespace Lockstep
         {
             if(Buffs.ContainsKey(ID))
             {
-                Buff buf = Buffs[ID];
-                buf.Deactivate();
+                Buffs[ID].Deactivate();
                 Buffs.Remove(ID);
             }
         }
@@ -282,7 +281,7 @@ namespace Lockstep
             Body._rotation = direction;
             Body.RotationChanged = true;
             Body.Velocity = Body.Forward * _velocity.Value;
-            Body.speed = FixedMath.ToFloat(_velocity.Value * 20);
+            Body.speed = FixedMath.ToFloat(_velocity.Value * LockstepManager.FrameRate);
 
             InterruptAbility();
 
@@ -457,7 +456,7 @@ namespace Lockstep
             }
 
             IsDead = true;
-            ClearBuffers();
+            ClearBuffs();
             Body.Deactivate();
 
             OnKilled(attacker);
@@ -530,7 +529,7 @@ namespace Lockstep
             }
         }
 
-        protected void ClearBuffers()
+        protected void ClearBuffs()
         {
             LinkedList<KeyValuePair<int, Buff>> list = Buffs.LinkedList;
             if( null == list.First)
@@ -564,9 +563,9 @@ namespace Lockstep
 
                 if(!node.Value.Value.Active)
                 {
-                    var temp = node.Next;
+                    var next = node.Next;
                     Buffs.Remove(node);
-                    node = temp;
+                    node = next;
                 }
                 else
                 {

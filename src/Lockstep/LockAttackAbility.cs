@@ -69,17 +69,17 @@ namespace Lockstep
                 var target = (bodys[i].Agent);
                 if (target == null)
                     continue;
-                long dis = (_agent.Body._position - target.Body._position).FastMagnitude();
-                if (sqrDis > dis)
+                long targetSqrDis = (_agent.Body._position - target.Body._position).FastMagnitude();
+                if (sqrDis > targetSqrDis)
                 {
-                    sqrDis = dis;
+                    sqrDis = targetSqrDis;
                     _target = target;
                 }
             }
             if (_canBlink && null != _target)
             {
-                long __dis = co.Range +  _target.Body.Radius ;
-                if (sqrDis > __dis*__dis)
+                long attackReach = co.Range +  _target.Body.Radius ;
+                if (sqrDis > attackReach*attackReach)
                 {
                     _agent.ViewEventMgr.DispatchEvent(ViewEvent.OnDash, this);
                     CacheSqrDistance = _target.Body.Radius + _agent.Body.Radius;
@@ -114,7 +114,7 @@ namespace Lockstep
             {
                 _agent.IsDamageImmunity = true;
                 Blink();
-                _agent.Body.speed = FixedMath.ToFloat(_blinkSpeed * 20);
+                _agent.Body.speed = FixedMath.ToFloat(_blinkSpeed * LockstepManager.FrameRate);
             }
             else if(_target != null )
             {
@@ -154,14 +154,14 @@ namespace Lockstep
 
         void OnObtainSkill(int id)
         {
-            if (id == 2006)
+            if (id == (int)PassiveAbilitiesID.BlinkAttack)
             {
                 _canBlink = true;
             }
         }
         void OnLoseSkill(int id)
         {
-            if (id == 2006)
+            if (id == (int)PassiveAbilitiesID.BlinkAttack)
             {
                 _canBlink = false;
             }

@@ -24,7 +24,7 @@ namespace Lockstep
         private long _DetonateDamage;
         protected override void OnSetup()
         {
-            _damgeMulti = 1024;
+            _damgeMulti = FixedMath.One;
             ProjectileManager = ManagerContext.GetManager(Managers.ProjectileManager) as ProjectileManager;
             _agent.RegisterLogicEvent<HeroAgent.OnObtainSkill>(AgentLogicEvent.OnObtainSkill, OnObtainSkill);
             _agent.RegisterLogicEvent<HeroAgent.OnLoseSkill>(AgentLogicEvent.OnLoseSkill, OnLoseSkill);
@@ -57,7 +57,7 @@ namespace Lockstep
             if (_agent.IsDead)
                 return;
             proj.OnHit = null;
-            if (_DetonateBuff && target.IsHaveBuff(3))
+            if (_DetonateBuff && target.IsHaveBuff(BuffType.RosaSlowDown))
             { 
 
                 var finalDamage = FixedMath.Mul(_agent.Damage.Value, _DetonateDamage) ;
@@ -91,7 +91,7 @@ namespace Lockstep
 
         void OnObtainSkill(int id)
         {
-            if (id == 2003)
+            if (id == (int)PassiveAbilitiesID.ThreeFruitAttack)
             {
                 PassiveSkill skill = PassiveSkillManager.Instance.GetScriptableData(id * 100 + 1);
                 if (skill != null)
@@ -100,11 +100,11 @@ namespace Lockstep
                 }
                 else
                 {
-                    _damgeMulti = 1024;
+                    _damgeMulti = FixedMath.One;
                 }
                 _FireProjectileNum = 3;
             }
-            else if (id == 2004)
+            else if (id == (int)PassiveAbilitiesID.DetonateBuff)
             {
                 _DetonateBuff = true;
                 var para = PassiveSkillManager.Instance.GetSkillParam(id, 1);
@@ -114,12 +114,12 @@ namespace Lockstep
         }
         void OnLoseSkill(int id)
         {
-            if (id == 2003)
+            if (id == (int)PassiveAbilitiesID.ThreeFruitAttack)
             {
                 _FireProjectileNum = 1;
-                _damgeMulti = 1024;
+                _damgeMulti = FixedMath.One;
             }
-            else if (id == 2004)
+            else if (id == (int)PassiveAbilitiesID.DetonateBuff)
             {
                 _DetonateBuff = false;
                 _DetonateRaduis = 0;

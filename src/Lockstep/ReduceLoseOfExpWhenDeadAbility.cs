@@ -18,7 +18,7 @@ namespace Lockstep
 
         protected override void OnLevelChanged(PassiveSkill param)
         {
-            _reduceLoseExp = (FixedMath.ToInt(param.Effect1 * 100 + 512L));
+            _reduceLoseExp = (FixedMath.ToInt(param.Effect1 * 100 + FixedMath.Half));
 
         }
 
@@ -31,8 +31,7 @@ namespace Lockstep
         {
             // With a percentage of 30, a loss of 200 drops by 60 to 140. Integer division
             // truncates any fraction.
-            int addInc = nLoseExp * _reduceLoseExp / 100;
-            nLoseExp -= addInc;
+            nLoseExp -= nLoseExp * _reduceLoseExp / 100;
         }
     }
 }

@@ -31,8 +31,8 @@ namespace Lockstep
 
         protected override void OnLevelChanged(PassiveSkill param)
         {
-            probability = FixedMath.ToInt(param.Effect1 * 100 + 512L);
-            duration = FixedMath.ToInt(param.Effect2 * 20);
+            probability = FixedMath.ToInt(param.Effect1 * 100 + FixedMath.Half);
+            duration = FixedMath.ToInt(param.Effect2 * LockstepManager.FrameRate);
 
         }
 
