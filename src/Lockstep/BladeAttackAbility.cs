@@ -65,7 +65,7 @@ namespace Lockstep
 
         private void OnObtainSkill(int id)
         {
-            if (id == 2001)
+            if (id == (int)PassiveAbilitiesID.ThreeAttacks)
             {
                 _ThreeAttacks = true;
                 _indexOfAttack = -1;
@@ -75,7 +75,7 @@ namespace Lockstep
 
         private void OnLoseSkill(int id)
         {
-            if (id == 2001)
+            if (id == (int)PassiveAbilitiesID.ThreeAttacks)
             {
                 _ThreeAttacks = false;
                 _cooldown = _cachedCD;

@@ -99,14 +99,14 @@ public class BladeSkillAbility : SkillAbility
 
     void OnObtainSkill(int id)
     {
-        if (id == 2002)
+        if (id == (int)PassiveAbilitiesID.RefreshCDWhenKill)
         {
             _canJumpWhenKilled = true;
         }
     }
     void OnLoseSkill(int id)
     {
-        if (id == 2002)
+        if (id == (int)PassiveAbilitiesID.RefreshCDWhenKill)
         {
             _canJumpWhenKilled = false;
         }
